@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Empty ScriptableObject with a public no-argument constructor.
+/// </summary>
+public class BuildsMakerScript : ScriptableObject {
+	// Constructor
+	public BuildsMakerScript() {
+	}
+}

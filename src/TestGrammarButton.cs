@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class TestGrammarButton : MonoBehaviour 
+{
+    public Atom Atom;
+    public Text Text;
+
+    public void SetAtom(Atom atom)
+    {
+        Atom = atom;
+        // Both branches use the singular text.
+        Text.text = atom.IsObject() ? atom.Text : atom.Text;
+    }
+
+    public void OnClicked()
+    {
+        if (!Atom)
+        {
+            Debug.LogError("Atom == null");
+            return;
+        }
+
+        if (TestGrammarAtomsContainer.Instance)
+        {
+            TestGrammarAtomsContainer.Instance.OnAtomClicked(Atom);
+        }
+    }
+}
