@@ -1,0 +1,106 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+	/// <summary>The Unity player's part: the registries, the frame loop and the commands.</summary>
+	public class Player
+	{
+		public bool Ended { get { return Engine.QuitRequested; } }
+
+		/// <summary>A fresh engine with every scene and prefab registered, and "menu" loaded.</summary>
+		public void Start()
+		{
+			Engine.Reset();
+			PointerInput.Reset();
+			Scenes.RegisterAll();
+			SceneManager.LoadScene("menu");
+			Engine.Frame();
+		}
+
+		public void Frames(int count)
+		{
+			for (int i = 0; i < count && !Ended; i++) Engine.Frame();
+		}
+
+		public void Wait(float seconds) { Frames(Mathf.RoundToInt(seconds / Engine.FrameTime)); }
+
+		/// <summary>Runs one command line and returns what it prints.</summary>
+		public string Run(string line)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) return "";
+			var parts = line.Split(new[] { ' ' }, 2);
+			var arg = parts.Length > 1 ? parts[1].Trim() : "";
+			switch (parts[0])
+			{
+				case "screen": return Screen();
+				case "click":
+					var target = Find(arg);
+					if (target == null) return "no active object at " + arg + "\n";
+					PointerInput.Click(target);
+					Frames(1);
+					return "";
+				case "key":
+					Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
+					Frames(1);
+					return "";
+				case "type":
+					var split = arg.Split(new[] { ' ' }, 2);
+					var field = Find(split[0]) ? Find(split[0]).GetComponent<InputField>() : null;
+					if (field == null) return "no active input field at " + split[0] + "\n";
+					field.Type(split.Length > 1 ? split[1] : "");
+					Frames(1);
+					return "";
+				case "wait":
+					Wait(float.Parse(arg, CultureInfo.InvariantCulture));
+					return "";
+				case "scene":
+					if (!Engine.HasScene(arg)) return "no scene " + arg + "\n";
+					SceneManager.LoadScene(arg);
+					Frames(1);
+					return "";
+				case "pick":
+					SFB.StandaloneFileBrowser.QueuePick(arg);
+					return "";
+				case "quit":
+					Application.Quit();
+					return "";
+				default:
+					return "unknown command: " + parts[0] + "\n";
+			}
+		}
+
+		static GameObject Find(string path)
+		{
+			return GameObject.Find(path.StartsWith("/") ? path : "/" + path);
+		}
+
+		public static string PathOf(Transform t)
+		{
+			return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
+		}
+
+		/// <summary>Every active Text and button in hierarchy order.</summary>
+		public static string Screen()
+		{
+			var sb = new StringBuilder();
+			foreach (var go in Engine.SceneObjects().Where(g => g.activeInHierarchy))
+			{
+				var button = go.GetComponent<Button>();
+				if (button != null && button.enabled)
+					sb.Append("[button] " + PathOf(go.transform) + (button.IsInteractable() ? "" : " (disabled)") + "\n");
+				var text = go.GetComponent<Text>();
+				if (text != null && text.enabled)
+					sb.Append(PathOf(go.transform) + ": \"" + text.text + "\"\n");
+			}
+			return sb.ToString();
+		}
+	}
+}

@@ -1,0 +1,61 @@
+// Stand-in for Steamworks.NET (the Steam client): whether Steam runs and the user is logged on comes
+// from GAME_STEAM_RUNNING=1 and GAME_STEAM_LOGGED_ON=1 (default: not running); the overlay records
+// the page it was asked to open.
+using System;
+
+namespace Steamworks
+{
+	public static class SteamAPI
+	{
+		internal static bool initialized;
+
+		static bool Env(string name) { return Environment.GetEnvironmentVariable(name) == "1"; }
+		internal static bool LoggedOn { get { return initialized && Env("GAME_STEAM_LOGGED_ON"); } }
+
+		public static bool IsSteamRunning() { return Env("GAME_STEAM_RUNNING"); }
+		public static bool Init() { return initialized = IsSteamRunning(); }
+		public static void Shutdown() { initialized = false; }
+		public static void RunCallbacks() { }
+	}
+
+	public static class SteamUser
+	{
+		public static bool BLoggedOn() { return SteamAPI.LoggedOn; }
+	}
+
+	public static class SteamFriends
+	{
+		/// <summary>The last page the overlay was asked to open (null when none).</summary>
+		public static string LastOverlayWebPage { get; internal set; }
+
+		public static void ActivateGameOverlayToWebPage(string pchURL) { if (SteamAPI.initialized) LastOverlayWebPage = pchURL; }
+	}
+
+	public static class SteamUtils
+	{
+		public static bool IsOverlayEnabled() { return SteamAPI.initialized; }
+	}
+
+	public struct AppId_t
+	{
+		public static readonly AppId_t Invalid = new AppId_t(0);
+		public uint m_AppId;
+		public AppId_t(uint value) { m_AppId = value; }
+	}
+
+	public enum EItemUpdateStatus
+	{
+		k_EItemUpdateStatusInvalid,
+		k_EItemUpdateStatusPreparingConfig,
+		k_EItemUpdateStatusPreparingContent,
+		k_EItemUpdateStatusUploadingContent,
+		k_EItemUpdateStatusUploadingPreviewFile,
+		k_EItemUpdateStatusCommittingChanges
+	}
+
+	public enum EResult
+	{
+		k_EResultOK = 1,
+		k_EResultLimitExceeded = 25
+	}
+}
