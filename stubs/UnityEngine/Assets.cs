@@ -277,20 +277,3 @@ namespace UnityEngine
 		Mouse0 = 323, Mouse1, Mouse2, JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3
 	}
 }
-
-namespace UnityEngine
-{
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	public enum TextureWrapMode { Repeat, Clamp }
-
-	public class Texture2D : Texture
-	{
-		Color32[] pixels;
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
-		public Texture2D(int width, int height, TextureFormat format, bool mipChain)
-		{
-			this.width = width; this.height = height; pixels = new Color32[width * height];
-		}
-		public TextureWrapMode wrapMode { get; set; }
-	}
-}

@@ -36,6 +36,11 @@ namespace UnityEngine
 		/// <summary>Clears every object, registration and clock, as a new start of the player.</summary>
 		public static void Reset()
 		{
+			foreach (var go in SceneObjects().ToArray())
+			{
+				foreach (var c in go.components) c.destroyed = true;
+				go.destroyed = true;
+			}
 			roots.Clear(); sceneBuilders.Clear(); prefabBuilders.Clear(); prefabs.Clear(); pendingWake.Clear();
 			destroyQueue.Clear(); invokes.Clear(); suspend = 0; assetDepth = 0; pendingScene = null;
 			QuitRequested = false;

@@ -35,6 +35,7 @@ namespace UnityEngine
 	{
 		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
 		public static bool simulateMouseWithTouches { get; set; }
+		public static bool multiTouchEnabled { get; set; }
 		public static Vector3 mousePosition { get; set; }
 		public static int touchCount { get { return 0; } }
 		public static bool anyKeyDown { get { return down.Count > 0; } }

@@ -135,6 +135,18 @@ namespace UnityEngine
 			get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
 			set { var d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
 		}
+		public enum Edge { Left, Right, Top, Bottom }
+		/// <summary>Anchors to one edge of the parent, inset from it, with the given size along that axis.</summary>
+		public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
+		{
+			int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
+			bool end = edge == Edge.Top || edge == Edge.Right;
+			float a = end ? 1 : 0;
+			var min = anchorMin; var max = anchorMax; var s = sizeDelta; var pos = anchoredPosition;
+			if (axis == 0) { min.x = max.x = a; s.x = size; pos.x = (end ? -1 : 1) * (inset + size * (end ? 1 - pivot.x : pivot.x)); }
+			else { min.y = max.y = a; s.y = size; pos.y = (end ? -1 : 1) * (inset + size * (end ? 1 - pivot.y : pivot.y)); }
+			anchorMin = min; anchorMax = max; sizeDelta = s; anchoredPosition = pos;
+		}
 		public enum Axis { Horizontal, Vertical }
 		public void SetSizeWithCurrentAnchors(Axis axis, float size)
 		{

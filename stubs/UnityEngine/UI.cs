@@ -31,6 +31,7 @@ namespace UnityEngine.UI
 		public int fontSize { get; set; } = 14;
 		public TextAnchor alignment { get; set; }
 		public bool supportRichText { get; set; } = true;
+		public float lineSpacing { get; set; } = 1f;
 		public bool resizeTextForBestFit { get; set; }
 		public int resizeTextMaxSize { get; set; } = 40;
 		public int resizeTextMinSize { get; set; } = 10;
@@ -201,6 +202,7 @@ namespace UnityEngine.UI
 		public Graphic placeholder;
 		public SubmitEvent onEndEdit = new SubmitEvent();
 		public OnChangeEvent onValueChanged = new OnChangeEvent();
+		public OnChangeEvent onValueChange { get { return onValueChanged; } }
 		public int characterLimit { get; set; }
 		public ContentType contentType { get; set; }
 		public LineType lineType { get; set; }

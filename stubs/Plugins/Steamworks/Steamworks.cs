@@ -8,6 +8,7 @@ namespace Steamworks
 	public static class SteamAPI
 	{
 		internal static bool initialized;
+		static SteamAPI() { UnityEngine.Engine.ResetHooks += () => { initialized = false; SteamFriends.LastOverlayWebPage = null; }; }
 
 		static bool Env(string name) { return Environment.GetEnvironmentVariable(name) == "1"; }
 		internal static bool LoggedOn { get { return initialized && Env("GAME_STEAM_LOGGED_ON"); } }

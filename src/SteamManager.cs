@@ -1,22 +1,14 @@
-// Stand-in for Steamworks.NET's SteamManager (with the game's Kill addition): a kept object that
-// initialises the Steam API once and runs its callbacks every frame.
 using Steamworks;
 using UnityEngine;
 
+/// <summary>
+/// The usual Steamworks.NET helper: a kept object that initialises the Steam API once and runs its
+/// callbacks every frame; Kill shuts the API down before quitting.
+/// </summary>
 public class SteamManager : MonoBehaviour
 {
 	static SteamManager instance;
 	bool initialized;
-
-	static SteamManager()
-	{
-		Engine.ResetHooks += () =>
-		{
-			instance = null;
-			SteamAPI.Shutdown();
-			SteamFriends.LastOverlayWebPage = null;
-		};
-	}
 
 	static SteamManager Instance
 	{

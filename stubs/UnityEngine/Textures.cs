@@ -1,0 +1,104 @@
+// Stand-in for the Unity engine: textures hold real pixels (PNG/JPG decoded with StbImageSharp,
+// PNG encoded with StbImageWriteSharp); nothing is drawn. A RenderTexture is a pixel buffer that
+// Graphics.Blit copies into and ReadPixels reads from.
+using System;
+using System.IO;
+using StbImageSharp;
+using StbImageWriteSharp;
+
+namespace UnityEngine
+{
+	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureWrapMode { Repeat, Clamp }
+	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum SpriteMeshType { FullRect, Tight }
+
+	public class Texture2D : Texture
+	{
+		internal Color32[] pixels;
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
+		public Texture2D(int width, int height, TextureFormat format, bool mipChain) { Resize(width, height); }
+		public TextureWrapMode wrapMode { get; set; }
+		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+		void Resize(int w, int h) { width = w; height = h; pixels = new Color32[w * h]; }
+
+		/// <summary>Decodes PNG or JPG data; the texture takes the image's size. Rows run bottom-up, as in Unity.</summary>
+		public bool LoadImage(byte[] data)
+		{
+			ImageResult img;
+			try { img = ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha); }
+			catch (Exception) { return false; }
+			Resize(img.Width, img.Height);
+			for (int y = 0; y < height; y++)
+				for (int x = 0; x < width; x++)
+				{
+					int i = ((height - 1 - y) * width + x) * 4;
+					pixels[y * width + x] = new Color32(img.Data[i], img.Data[i + 1], img.Data[i + 2], img.Data[i + 3]);
+				}
+			return true;
+		}
+		public byte[] EncodeToPNG()
+		{
+			var data = new byte[width * height * 4];
+			for (int y = 0; y < height; y++)
+				for (int x = 0; x < width; x++)
+				{
+					var c = pixels[y * width + x];
+					int i = ((height - 1 - y) * width + x) * 4;
+					data[i] = c.r; data[i + 1] = c.g; data[i + 2] = c.b; data[i + 3] = c.a;
+				}
+			using (var ms = new MemoryStream())
+			{
+				new ImageWriter().WritePng(data, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, ms);
+				return ms.ToArray();
+			}
+		}
+		public Color[] GetPixels() { return Array.ConvertAll(pixels, c => (Color)c); }
+		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
+		public void SetPixels(Color[] colors) { pixels = Array.ConvertAll(colors, c => (Color32)c); }
+		public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
+		public void Apply() { }
+		/// <summary>Copies from RenderTexture.active into this texture at (destX, destY).</summary>
+		public void ReadPixels(Rect source, int destX, int destY)
+		{
+			var src = RenderTexture.active;
+			if (src == null) return;
+			for (int y = 0; y < (int)source.height; y++)
+				for (int x = 0; x < (int)source.width; x++)
+				{
+					int sx = (int)source.x + x, sy = (int)source.y + y, dx = destX + x, dy = destY + y;
+					if (sx < src.width && sy < src.height && dx < width && dy < height)
+						pixels[dy * width + dx] = src.pixels[sy * src.width + sx];
+				}
+		}
+	}
+
+	public class RenderTexture : Texture
+	{
+		internal Color32[] pixels;
+		public static RenderTexture active { get; set; }
+		public RenderTexture(int width, int height) { this.width = width; this.height = height; pixels = new Color32[width * height]; }
+		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height); }
+		public static void ReleaseTemporary(RenderTexture temp) { }
+	}
+
+	public static class Graphics
+	{
+		/// <summary>Scales the source into the destination (nearest pixel).</summary>
+		public static void Blit(Texture2D source, RenderTexture dest)
+		{
+			for (int y = 0; y < dest.height; y++)
+				for (int x = 0; x < dest.width; x++)
+					dest.pixels[y * dest.width + x] = source.pixels[(y * source.height / dest.height) * source.width + x * source.width / dest.width];
+		}
+	}
+
+	public class Animator : Behaviour
+	{
+		/// <summary>The triggers set, in order (nothing is animated).</summary>
+		public readonly System.Collections.Generic.List<string> Triggers = new System.Collections.Generic.List<string>();
+		public void SetTrigger(string name) { Triggers.Add(name); }
+	}
+}
+
+namespace UnityEngine.iOS { internal static class Device { } }
