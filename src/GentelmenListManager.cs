@@ -579,7 +579,7 @@ public class GentelmenListManager : MonoBehaviour
 			string text = path;
 			// In the tutorials, a built-in character whose spritesheet matches the path is drawn
 			// with the tutorial sprite override instead. The second check wins if both match.
-			if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER && (GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.TUTORIAL || GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.TUTORIAL_ADVANCED))
+			if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLE_PLAYER && (GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.TUTORIAL || GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.TUTORIAL_ADVANCED))
 			{
 				GentelmenListRow gentelmanDesc = GetGentelmanDesc(GameSettings.Instance.TutorialGentelmanOneID, true);
 				if (gentelmanDesc != null && gentelmanDesc._Spritesheet == path && GameSettings.Instance.TutorialGentelmanOneSprite.Length > 0)

@@ -68,7 +68,7 @@ public class NewStartController : GameController
     {
         if (GameSettings.Instance.ShowOtherLogs) Debug.Log("OnPlaySinglePlayer()");
 
-        GameSettings.Instance.GameType = GameSettings.EGameType.SINGLEPLAYER;
+        GameSettings.Instance.GameType = GameSettings.EGameType.SINGLE_PLAYER;
     }
 
     public void OnPlayLocalMultiPlayer()
@@ -209,8 +209,8 @@ public class NewStartController : GameController
 
     public void PrepareTutorial(bool advanced)
     {
-        // advanced picks FOLLOW_ME; otherwise OKEY_DOKEY.
-        GameSettings.Instance.SinglePlayerGameType = advanced ? GameSettings.ESinglePlayerGameType.FOLLOW_ME : GameSettings.ESinglePlayerGameType.OKEY_DOKEY;
+        // advanced picks TUTORIAL_ADVANCED; otherwise TUTORIAL.
+        GameSettings.Instance.SinglePlayerGameType = advanced ? GameSettings.ESinglePlayerGameType.TUTORIAL_ADVANCED : GameSettings.ESinglePlayerGameType.TUTORIAL;
 
         GameSettings.Instance.SetGentelmanOneId(GameSettings.Instance.TutorialGentelmanOneID, string.Empty);
         GameSettings.Instance.SetGentelmanTwoId(GameSettings.Instance.TutorialGentelmanTwoID, string.Empty);

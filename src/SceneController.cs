@@ -92,7 +92,7 @@ public class SceneController : MonoBehaviour {
         GameSettings.Instance.FreshFinishedConditionsInLastGame = 0;
 
         switch (GameSettings.Instance.GameType) {
-            case GameSettings.EGameType.SINGLEPLAYER:
+            case GameSettings.EGameType.SINGLE_PLAYER:
                 LoadScene();
 
                 if( GameSettings.Instance.IsTutorial() ) {
@@ -405,7 +405,7 @@ public class SceneController : MonoBehaviour {
 
     public void ChooseRoles() {
 		RoleIndexToPlayerIndex = new Dictionary<int, int>();
-		if ( GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER &&
+		if ( GameSettings.Instance.GameType == GameSettings.EGameType.SINGLE_PLAYER &&
              GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY &&
             GameSettings.Instance.SingleStoryModeRole != -1 ) {
             RoleIndexToPlayerIndex.Add( 0, GameSettings.Instance.SingleStoryModeRole );

@@ -113,7 +113,7 @@ public class SingleModeFinishedController : GameController
 		ButtonRight = SelectionBottomButtonRight.GetComponentInChildren<SelectionBottomButton>();
 
 		// In story mode the left button leads back to story mode; otherwise it is a plain back.
-		if ( GameSettings.Instance.GameType == GameSettings.EGameType.VS_COMPUTER && GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY )
+		if ( GameSettings.Instance.GameType == GameSettings.EGameType.SINGLE_PLAYER && GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY )
 		{
 			Localize backLocalize = ButtonLeft.GetComponentInChildren<Localize>();
 			backLocalize.SetTerm( "MainMenu/STORYMODE" );
@@ -227,7 +227,7 @@ public class SingleModeFinishedController : GameController
 			OnFadedIn();
 		}
 
-		if ( GameSettings.Instance.GameType == GameSettings.EGameType.VS_COMPUTER && GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY )
+		if ( GameSettings.Instance.GameType == GameSettings.EGameType.SINGLE_PLAYER && GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY )
 		{
 			string key = GameSettings.Instance.GetGentelmanOneId(true);
 			if ( key.Length > 0 && GameState.Instance.Data.Gentelmans.ContainsKey(key) )
@@ -538,7 +538,7 @@ public class SingleModeFinishedController : GameController
 		// Cleared before leaving the screen.
 		GameSettings.IsSomeFreshNewUnlock = false;
 
-		if ( GameSettings.Instance.GameType == GameSettings.EGameType.VS_COMPUTER && GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY )
+		if ( GameSettings.Instance.GameType == GameSettings.EGameType.SINGLE_PLAYER && GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY )
 		{
 			// In story mode, back returns to "singlemodeinfo" and onward reloads the current
 			// stage's scene with a fade-in.

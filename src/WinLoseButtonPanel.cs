@@ -62,7 +62,7 @@ public class WinLoseButtonPanel : VerticalButtonPanel
 	{
 		for (int i = 0; i < Buttons.Length; i++)
 		{
-			Buttons[i].SetInteractable(interactable: true);
+			Buttons[i].SetInteractable(true);
 		}
 		switch (WinLoseController.Instance.Type)
 		{
@@ -330,7 +330,7 @@ public class WinLoseButtonPanel : VerticalButtonPanel
 
 	public void OnFadeOut()
 	{
-		Buttons[2].SetInteractable(interactable: false);
+		Buttons[2].SetInteractable(false);
 		Buttons[2].FallDown(0f);
 	}
 }

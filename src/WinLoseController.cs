@@ -337,7 +337,7 @@ public class WinLoseController : GameController
 
 			if( GameSettings.Instance.GameType == GameSettings.EGameType.MULTIPLAYER )
 				GameSettings.Instance.LoadScene ("multijoining");
-			else if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER && GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY)
+			else if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLE_PLAYER && GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY)
 				GameSettings.Instance.LoadScene ("singlemodeinfo");
 			else
 				GameSettings.Instance.LoadScene ("menu");

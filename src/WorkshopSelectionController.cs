@@ -409,7 +409,7 @@ public class WorkshopSelectionController : GameController
         if (!GameState.Instance.Data.WorkshopIconsDescPrompted)
         {
             GameState.Instance.Data.WorkshopIconsDescPrompted = true;
-            LeanTween.delayedCall(0.5f, delegate
+            LeanTween.delayedCall(0.5f, delegate ()
             {
                 IconsDescConfirmBox.gameObject.SetActive(true);
             });

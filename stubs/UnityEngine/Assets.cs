@@ -39,6 +39,7 @@ namespace UnityEngine
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) { return new Sprite { texture = texture, rect = rect, name = texture ? texture.name : "" }; }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) { return Create(texture, rect, pivot, pixelsPerUnit); }
 	}
 
 	/// <summary>Blank placeholder sound: a clip has a name and a length; playing it takes that long.</summary>

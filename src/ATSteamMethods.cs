@@ -1,0 +1,5 @@
+/// <summary>Steam's achievements.</summary>
+public class ATSteamMethods : ATMethods
+{
+	public ATFakeSarver FakeServer;
+}

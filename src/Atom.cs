@@ -1,0 +1,89 @@
+using UnityEngine;
+
+/// <summary>
+/// One sentence part that a gentleman can play: an object, a verb phrase, a connector, an ender,
+/// a comeback...
+/// </summary>
+public class Atom : ScriptableObject
+{
+	public enum AtomType
+	{
+		OBJECT,
+		VERBPHRASE,
+		AND_CONNECTOR,
+		BECAUSE_CONNECTOR,
+		BUT_CONNECTOR,
+		FINISHER,
+		COMEBACK,
+		PREDICATE,
+		FAIL,
+		CONTINUATION
+	}
+
+	public enum ComebackStrengthType
+	{
+		WEAK,
+		MEDIUM,
+		STRONG
+	}
+
+	public string ID = string.Empty;
+	public AtomType Type;
+	public string Text = string.Empty;
+	public string TextPlural = string.Empty;
+	public bool HasPlural;
+	/// <summary>
+	/// The voice-over has a second take of this atom.
+	/// </summary>
+	public bool Alternative;
+	public bool GiveToCloud = true;
+	/// <summary>
+	/// The built-in id of the only gentleman who may use this atom; empty for everyone.
+	/// </summary>
+	public string GentelmanRestricted = string.Empty;
+
+	public AtomType GetAtomType()
+	{
+		return Type;
+	}
+
+	public bool IsGentelmanRestricted()
+	{
+		return !string.IsNullOrEmpty(GentelmanRestricted);
+	}
+
+	public bool HasAlternative()
+	{
+		return Alternative;
+	}
+
+	public bool IsEndingAtom()
+	{
+		return Type == AtomType.FINISHER;
+	}
+
+	public bool IsObject()
+	{
+		return Type == AtomType.OBJECT;
+	}
+
+	public bool IsVerbphrase()
+	{
+		return Type == AtomType.VERBPHRASE;
+	}
+
+	public bool IsPredicate()
+	{
+		return Type == AtomType.PREDICATE;
+	}
+
+	public bool IsConnector()
+	{
+		return Type == AtomType.AND_CONNECTOR || Type == AtomType.BECAUSE_CONNECTOR || Type == AtomType.BUT_CONNECTOR;
+	}
+
+	public bool IsFail()
+	{
+		return Type == AtomType.FAIL;
+	}
+}

@@ -1,0 +1,297 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using Google2u;
+using UnityEngine;
+
+/// <summary>
+/// The persistent save: Data is kept as JSON in save.json under Application.persistentDataPath,
+/// read when the singleton is first used. Also the platform flags and the last game's stats.
+/// </summary>
+public class GameState
+{
+	static GameState _Instance;
+	public static GameState Instance
+	{
+		get
+		{
+			if (_Instance == null)
+				_Instance = new GameState();
+			return _Instance;
+		}
+	}
+
+	public static bool KillingApp;
+	public static bool KillingAppBySteam;
+
+	static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { IncludeFields = true };
+
+	public bool SteamEnabled = true;
+	public bool GOGGalaxyEnabled;
+	public bool MacAppStore;
+
+	public GameData Data;
+	/// <summary>The stats of the last duel played, for the results screens; not saved.</summary>
+	public GameData.GameStatsData LastGameStats = new GameData.GameStatsData();
+
+	static string SavePath { get { return Path.Combine(Application.persistentDataPath, "save.json"); } }
+
+	GameState()
+	{
+		Load();
+	}
+
+	public void Load()
+	{
+		Data = File.Exists(SavePath) ? JsonSerializer.Deserialize<GameData>(File.ReadAllText(SavePath), JsonOptions) : new GameData();
+	}
+
+	public void Save()
+	{
+		File.WriteAllText(SavePath, JsonSerializer.Serialize(Data, JsonOptions));
+	}
+
+	public GameData GetData()
+	{
+		return Data;
+	}
+
+	/// <summary>Makes sure the save is loaded.</summary>
+	public void Touch()
+	{
+	}
+
+	public bool IsGentelmanUnlocked(string gentelmanId)
+	{
+		return Data.UnlockedGentelmans.Contains(gentelmanId);
+	}
+
+	public bool IsSceneUnlocked(string sceneId)
+	{
+		return Data.UnlockedScenes.Contains(sceneId);
+	}
+
+	/// <summary>Unlocked content that the player has not looked at yet.</summary>
+	public bool IsNewUnlock(string id)
+	{
+		return Data.NewUnlocks.Contains(id);
+	}
+
+	public bool IsFreshNewContentUnlocked()
+	{
+		return GameSettings.IsSomeFreshNewUnlock;
+	}
+
+	/// <summary>Unlocks every gentleman whose _MultiUnlock count of finished multiplayer duels (local and online) is reached.</summary>
+	public void CheckMultiGenetlmanToUnlock()
+	{
+		int duels = Data.LocalMultiFinishedDuelsCount + Data.OnlineMultiFinishedDuelsCount;
+		for (int i = 0; i < GentelmenList.Instance.rowNames.Length; i++)
+		{
+			string id = GentelmenList.Instance.rowNames[i];
+			int needed = GentelmenList.Instance.Rows[i]._MultiUnlock;
+			if (needed >= 0 && duels >= needed && !IsGentelmanUnlocked(id))
+			{
+				Data.UnlockedGentelmans.Add(id);
+				Data.NewUnlocks.Add(id);
+				GameSettings.IsSomeFreshNewUnlock = true;
+			}
+		}
+	}
+
+	/// <summary>The first unfinished story stage of the gentleman (the last one when all are finished).</summary>
+	public int GetCurrentStage(string gentelmanId)
+	{
+		List<GameData.CampaignStage> stages = Data.GetOrGreateGentelman(gentelmanId).CampaignStageData;
+		int index = stages.FindIndex(stage => !stage.Finished);
+		return index < 0 ? stages.Count - 1 : index;
+	}
+
+	public bool IsCareerCompleted(string gentelmanId)
+	{
+		return Data.GetOrGreateGentelman(gentelmanId).CampaignStageData.TrueForAll(stage => stage.Finished);
+	}
+
+	public bool HasFinishedTournament(string gentelmanId)
+	{
+		return IsCareerCompleted(gentelmanId);
+	}
+
+	/// <summary>The gentlemen offered for selection: those available in game, not hidden (or unlocked), and no hidden mods.</summary>
+	public List<string> VisibleGentelman
+	{
+		get
+		{
+			List<string> ids = new List<string>();
+			foreach (string id in GentelmenListManager.GetGentelmanNames())
+			{
+				GentelmenListRow row = GentelmenListManager.GetGentelmanDesc(id);
+				if (GentelmenListManager.IsGentelmanAvailableInGame(row) && (!row._Hidden || IsGentelmanUnlocked(id)) && !Data.HiddenMods.Contains(id))
+					ids.Add(id);
+			}
+			return ids;
+		}
+	}
+
+	/// <summary>The stages offered for selection: not hidden, or unlocked.</summary>
+	public List<string> VisibleScenes
+	{
+		get
+		{
+			List<string> ids = new List<string>();
+			for (int i = 0; i < SceneList.Instance.rowNames.Length; i++)
+			{
+				if (!SceneList.Instance.Rows[i]._Hidden || IsSceneUnlocked(SceneList.Instance.rowNames[i]))
+					ids.Add(SceneList.Instance.rowNames[i]);
+			}
+			return ids;
+		}
+	}
+
+	/// <summary>The stages this player can duel on: neither locked nor hidden, or unlocked.</summary>
+	public StringList GetAvailableScenes()
+	{
+		StringList scenes = new StringList();
+		for (int i = 0; i < SceneList.Instance.rowNames.Length; i++)
+		{
+			SceneListRow row = SceneList.Instance.Rows[i];
+			if (!(row._Locked || row._Hidden) || IsSceneUnlocked(SceneList.Instance.rowNames[i]))
+				scenes.Add(SceneList.Instance.rowNames[i]);
+		}
+		return scenes;
+	}
+
+	public string GetAvailableScenesAsJson()
+	{
+		return JsonUtility.ToJson(GetAvailableScenes());
+	}
+
+	public void UpdateGlobalRankingPlace()
+	{
+		throw new NotImplementedException("Online duel over the Photon stand-in");
+	}
+
+	public string GetNewTextForRankPlce(bool mine)
+	{
+		throw new NotImplementedException("Online duel over the Photon stand-in");
+	}
+
+	public void NetSentMyState(PhotonView photonView)
+	{
+		throw new NotImplementedException("Online duel over the Photon stand-in");
+	}
+
+	/// <summary>Sets up the scene and opponent of the story stage.</summary>
+	public void SetupScene(int campaignStageIndex)
+	{
+		throw new NotImplementedException("Single player: against the computer, story stages, tutorial, results");
+	}
+
+	/// <summary>Goes on with the story after a lost stage.</summary>
+	public void LoadScene()
+	{
+		throw new NotImplementedException("Single player: against the computer, story stages, tutorial, results");
+	}
+
+	public void RefreshAudioSettings(AudioSource source)
+	{
+		throw new NotImplementedException("Main menu: the start of the game");
+	}
+
+	public void CheckParrotsAchievements()
+	{
+		throw new NotImplementedException("Achievements");
+	}
+
+	[Serializable]
+	public class GameData
+	{
+		/// <summary>Keyed by built-in gentleman id.</summary>
+		public Dictionary<string, GentelmanData> Gentelmans = new Dictionary<string, GentelmanData>();
+		public int SingleFinishedDuelsCount;
+		public int LocalMultiFinishedDuelsCount;
+		public int OnlineMultiFinishedDuelsCount;
+		public string MultiNickName = string.Empty;
+		public int MultiWinsCount;
+		public int MultiLosesCount;
+		public int MultiAbandonedCount;
+		public bool WasStatsChanges;
+		public bool TutorialPrompted;
+		public bool WorkshopIconsDescPrompted;
+		public StringList HiddenMods = new StringList();
+		public StringList UnlockedGentelmans = new StringList();
+		public StringList UnlockedScenes = new StringList();
+		public StringList NewUnlocks = new StringList();
+
+		public GentelmanData GetOrGreateGentelman(string gentelmanId)
+		{
+			GentelmanData data;
+			if (!Gentelmans.TryGetValue(gentelmanId, out data))
+				Gentelmans[gentelmanId] = data = new GentelmanData();
+			while (data.CampaignStageData.Count < SingleMode.Instance.Rows.Count)
+				data.CampaignStageData.Add(new CampaignStage());
+			return data;
+		}
+
+		[Serializable]
+		public class GentelmanData
+		{
+			/// <summary>Keyed by scene id.</summary>
+			public Dictionary<string, GameStatsData> LocalMultiStats = new Dictionary<string, GameStatsData>();
+			public Dictionary<string, GameStatsData> OnlineMultiStats = new Dictionary<string, GameStatsData>();
+			public Dictionary<string, GameStatsData> InstantSingleStats = new Dictionary<string, GameStatsData>();
+			/// <summary>One a SingleMode row.</summary>
+			public List<CampaignStage> CampaignStageData = new List<CampaignStage>();
+
+			public GameStatsData GetOrCreateLocalMultiStats(string sceneId)
+			{
+				return GetOrCreate(LocalMultiStats, sceneId);
+			}
+
+			public GameStatsData GetOrCreateOnlineMultiStats(string sceneId)
+			{
+				return GetOrCreate(OnlineMultiStats, sceneId);
+			}
+
+			public GameStatsData GetOrCreateInstantSingleStats(string sceneId)
+			{
+				return GetOrCreate(InstantSingleStats, sceneId);
+			}
+
+			static GameStatsData GetOrCreate(Dictionary<string, GameStatsData> stats, string sceneId)
+			{
+				GameStatsData data;
+				if (!stats.TryGetValue(sceneId, out data))
+					stats[sceneId] = data = new GameStatsData();
+				return data;
+			}
+		}
+
+		[Serializable]
+		public class CampaignStage
+		{
+			public bool Finished;
+			public GameStatsData StageStats = new GameStatsData();
+		}
+
+		[Serializable]
+		public class GameStatsData
+		{
+			public int TotalPlays;
+			public int TotalCliffhangers;
+			public int TotalCombos;
+			public int TotalComebacksUsed;
+			public float BestInsultScore;
+			public float TotalTimeInGame;
+			public float ShortestTimeInFinishedGame;
+			public float LongestTimeInFinishedGame;
+
+			public void Clear()
+			{
+				TotalPlays = TotalCliffhangers = TotalCombos = TotalComebacksUsed = 0;
+				BestInsultScore = TotalTimeInGame = ShortestTimeInFinishedGame = LongestTimeInFinishedGame = 0f;
+			}
+		}
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// One of the two cards in a gentleman's hand.
+/// </summary>
+public class HandButton : AtomButton
+{
+}

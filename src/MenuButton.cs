@@ -1,0 +1,29 @@
+using System;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// A button that remembers the pointer over it and can run OnPointerClickAction inside the click
+/// event itself.
+/// </summary>
+public class MenuButton : Button
+{
+	public Action OnPointerClickAction;
+
+	protected PointerEventData MyPointerEventData;
+
+	public override void OnPointerEnter(PointerEventData eventData)
+	{
+		MyPointerEventData = eventData;
+		base.OnPointerEnter(eventData);
+	}
+
+	public override void OnPointerClick(PointerEventData eventData)
+	{
+		base.OnPointerClick(eventData);
+		if (OnPointerClickAction != null && IsInteractable())
+		{
+			OnPointerClickAction();
+		}
+	}
+}

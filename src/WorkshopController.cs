@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Steamworks;
+using UnityEngine;
+
+/// <summary>
+/// The Steam Workshop mods the player owns, made here (CUSTOM) or subscribed (STEAM), and the
+/// Workshop service around them.
+/// </summary>
+public class WorkshopController : MonoBehaviour
+{
+	public enum EModType
+	{
+		CHARACTER_SKIN
+	}
+
+	/// <summary>MAX_COUNT as a filter means any source.</summary>
+	public enum EModSource
+	{
+		NONE = -1,
+		CUSTOM,
+		STEAM,
+		MAX_COUNT
+	}
+
+	/// <summary>MAX_COUNT as a filter means any state.</summary>
+	public enum EModState
+	{
+		OK,
+		MAX_COUNT
+	}
+
+	/// <summary>
+	/// A mod as written to its .osm file. _InternalData (where it lies, its ID) is not saved.
+	/// </summary>
+	[Serializable]
+	public class WorkshopMod
+	{
+		/// <summary>The first three of Steam's published file visibilities.</summary>
+		public enum EVisibility
+		{
+			Public,
+			FriendsOnly,
+			Private
+		}
+
+		[Serializable]
+		public class CharacterData
+		{
+			public string _Name = string.Empty;
+			public string _Bio = string.Empty;
+			public string _ModedCharacterNameID = string.Empty;
+			public string _VO_ID = string.Empty;
+			public string _Spritesheet = string.Empty;
+		}
+
+		[Serializable]
+		public class InternalData
+		{
+			public string ID = string.Empty;
+			public string ModDirectoryPath = string.Empty;
+			public string PreviewImagePath = string.Empty;
+			public EModSource Source;
+			public EModState State;
+		}
+
+		static readonly string[] VisibilityNames = { "Public", "Friends only", "Private" };
+
+		public EModType _Type;
+		public string _SecretKey = string.Empty;
+		public string _NameID = string.Empty;
+		public ulong _PublishedFileID;
+		public bool _IsDirty;
+		public bool _IsSubmitDirty;
+		public string _Title = string.Empty;
+		public string _Description = string.Empty;
+		public string _LastUpdateChanges = string.Empty;
+		public EVisibility _Visibility;
+		public CharacterData _CharacterData = new CharacterData();
+		[NonSerialized]
+		public InternalData _InternalData = new InternalData();
+
+		public static string GetVisibilityNameString(EVisibility visibility)
+		{
+			return VisibilityNames[(int)visibility];
+		}
+
+		/// <summary>
+		/// Copies every field into target; the nested data is copied, never shared.
+		/// </summary>
+		public void CopyTo(WorkshopMod target, bool forFile)
+		{
+			JsonUtility.FromJsonOverwrite(JsonUtility.ToJson(this), target);
+			if (_CharacterData == null)
+			{
+				target._CharacterData = null;
+			}
+			target._InternalData = _InternalData == null ? null : JsonUtility.FromJson<InternalData>(JsonUtility.ToJson(_InternalData));
+		}
+	}
+
+	/// <summary>The Steam Workshop item types and tags of a mod.</summary>
+	public class TypesAndTags
+	{
+		public List<string> Types = new List<string>();
+		public Dictionary<string, List<string>> Tags = new Dictionary<string, List<string>>();
+
+		public void GatherFromMod(WorkshopMod mod)
+		{
+			throw new NotImplementedException("Steam Workshop: publishing, progress and unsubscribing");
+		}
+	}
+
+	public static WorkshopController Instance;
+
+	/// <summary>The mod the editor opens; empty for a new mod.</summary>
+	public static string LoadModWithID = string.Empty;
+
+	/// <summary>The scene the editor goes back to.</summary>
+	public static string PreviousSceneNameID = string.Empty;
+
+	public static bool InstanceAndEnabled
+	{
+		get { return Instance && Instance.enabled; }
+	}
+
+	public EModType CurrentModType;
+	public EModSource VisibleModsBySource = EModSource.NONE;
+	public bool RegenerateAtlas;
+
+	/// <summary>The character mods of the source last loaded by ReloadModsIfNeeded.</summary>
+	public List<WorkshopMod> AllOwnedCharacterMods = new List<WorkshopMod>();
+
+	void Awake()
+	{
+		Instance = this;
+	}
+
+	public static string GenerateSecretKey()
+	{
+		return Guid.NewGuid().ToString("N");
+	}
+
+	/// <summary>True for a voice-over that is a folder of its own rather than a built-in one.</summary>
+	public static bool IsExternalVoice(string vo_id)
+	{
+		return vo_id.Length > 0 && !GentelmenListManager.CheckVOIsBuiltIn(vo_id);
+	}
+
+	/// <summary>True for a skin that is a PNG file rather than a built-in spritesheet.</summary>
+	public static bool IsExternalSkin(string spritesheet)
+	{
+		return spritesheet.Length > 0 && !GentelmenListManager.CheckSpritesheetIsBuiltIn(spritesheet);
+	}
+
+	public static string GetModID(WorkshopMod mod)
+	{
+		throw new NotImplementedException("Steam Workshop: mods menu, wheel and editor");
+	}
+
+	/// <summary>
+	/// Bytes of the files under path whose extension is in extensions (any file when it is empty).
+	/// </summary>
+	public static long GetDirectorySize(string path, bool recursive, string[] extensions)
+	{
+		long size = 0;
+		foreach (FileInfo file in new DirectoryInfo(path).GetFiles("*", recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly))
+		{
+			if (extensions == null || extensions.Length == 0 || Array.Exists(extensions, e => e.ToLower() == file.Extension.ToLower()))
+			{
+				size += file.Length;
+			}
+		}
+		return size;
+	}
+
+	public List<WorkshopMod> GetOwnedMods(EModType type, EModSource source, EModState state)
+	{
+		return AllOwnedCharacterMods.FindAll(m => m._Type == type && (source == EModSource.MAX_COUNT || m._InternalData.Source == source) && (state == EModState.MAX_COUNT || m._InternalData.State == state));
+	}
+
+	public int GetOwnedModsCount(EModType type, EModSource source, EModState state)
+	{
+		return GetOwnedMods(type, source, state).Count;
+	}
+
+	/// <summary>The owned mod with that ID, or null.</summary>
+	public WorkshopMod GetOwnedMod(string id)
+	{
+		return AllOwnedCharacterMods.Find(m => m._InternalData.ID == id);
+	}
+
+	/// <summary>The folder of the mods made on this machine.</summary>
+	public string GetCustomContentLocalization()
+	{
+		return Path.Combine(Application.persistentDataPath, "CustomContent");
+	}
+
+	public void RedirectToAgreementPage()
+	{
+		SteamFriends.ActivateGameOverlayToWebPage(OSSteamController.WorkshopLegalAgreementURL);
+	}
+
+	/// <summary>Loads the mods of that source (MAX_COUNT: all) into AllOwnedCharacterMods.</summary>
+	public void ReloadModsIfNeeded(EModSource source, bool force)
+	{
+		throw new NotImplementedException("Steam Workshop: mods menu, wheel and editor");
+	}
+}
