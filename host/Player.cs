@@ -47,6 +47,12 @@ namespace Host
 					PointerInput.Click(target);
 					Frames(1);
 					return "";
+				case "point":
+					var pointed = arg.Length > 0 ? Find(arg) : null;
+					if (arg.Length > 0 && pointed == null) return "no active object at " + arg + "\n";
+					PointerInput.Point(pointed);
+					Frames(1);
+					return "";
 				case "key":
 					Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
 					Frames(1);

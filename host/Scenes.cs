@@ -7,7 +7,11 @@ namespace Host
 	{
 		public static void RegisterAll()
 		{
-			Engine.RegisterScene("menu", Menu);
+			Engine.RegisterScene("menu", MenuScene.Build);
+			Engine.RegisterScene("newselection", NewSelection);
+			Engine.RegisterScene("workshop_main_menu", () => { });
+			foreach (var row in Google2u.SceneList.Instance.Rows)
+				if (!Engine.HasScene(row._UnitySceneName)) Engine.RegisterScene(row._UnitySceneName, () => { });
 		}
 
 		/// <summary>A UI object under parent (a root when null) with a RectTransform and the given components.</summary>
@@ -19,8 +23,14 @@ namespace Host
 			return go;
 		}
 
-		static void Menu()
+		/// <summary>The character selection screen is not part of this code: the host's duel command stands for it.</summary>
+		static void NewSelection()
 		{
+			MenuScene.Managers();
+			new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
+			Make("Canvas", null, typeof(Canvas));
+			Make("Text", GameObject.Find("Canvas").transform, typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>().text =
+				"The selection screen is not part of this code: start a duel with the host command duel local STAGE GENTLEMAN_ONE GENTLEMAN_TWO";
 		}
 	}
 }

@@ -194,14 +194,25 @@ public class GameState
 		throw new NotImplementedException("Single player: against the computer, story stages, tutorial, results");
 	}
 
+	/// <summary>Applies the saved volume to the source, or to the whole game when none is given.</summary>
 	public void RefreshAudioSettings(AudioSource source)
 	{
-		throw new NotImplementedException("Main menu: the start of the game");
+		if (source)
+			source.volume = Data.SoundVolume;
+		else
+			AudioListener.volume = Data.SoundVolume;
 	}
 
+	/// <summary>Each finished story stage earns its parrot; the parrots count as PARROT_COLLECTOR's steps.</summary>
 	public void CheckParrotsAchievements()
 	{
-		throw new NotImplementedException("Achievements");
+		int parrots = 0;
+		foreach (GameData.GentelmanData gentelman in Data.Gentelmans.Values)
+			foreach (GameData.CampaignStage stage in gentelman.CampaignStageData)
+				if (stage.Finished)
+					parrots++;
+		if (parrots > 0)
+			AchieveThat.Get().Achievements.SetSteps("PARROT_COLLECTOR", parrots);
 	}
 
 	[Serializable]
@@ -218,6 +229,7 @@ public class GameState
 		public int MultiAbandonedCount;
 		public bool WasStatsChanges;
 		public bool TutorialPrompted;
+		public float SoundVolume = 1f;
 		public bool WorkshopIconsDescPrompted;
 		public StringList HiddenMods = new StringList();
 		public StringList UnlockedGentelmans = new StringList();

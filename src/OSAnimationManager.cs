@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Google2u;
 using UnityEngine;
 
@@ -7,7 +8,6 @@ using UnityEngine;
 /// </summary>
 public class OSAnimationManager : MonoBehaviour
 {
-	const string Menu = "Main menu: the start of the game";
 	const string Duel = "Local two-player duel";
 
 	public static OSAnimationManager Instance;
@@ -17,19 +17,39 @@ public class OSAnimationManager : MonoBehaviour
 		Instance = this;
 	}
 
+	/// <summary>Each loaded animator's atlas, by scheme and spritesheet.</summary>
+	public Dictionary<string, Texture2D> Animators = new Dictionary<string, Texture2D>();
+	Dictionary<string, Texture2D> AnimatorsInMenuBackup = new Dictionary<string, Texture2D>();
+
+	/// <summary>Loads the animator of every gentleman in the list.</summary>
 	public void LoadAllAnimators()
 	{
-		throw new System.NotImplementedException(Menu);
+		foreach (GentelmenListRow row in GentelmenListManager.GetGentelmanList())
+		{
+			LoadAnimator(row._AnimationScheme, new GentelmanSpritesheet(row._Spritesheet, row._SpritesheetOffsetX, row._SpritesheetOffsetY));
+		}
 	}
 
+	/// <summary>Keeps the menu's animators, so the workshop scenes can rebuild the atlas.</summary>
 	public void CreateCacheInMenuBackup()
 	{
-		throw new System.NotImplementedException(Menu);
+		AnimatorsInMenuBackup = new Dictionary<string, Texture2D>(Animators);
 	}
 
+	/// <summary>Loads the spritesheet once and adds it to the gentlemen's atlas.</summary>
 	public void LoadAnimator(string scheme, GentelmanSpritesheet spritesheet)
 	{
-		throw new System.NotImplementedException("Steam Workshop: mods menu, wheel and editor");
+		string key = scheme + "/" + spritesheet.Spritesheet;
+		if (Animators.ContainsKey(key) && Animators[key])
+		{
+			return;
+		}
+		Texture2D atlas = GentelmenListManager.LoadGentelmanTexture(GentelmenListManager.GetSpritesheetPath(spritesheet.Spritesheet));
+		Animators[key] = atlas;
+		if (atlas && !GentelmenListManager.AllGentelmenAtlasTextures.Contains(atlas))
+		{
+			GentelmenListManager.AllGentelmenAtlasTextures.Add(atlas);
+		}
 	}
 
 	public Sprite GetPortrait(GentelmenListRow gentelmanDesc)

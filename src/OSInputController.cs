@@ -6,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class OSInputController : MonoBehaviour
 {
-	const string Menu = "Main menu: the start of the game";
 	const string Duel = "Local two-player duel";
 
 	public static OSInputController Instance;
@@ -15,44 +14,51 @@ public class OSInputController : MonoBehaviour
 
 	public AtomButton LastSelectedCloudButton;
 
+	int EscapeUsedFrame = -1;
+	int MenuUsedFrame = -1;
+
 	void Awake()
 	{
 		Instance = this;
 	}
 
+	/// <summary>Escape pressed this frame; with checkUpdated, not if UpdateEscape already used it.</summary>
 	public bool IsEscape(bool checkUpdated = false)
 	{
-		throw new System.NotImplementedException(Menu);
+		return Input.GetKeyDown(KeyCode.Escape) && !(checkUpdated && EscapeUsedFrame == Time.frameCount);
 	}
 
 	public void UpdateEscape(bool updated = false)
 	{
-		throw new System.NotImplementedException(Menu);
+		EscapeUsedFrame = Time.frameCount;
 	}
 
+	/// <summary>The pad's Start button.</summary>
 	public bool IsMenu()
 	{
-		throw new System.NotImplementedException(Menu);
+		return Input.GetKeyDown(KeyCode.JoystickButton7) && MenuUsedFrame != Time.frameCount;
 	}
 
 	public void UpdateMenu()
 	{
-		throw new System.NotImplementedException(Menu);
+		MenuUsedFrame = Time.frameCount;
 	}
 
+	/// <summary>Backspace or the pad's B button; restricted ignores it once escape was used this frame.</summary>
 	public bool IsCancel(int playerIndex = -1, bool restricted = false)
 	{
-		throw new System.NotImplementedException(Menu);
+		return (Input.GetKeyDown(KeyCode.Backspace) || Input.GetKeyDown(KeyCode.JoystickButton1)) && !(restricted && EscapeUsedFrame == Time.frameCount);
 	}
 
+	/// <summary>Return or the pad's A button.</summary>
 	public bool IsSubmit()
 	{
-		throw new System.NotImplementedException(Menu);
+		return Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter) || Input.GetKeyDown(KeyCode.JoystickButton0);
 	}
 
 	public void SetWasSubmit()
 	{
-		throw new System.NotImplementedException(Menu);
+		WasOnClickBySubmit = true;
 	}
 
 	public bool IsHand(int playerIndex, bool left)

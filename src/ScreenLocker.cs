@@ -1,7 +1,9 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 /// <summary>
-/// Blocks all input, for example while the game is quitting.
+/// Blocks all input, for example while the game is quitting: the event system stops taking
+/// pointer and key input.
 /// </summary>
 public class ScreenLocker : MonoBehaviour
 {
@@ -14,6 +16,6 @@ public class ScreenLocker : MonoBehaviour
 
 	public void Show()
 	{
-		throw new System.NotImplementedException("Main menu: the start of the game");
+		EventSystem.current.enabled = false;
 	}
 }

@@ -5,7 +5,6 @@ using UnityEngine;
 /// </summary>
 public class SoundManager : MonoBehaviour
 {
-	const string Menu = "Main menu: the start of the game";
 	const string Duel = "Local two-player duel";
 
 	public static SoundManager Instance;
@@ -15,10 +14,17 @@ public class SoundManager : MonoBehaviour
 		Instance = this;
 	}
 
+	public AudioSource MenuSource;
+
+	/// <summary>Plays Sounds/Menu/&lt;id&gt; on the menu source; the last one played is kept in LastMenuSound.</summary>
 	public void PlayMenuSound(string id)
 	{
-		throw new System.NotImplementedException(Menu);
+		LastMenuSound = id;
+		MenuSource.clip = Resources.Load<AudioClip>("Sounds/Menu/" + id);
+		MenuSource.Play();
 	}
+
+	public string LastMenuSound;
 
 	public void PlayButtonFinish()
 	{

@@ -70,6 +70,11 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip c, float volumeScale) { }
 	}
 
+	public static class AudioListener
+	{
+		public static float volume { get; set; } = 1f;
+	}
+
 	public class Camera : Behaviour
 	{
 		public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
@@ -275,6 +280,6 @@ namespace UnityEngine
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
 		Delete = 127, KeypadEnter = 271, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
 		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		Mouse0 = 323, Mouse1, Mouse2, JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3
+		Mouse0 = 323, Mouse1, Mouse2, JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4, JoystickButton5, JoystickButton6, JoystickButton7
 	}
 }

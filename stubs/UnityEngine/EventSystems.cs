@@ -119,10 +119,10 @@ namespace UnityEngine.EventSystems
 	public static class PointerInput
 	{
 		static GameObject hovered;
-		public static void Click(GameObject target)
+		/// <summary>The pointer moves onto target (null: off every object): exit, then enter, up the parents.</summary>
+		public static PointerEventData Point(GameObject target)
 		{
-			var es = EventSystem.current;
-			var data = new PointerEventData(es) { button = PointerEventData.InputButton.Left, clickCount = 1, clickTime = Time.unscaledTime };
+			var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, clickCount = 1, clickTime = Time.unscaledTime };
 			if (hovered && hovered != target)
 			{
 				for (var t = hovered.transform; t != null; t = t.parent)
@@ -132,9 +132,16 @@ namespace UnityEngine.EventSystems
 			{
 				hovered = target;
 				data.pointerEnter = target;
-				for (var t = target.transform; t != null; t = t.parent)
+				for (var t = target ? target.transform : null; t != null; t = t.parent)
 					ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerEnterHandler);
 			}
+			return data;
+		}
+		public static void Click(GameObject target)
+		{
+			var es = EventSystem.current;
+			if (!es || !es.isActiveAndEnabled) return;
+			var data = Point(target);
 			data.eligibleForClick = true;
 			data.rawPointerPress = target;
 			if (es && es.currentSelectedGameObject && ExecuteEvents.GetEventHandler<ISelectHandler>(target) != es.currentSelectedGameObject)

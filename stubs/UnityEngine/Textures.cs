@@ -93,11 +93,23 @@ namespace UnityEngine
 		}
 	}
 
-	public class Animator : Behaviour
+	/// <summary>Plays one clip of ClipLength seconds and sends its events by name, as animation events are; nothing is drawn.</summary>
+	public class Animator : MonoBehaviour
 	{
-		/// <summary>The triggers set, in order (nothing is animated).</summary>
+		public float ClipLength;
+		public readonly System.Collections.Generic.List<(float time, string function)> Events = new System.Collections.Generic.List<(float, string)>();
+		/// <summary>The triggers set, in order.</summary>
 		public readonly System.Collections.Generic.List<string> Triggers = new System.Collections.Generic.List<string>();
+		float played = -1;
 		public void SetTrigger(string name) { Triggers.Add(name); }
+		void Update()
+		{
+			if (played >= ClipLength) return;
+			float before = played;
+			played = Mathf.Min(played < 0 ? 0 : played + Time.deltaTime, ClipLength);
+			foreach (var e in Events.ToArray())
+				if (e.time > before && e.time <= played) gameObject.SendMessage(e.function, SendMessageOptions.DontRequireReceiver);
+		}
 	}
 }
 
