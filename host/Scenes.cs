@@ -10,6 +10,7 @@ namespace Host
 			Engine.RegisterScene("menu", MenuScene.Build);
 			Engine.RegisterScene("newselection", NewSelection);
 			Engine.RegisterScene("workshop_main_menu", () => { });
+			Engine.RegisterPrefab("ACHIEVETHAT", AchievementsPrefab.Build);
 			foreach (var row in Google2u.SceneList.Instance.Rows)
 				if (!Engine.HasScene(row._UnitySceneName)) Engine.RegisterScene(row._UnitySceneName, () => { });
 		}

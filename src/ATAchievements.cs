@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
-/// The saved state of each achievement, kept by AchieveThat beside the platform backend.
+/// The game's achievements (Resources/Achievements: an id and its total steps a line); the game sets
+/// them here and the backend keeps their state.
 /// </summary>
 public class ATAchievements
 {
@@ -20,39 +22,32 @@ public class ATAchievements
 	}
 
 	public AchieveThat MyAchieveThat;
-
-	Dictionary<string, Achievement> SavedStates = new Dictionary<string, Achievement>();
+	public Dictionary<string, int> TotalSteps = new Dictionary<string, int>();
 
 	public void Ini(AchieveThat achieveThat)
 	{
 		MyAchieveThat = achieveThat;
+		foreach (string line in ((TextAsset)Resources.Load("Achievements")).text.Split('\n'))
+		{
+			string[] cells = line.Split('\t');
+			if (cells.Length == 2)
+				TotalSteps[cells[0]] = int.Parse(cells[1]);
+		}
 	}
 
-	/// <summary>Null while nothing was recorded for that id.</summary>
+	/// <summary>Null when the backend keeps no state.</summary>
 	public Achievement GetAchievementSavedState(string id)
 	{
-		Achievement achievement;
-		SavedStates.TryGetValue(id, out achievement);
-		return achievement;
+		return MyAchieveThat.Methods.GetAchievement(id);
 	}
 
 	public void SetSteps(string id, int steps)
 	{
-		GetOrAddSavedState(id).CurrentSteps = steps;
+		MyAchieveThat.Methods.SetStepsAchievement(id, steps);
 	}
 
 	public void Unlock(string id)
 	{
-		GetOrAddSavedState(id).State = Achievement.STATE.UNLOCKED;
-	}
-
-	Achievement GetOrAddSavedState(string id)
-	{
-		Achievement achievement = GetAchievementSavedState(id);
-		if (achievement == null)
-		{
-			SavedStates[id] = achievement = new Achievement();
-		}
-		return achievement;
+		MyAchieveThat.Methods.UnlockAchievement(id);
 	}
 }

@@ -1,5 +1,4 @@
-/// <summary>GOG Galaxy's achievements.</summary>
-public class ATGOGGalaxyMethods : ATMethods
+/// <summary>GOG Galaxy's achievements. The Galaxy SDK can't be had: a stand-in over the local record.</summary>
+public class ATGOGGalaxyMethods : ATFakeMethods
 {
-	public ATFakeSarver FakeServer;
 }

@@ -1,5 +1,4 @@
-/// <summary>The achievements of the phone's game service (iOS, Android).</summary>
-public class ATMobileMethods : ATMethods
+/// <summary>The achievements of the phone's game service (iOS, Android). The service can't be had: a stand-in over the local record.</summary>
+public class ATMobileMethods : ATFakeMethods
 {
-	public ATFakeSarver FakeServer;
 }

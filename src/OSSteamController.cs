@@ -44,6 +44,7 @@ public static class OSSteamController
 
 	public static void UpdateStat(string statName, int value)
 	{
-		throw new NotImplementedException("Achievements");
+		SteamUserStats.SetStat(statName, value);
+		SteamUserStats.StoreStats();
 	}
 }

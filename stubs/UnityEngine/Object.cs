@@ -103,6 +103,7 @@ namespace UnityEngine
 				clone.name = srcGo.name + "(Clone)";
 				foreach (var pair in map)
 					if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map);
+				foreach (var c in map.Values.OfType<Component>().ToArray()) Engine.ComponentAdded(c);
 			}
 			finally { Engine.EndSuspend(); }
 			return map[original];
