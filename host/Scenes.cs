@@ -8,6 +8,8 @@ namespace Host
 		public static void RegisterAll()
 		{
 			Engine.RegisterScene("menu", Menu);
+			Engine.RegisterScene("testgrammar", GrammarScene.Build);
+			Engine.RegisterPrefab("TestGrammarButton", GrammarScene.ButtonPrefab);
 		}
 
 		/// <summary>A UI object under parent (a root when null) with a RectTransform and the given components.</summary>

@@ -41,6 +41,15 @@ public class Atom : ScriptableObject
 	/// The built-in id of the only gentleman who may use this atom; empty for everyone.
 	/// </summary>
 	public string GentelmanRestricted = string.Empty;
+	public float Points;
+	/// <summary>
+	/// An object that names more than one: the predicate or verb phrase after it takes its plural text.
+	/// </summary>
+	public bool Plural;
+	/// <summary>
+	/// What the atom mocks; it matches a gentleman's vulnerability, and two alike in a phrase make a combo.
+	/// </summary>
+	public string Topic = string.Empty;
 
 	public AtomType GetAtomType()
 	{

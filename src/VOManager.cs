@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -6,9 +7,13 @@ using UnityEngine;
 /// </summary>
 public class VOManager
 {
-	const string Grammar = "Duel rules and the grammar test scene";
-
 	static VOManager instance;
+
+	/// <summary>
+	/// Per VO id, the clips that its Resources/VO file names, one a line: an atom id or special
+	/// name, with ".subject", ".plural" or ".alt" after it for the other takes.
+	/// </summary>
+	Dictionary<string, Dictionary<string, AudioClip>> Banks = new Dictionary<string, Dictionary<string, AudioClip>>();
 
 	public static VOManager Instance
 	{
@@ -31,7 +36,23 @@ public class VOManager
 
 	public void Load(string voId, string alternativeVoId)
 	{
-		throw new System.NotImplementedException(Grammar);
+		TextAsset list = Resources.Load("VO/" + voId) as TextAsset;
+		if (!list && alternativeVoId.Length > 0)
+		{
+			list = Resources.Load("VO/" + alternativeVoId) as TextAsset;
+		}
+		Banks[voId] = new Dictionary<string, AudioClip>();
+		foreach (string name in list ? list.text.Split(new[] { '\n', '\r' }, System.StringSplitOptions.RemoveEmptyEntries) : new string[0])
+		{
+			Banks[voId][name] = AudioClip.Placeholder(voId + "/" + name);
+		}
+	}
+
+	AudioClip GetClip(string voId, string name)
+	{
+		Dictionary<string, AudioClip> bank;
+		AudioClip clip;
+		return Banks.TryGetValue(voId, out bank) && bank.TryGetValue(name, out clip) ? clip : null;
 	}
 
 	public void LoadScene(string voId, string alternativeVoId, string sceneName)
@@ -46,31 +67,31 @@ public class VOManager
 
 	public AudioClip GetSpecialClip(string voId, string name)
 	{
-		throw new System.NotImplementedException(Grammar);
+		return GetClip(voId, name);
 	}
 
 	public AudioClip GetFinisherClip(string voId, string atomId, bool alternative = false)
 	{
-		throw new System.NotImplementedException(Grammar);
+		return GetClip(voId, atomId + (alternative ? ".alt" : ""));
 	}
 
 	public AudioClip GetObjectClip(string voId, string atomId, bool subject = false)
 	{
-		throw new System.NotImplementedException(Grammar);
+		return GetClip(voId, atomId + (subject ? ".subject" : ""));
 	}
 
 	public AudioClip GetVerbphraseClip(string voId, string atomId, bool plural = false, bool alternative = false)
 	{
-		throw new System.NotImplementedException(Grammar);
+		return GetClip(voId, atomId + (plural ? ".plural" : "") + (alternative ? ".alt" : ""));
 	}
 
 	public AudioClip GetPredicateClip(string voId, string atomId, bool plural = false)
 	{
-		throw new System.NotImplementedException(Grammar);
+		return GetClip(voId, atomId + (plural ? ".plural" : ""));
 	}
 
 	public AudioClip GetConnectorClip(string voId, string atomId, bool alternative = false)
 	{
-		throw new System.NotImplementedException(Grammar);
+		return GetClip(voId, atomId + (alternative ? ".alt" : ""));
 	}
 }
