@@ -83,14 +83,26 @@ namespace Host
 			}
 		}
 
-		static GameObject Find(string path)
+		/// <summary>An active object by its path; "Name#N" is the sibling of that name after N others.</summary>
+		public static GameObject Find(string path)
 		{
-			return GameObject.Find(path.StartsWith("/") ? path : "/" + path);
+			Transform t = null;
+			foreach (var part in path.Trim('/').Split('/'))
+			{
+				var split = part.Split('#');
+				int n = split.Length > 1 ? int.Parse(split[1]) : 0;
+				var siblings = (t == null ? Engine.Roots.Select(r => r.transform) : t.Cast<Transform>()).Where(c => c.name == split[0] && c.gameObject.activeInHierarchy).ToList();
+				if (n >= siblings.Count) return null;
+				t = siblings[n];
+			}
+			return t ? t.gameObject : null;
 		}
 
 		public static string PathOf(Transform t)
 		{
-			return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
+			var siblings = (t.parent == null ? Engine.Roots.Select(r => r.transform) : t.parent.Cast<Transform>()).Where(c => c.name == t.name && c.gameObject.activeInHierarchy).ToList();
+			var name = siblings.IndexOf(t) > 0 ? t.name + "#" + siblings.IndexOf(t) : t.name;
+			return (t.parent == null ? "" : PathOf(t.parent)) + "/" + name;
 		}
 
 		/// <summary>Every active Text and button in hierarchy order.</summary>

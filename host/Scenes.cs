@@ -11,6 +11,8 @@ namespace Host
 			Engine.RegisterScene("newselection", NewSelection);
 			Engine.RegisterScene("workshop_main_menu", () => { });
 			Engine.RegisterPrefab("ACHIEVETHAT", AchievementsPrefab.Build);
+			Engine.RegisterScene("testgrammar", GrammarScene.Build);
+			Engine.RegisterPrefab("TestGrammarButton", GrammarScene.ButtonPrefab);
 			foreach (var row in Google2u.SceneList.Instance.Rows)
 				if (!Engine.HasScene(row._UnitySceneName)) Engine.RegisterScene(row._UnitySceneName, () => { });
 		}
