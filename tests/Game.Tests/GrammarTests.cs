@@ -38,6 +38,9 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>The screen without the #N that tells same-named buttons apart.</summary>
+		static string Screen(Player p) { return System.Text.RegularExpressions.Regex.Replace(p.Run("screen"), "#\\d+", ""); }
+
 		static string Text(string name) { return GameObject.Find("/TestGrammar/" + name).GetComponent<Text>().text; }
 		static Color Group(string name) { return GameObject.Find("/TestGrammar/Atoms/" + name).GetComponent<Image>().color; }
 		static Color Colour(string label) { return Button(label).GetComponent<Image>().color; }
@@ -47,14 +50,14 @@ namespace Game.Tests
 			Assert.Equal(new[] { "Messages", "Build a sentence", "Points" }, new[] { Text("Messages"), Text("Sentence"), Text("Points") });
 			Assert.Equal(new[] { Valid, Invalid, Invalid, Neutral, Invalid, Invalid }, new[] { "Objects", "Predicates", "Verbphrases", "Connectors", "Finishers", "Comebacks" }.Select(Group));
 			Assert.Equal(new[] { Valid, Invalid, Invalid }, new[] { "because", "and", "but" }.Select(Colour));
-			Assert.Contains("/Predicates/TestGrammarButton(Clone)/Text: \"is\"", p.Run("screen"));
+			Assert.Contains("/Predicates/TestGrammarButton(Clone)/Text: \"is\"", Screen(p));
 		}
 
 		[Fact]
 		public void SceneOpensWithAButtonPerAtomGroupedByTypeColouredForASentenceStart()
 		{
 			var p = Open();
-			var screen = p.Run("screen");
+			var screen = Screen(p);
 			string[] groups = { "Objects", "Verbphrases", "Connectors", "Connectors", "Connectors", "Finishers", "", "Predicates" };
 			var atoms = AtomManager.Instance.Atoms.Values.Where(a => a.GiveToCloud && !a.IsFail()).ToList();
 			foreach (var atom in atoms)
@@ -74,7 +77,7 @@ namespace Game.Tests
 			Assert.Equal("your cousins", Text("Sentence"));
 			Assert.Equal("Atom O_COUSINS chosen, next valid atom types: VERBPHRASE, PREDICATE | next plural: True", Text("Messages"));
 			Assert.Equal(new[] { Invalid, Valid, Valid, Invalid }, new[] { "Objects", "Predicates", "Verbphrases", "Connectors" }.Select(Group));
-			var screen = p.Run("screen");
+			var screen = Screen(p);
 			Assert.Contains("/Predicates/TestGrammarButton(Clone)/Text: \"are\"", screen);
 			Assert.Contains("/Verbphrases/TestGrammarButton(Clone)/Text: \"smell of\"", screen);
 			Assert.Contains("/Verbphrases/TestGrammarButton(Clone)/Text: \"once fled from\"", screen);
