@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class OSAnimationManager : MonoBehaviour
 {
-	const string Duel = "Local two-player duel";
+	const int PortraitSize = 43;
 
 	public static OSAnimationManager Instance;
 
@@ -20,6 +20,8 @@ public class OSAnimationManager : MonoBehaviour
 	/// <summary>Each loaded animator's atlas, by scheme and spritesheet.</summary>
 	public Dictionary<string, Texture2D> Animators = new Dictionary<string, Texture2D>();
 	Dictionary<string, Texture2D> AnimatorsInMenuBackup = new Dictionary<string, Texture2D>();
+	/// <summary>The animators playing now, so pausing and stopping reach them all.</summary>
+	public List<OSGentelmanAnimator> LiveAnimators = new List<OSGentelmanAnimator>();
 
 	/// <summary>Loads the animator of every gentleman in the list.</summary>
 	public void LoadAllAnimators()
@@ -54,21 +56,23 @@ public class OSAnimationManager : MonoBehaviour
 
 	public Sprite GetPortrait(GentelmenListRow gentelmanDesc)
 	{
-		throw new System.NotImplementedException(Duel);
+		LoadAnimator(gentelmanDesc._AnimationScheme, new GentelmanSpritesheet(gentelmanDesc._Spritesheet, gentelmanDesc._SpritesheetOffsetX, gentelmanDesc._SpritesheetOffsetY));
+		Texture2D atlas = Animators[gentelmanDesc._AnimationScheme + "/" + gentelmanDesc._Spritesheet];
+		return Sprite.Create(atlas, new Rect(gentelmanDesc._PortaitOffsetX, atlas.height - gentelmanDesc._PortaitOffsetY - PortraitSize, PortraitSize, PortraitSize), new Vector2(0.5f, 0.5f), 50f);
 	}
 
 	public void Pause()
 	{
-		throw new System.NotImplementedException(Duel);
+		LiveAnimators.ForEach(animator => animator.Pause());
 	}
 
 	public void Resume()
 	{
-		throw new System.NotImplementedException(Duel);
+		LiveAnimators.ForEach(animator => animator.Resume());
 	}
 
 	public void StopAllAnimators()
 	{
-		throw new System.NotImplementedException(Duel);
+		new List<OSGentelmanAnimator>(LiveAnimators).ForEach(animator => animator.RemoveAnimator());
 	}
 }

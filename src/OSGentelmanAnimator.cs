@@ -6,7 +6,8 @@ using UnityEngine.UI;
 /// </summary>
 public class OSGentelmanAnimator : MonoBehaviour
 {
-	const string Issue = "Local two-player duel";
+	const float FrameTime = 1f / 12f;
+	const int OneShotFrames = 8;
 
 	/// <summary>
 	/// How hard a sentence hits, from low to critical.
@@ -19,48 +20,107 @@ public class OSGentelmanAnimator : MonoBehaviour
 		CRITICAL
 	}
 
+	public string Animation = string.Empty;
+	public int Frame;
+	string Scheme;
+	GentelmanSpritesheet Spritesheet;
+	Image Target;
+	Sprite FrameSprite;
+	bool Paused;
+	float FrameElapsed;
+
 	public void Initialize(string scheme, GentelmanSpritesheet spritesheet, Image target, bool flag)
 	{
-		throw new System.NotImplementedException(Issue);
+		Target = target;
+		OSAnimationManager.Instance.LiveAnimators.Add(this);
+		ResetupAnimator(scheme, spritesheet);
 	}
 
 	public void ResetupAnimator(string scheme, GentelmanSpritesheet spritesheet)
 	{
-		throw new System.NotImplementedException(Issue);
+		Scheme = scheme;
+		Spritesheet = spritesheet;
+		OSAnimationManager.Instance.LoadAnimator(scheme, spritesheet);
+		Texture2D atlas = OSAnimationManager.Instance.Animators[scheme + "/" + spritesheet.Spritesheet];
+		FrameSprite = atlas ? Sprite.Create(atlas, new Rect(0, 0, atlas.width, atlas.height), new Vector2(0.5f, 0.5f)) : null;
+		OnIdle();
 	}
 
 	public void RemoveAnimator()
 	{
-		throw new System.NotImplementedException(Issue);
+		OSAnimationManager.Instance.LiveAnimators.Remove(this);
+		Target = null;
 	}
 
 	public Sprite GetPortrait()
 	{
-		throw new System.NotImplementedException(Issue);
+		return OSAnimationManager.Instance.GetPortrait(GentelmenListManager.GetGentelmanList().Find(row => row._AnimationScheme == Scheme && row._Spritesheet == Spritesheet.Spritesheet));
 	}
 
 	public void Pause()
 	{
-		throw new System.NotImplementedException(Issue);
+		Paused = true;
 	}
 
 	public void Resume()
 	{
-		throw new System.NotImplementedException(Issue);
+		Paused = false;
 	}
 
 	public void OnIdle()
 	{
-		throw new System.NotImplementedException(Issue);
+		Play("Idle");
 	}
 
 	public void OnSelectAndApprove()
 	{
-		throw new System.NotImplementedException(Issue);
+		Play("SelectAndApprove");
 	}
 
 	public void OnLooseHit(SentenceForce force)
 	{
-		throw new System.NotImplementedException(Issue);
+		Play("LooseHit_" + force);
+	}
+
+	void Play(string animation)
+	{
+		Animation = animation;
+		Frame = 0;
+		FrameElapsed = 0f;
+		ShowFrame();
+	}
+
+	void ShowFrame()
+	{
+		if (Target)
+		{
+			Target.sprite = FrameSprite;
+		}
+	}
+
+	void OnDestroy()
+	{
+		RemoveAnimator();
+	}
+
+	void Update()
+	{
+		if (Paused || !Target)
+		{
+			return;
+		}
+		FrameElapsed += Time.deltaTime;
+		if (FrameElapsed < FrameTime)
+		{
+			return;
+		}
+		FrameElapsed -= FrameTime;
+		Frame++;
+		if (Animation != "Idle" && Frame >= OneShotFrames)
+		{
+			OnIdle();
+			return;
+		}
+		ShowFrame();
 	}
 }
