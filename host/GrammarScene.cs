@@ -20,7 +20,13 @@ namespace Host
 			Scenes.Make("Reset", root.transform, typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddListener(controller.Reset);
 			Scenes.Make("CalculatePoints", root.transform, typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddListener(controller.CalculatePoints);
 
-			var atoms = Scenes.Make("Atoms", root.transform, typeof(TestGrammarAtomsContainer)).GetComponent<TestGrammarAtomsContainer>();
+			controller._TestGrammarAtomsContainer = Container(root.transform);
+		}
+
+		/// <summary>The atom picker: a group of buttons for each atom type.</summary>
+		public static TestGrammarAtomsContainer Container(Transform parent)
+		{
+			var atoms = Scenes.Make("Atoms", parent, typeof(TestGrammarAtomsContainer)).GetComponent<TestGrammarAtomsContainer>();
 			atoms.TestGrammarButtonPrefab = Resources.Load<TestGrammarButton>("TestGrammarButton");
 			atoms.objects = Group("Objects", atoms, out atoms.objectsBackground);
 			atoms.predicates = Group("Predicates", atoms, out atoms.predicatesBackground);
@@ -28,7 +34,7 @@ namespace Host
 			atoms.connectors = Group("Connectors", atoms, out atoms.connectorsBackground);
 			atoms.finishers = Group("Finishers", atoms, out atoms.finishersBackground);
 			atoms.comebacks = Group("Comebacks", atoms, out atoms.comebacksBackground);
-			controller._TestGrammarAtomsContainer = atoms;
+			return atoms;
 		}
 
 		static VerticalLayoutGroup Group(string name, Component container, out Image background)

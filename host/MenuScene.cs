@@ -17,7 +17,11 @@ namespace Host
 			if (SoundManager.Instance) return;
 			var managers = new GameObject("Managers", typeof(RectTransform));
 			Object.DontDestroyOnLoad(managers);
-			managers.AddComponent<SoundManager>().MenuSource = managers.AddComponent<AudioSource>();
+			var sound = managers.AddComponent<SoundManager>();
+			sound.MenuSource = managers.AddComponent<AudioSource>();
+			sound.GameSource = managers.AddComponent<AudioSource>();
+			sound.AmbienceSource = managers.AddComponent<AudioSource>();
+			managers.AddComponent<VOPlayer>();
 			managers.AddComponent<OSInputController>();
 			managers.AddComponent<OSAnimationManager>();
 			managers.AddComponent<WorkshopController>().enabled = false;

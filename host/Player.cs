@@ -75,6 +75,10 @@ namespace Host
 				case "pick":
 					SFB.StandaloneFileBrowser.QueuePick(arg);
 					return "";
+				case "duel":
+					var said = StageScene.Duel(arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+					Frames(1);
+					return said;
 				case "quit":
 					Application.Quit();
 					return "";

@@ -13,8 +13,7 @@ namespace Host
 			Engine.RegisterPrefab("ACHIEVETHAT", AchievementsPrefab.Build);
 			Engine.RegisterScene("testgrammar", GrammarScene.Build);
 			Engine.RegisterPrefab("TestGrammarButton", GrammarScene.ButtonPrefab);
-			foreach (var row in Google2u.SceneList.Instance.Rows)
-				if (!Engine.HasScene(row._UnitySceneName)) Engine.RegisterScene(row._UnitySceneName, () => { });
+			StageScene.RegisterAll();
 		}
 
 		/// <summary>A UI object under parent (a root when null) with a RectTransform and the given components.</summary>

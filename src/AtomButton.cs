@@ -1,14 +1,13 @@
-using System;
 using UnityEngine.UI;
 
 /// <summary>
-/// A button that offers one atom: a cloud button, or (as HandButton) a card in a hand.
+/// A button that offers one atom: a cloud button, or (as HandButton) a card in a hand. Its label
+/// shows the atom's text, plural when the next ender must be plural.
 /// </summary>
 public class AtomButton : Button
 {
-	const string Issue = "Local two-player duel";
-
 	public bool Used;
+	public Text Label;
 
 	public AtomHolder AtomHolder
 	{
@@ -20,21 +19,36 @@ public class AtomButton : Button
 
 	public void SetAtom(Atom atom)
 	{
-		throw new NotImplementedException(Issue);
+		AtomHolder.Atom = atom;
+		Label.text = atom ? atom.Text : string.Empty;
 	}
 
 	public void ClearText()
 	{
-		throw new NotImplementedException(Issue);
+		AtomHolder.Atom = null;
+		Label.text = string.Empty;
 	}
 
 	public void Resetup()
 	{
-		throw new NotImplementedException(Issue);
+		Used = false;
+		interactable = true;
 	}
 
+	/// <summary>The atom has been played: the button is used up and hidden.</summary>
 	public void OnHide()
 	{
-		throw new NotImplementedException(Issue);
+		Used = true;
+		interactable = false;
+		gameObject.SetActive(false);
+	}
+
+	public void RefreshToMatch(bool isPluralEnder)
+	{
+		Atom atom = AtomHolder.Atom;
+		if (atom)
+		{
+			Label.text = isPluralEnder && atom.TextPlural.Length > 0 ? atom.TextPlural : atom.Text;
+		}
 	}
 }

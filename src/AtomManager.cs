@@ -36,8 +36,14 @@ public class AtomManager
 	{
 	}
 
+	/// <summary>One phrase of a sentence with its base points, multipliers and score.</summary>
 	public class PhraseScoring
 	{
+		public string Text = string.Empty;
+		public float BaseScore;
+		public float Score;
+		public List<MulData> Muls = new List<MulData>();
+
 		/// <summary>
 		/// One multiplier applied to a phrase's score, with its source ("vulnerability", "combo").
 		/// </summary>
@@ -329,33 +335,40 @@ public class AtomManager
 	/// </summary>
 	public float ComputeCurrentRoundScoreForPlayer(int playerIndex)
 	{
+		return GetPhraseScorings(playerIndex).Sum(p => p.Score);
+	}
+
+	/// <summary>The scored phrases of the player's sentence, as ComputeCurrentRoundScoreForPlayer adds them up.</summary>
+	public List<PhraseScoring> GetPhraseScorings(int playerIndex)
+	{
+		List<PhraseScoring> phrases = new List<PhraseScoring>();
 		ActiveSentence sentence = CurrentSentences[playerIndex];
 		if (sentence.Failed)
 		{
-			return 0f;
+			return phrases;
 		}
 		GentelmenListRow insulted = GentelmenListManager.GetGentelmanDesc(GentelmanId(1 - playerIndex, false));
 		string vulnerability = insulted != null ? insulted._Vulnerability : string.Empty;
-		float score = 0f;
 		int start = 0;
 		for (int i = 1; i <= sentence.Atoms.Count; i++)
 		{
 			if (i == sentence.Atoms.Count || sentence.Atoms[i].IsConnector())
 			{
 				List<Atom> phrase = sentence.Atoms.GetRange(start, i - start);
-				float points = phrase.Sum(a => a.Points);
+				PhraseScoring scoring = new PhraseScoring { Text = string.Join(" ", phrase.Select(a => a.Text)), BaseScore = phrase.Sum(a => a.Points) };
 				if (vulnerability.Length > 0 && phrase.Any(a => a.Topic == vulnerability))
 				{
-					points *= VulnerabilityMultiplier;
+					scoring.Muls.Add(new PhraseScoring.MulData { value = VulnerabilityMultiplier, source = "vulnerability" });
 				}
 				if (phrase.Where(a => a.Topic.Length > 0).GroupBy(a => a.Topic).Any(g => g.Count() > 1))
 				{
-					points *= ComboMultiplier;
+					scoring.Muls.Add(new PhraseScoring.MulData { value = ComboMultiplier, source = "combo" });
 				}
-				score += points;
+				scoring.Score = scoring.Muls.Aggregate(scoring.BaseScore, (score, mul) => score * mul.value);
+				phrases.Add(scoring);
 				start = i;
 			}
 		}
-		return score;
+		return phrases;
 	}
 }

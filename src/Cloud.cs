@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -6,8 +5,6 @@ using UnityEngine;
 /// </summary>
 public class Cloud : MonoBehaviour
 {
-	const string Issue = "Local two-player duel";
-
 	public static Cloud Instance;
 
 	public AtomButton[] CloudButtons;
@@ -17,23 +14,37 @@ public class Cloud : MonoBehaviour
 		Instance = this;
 	}
 
+	/// <summary>Used buttons stay off.</summary>
 	public void SetInteractable(bool interactable)
 	{
-		throw new NotImplementedException(Issue);
+		foreach (AtomButton button in CloudButtons)
+		{
+			button.interactable = interactable && !button.Used;
+		}
 	}
 
+	/// <summary>The labels follow the plural of the next ender; the texts have no gendered forms.</summary>
 	public void RefreshCloudToMatch(bool isPluralEnder, bool isMale)
 	{
-		throw new NotImplementedException(Issue);
+		foreach (AtomButton button in CloudButtons)
+		{
+			button.RefreshToMatch(isPluralEnder);
+		}
 	}
 
 	public void OnCloudButton(int index)
 	{
-		throw new NotImplementedException(Issue);
+		OSInputController.Instance.LastSelectedCloudButton = CloudButtons[index];
+		GameBaseController.Instance.OnCloudButton(index);
 	}
 
+	/// <summary>The duel is over: the cloud closes.</summary>
 	public void OnSpeak()
 	{
-		throw new NotImplementedException(Issue);
+		SetInteractable(false);
+		foreach (AtomButton button in CloudButtons)
+		{
+			button.gameObject.SetActive(false);
+		}
 	}
 }

@@ -6,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class OSInputController : MonoBehaviour
 {
-	const string Duel = "Local two-player duel";
 
 	public static OSInputController Instance;
 
@@ -61,23 +60,34 @@ public class OSInputController : MonoBehaviour
 		WasOnClickBySubmit = true;
 	}
 
+	/// <summary>
+	/// The duel keys of each player on one keyboard: left hand, right hand, end sentence, tea,
+	/// comeback are Q W E R T for the first player and Y U I O P for the second.
+	/// </summary>
+	static readonly KeyCode[,] DuelKeys = { { KeyCode.Q, KeyCode.W, KeyCode.E, KeyCode.R, KeyCode.T }, { KeyCode.Y, KeyCode.U, KeyCode.I, KeyCode.O, KeyCode.P } };
+
+	bool IsDuelKey(int playerIndex, int key)
+	{
+		return Input.GetKeyDown(DuelKeys[playerIndex, key]);
+	}
+
 	public bool IsHand(int playerIndex, bool left)
 	{
-		throw new System.NotImplementedException(Duel);
+		return IsDuelKey(playerIndex, left ? 0 : 1);
 	}
 
 	public bool IsEndSentence(int playerIndex)
 	{
-		throw new System.NotImplementedException(Duel);
+		return IsDuelKey(playerIndex, 2);
 	}
 
 	public bool IsDrinkTea(int playerIndex)
 	{
-		throw new System.NotImplementedException(Duel);
+		return IsDuelKey(playerIndex, 3);
 	}
 
 	public bool IsComeback(int playerIndex)
 	{
-		throw new System.NotImplementedException(Duel);
+		return IsDuelKey(playerIndex, 4);
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,6 +7,8 @@ using UnityEngine;
 /// </summary>
 public class Outro : MonoBehaviour
 {
+	public float LineTime = 1.5f;
+
 	List<Sentence>[] Sentences;
 
 	public void Setup()
@@ -22,6 +23,6 @@ public class Outro : MonoBehaviour
 
 	public void Play(int roleIndex)
 	{
-		throw new NotImplementedException("Local two-player duel");
+		StartCoroutine(Intro.PlayLines(Sentences[roleIndex], LineTime, () => GameBaseController.Instance.OnOutroFinished()));
 	}
 }

@@ -9,8 +9,6 @@ using UnityEngine.UI;
 /// </summary>
 public class PersonController : MonoBehaviour
 {
-	const string Issue = "Local two-player duel";
-
 	public string GentelmanID;
 	public string BuiltInGentelmanID;
 	public string GentelmanName = string.Empty;
@@ -42,11 +40,22 @@ public class PersonController : MonoBehaviour
 	public int TotalCombos;
 	public int TotalComebacksUsed;
 
+	public OSGentelmanAnimator GentelmanAnimator;
+	public Image GentelmanImage;
+	/// <summary>What a wrong atom or a timeout costs.</summary>
+	public float FailDamage = 5f;
+	public float HPBarWidth = 300f;
+	/// <summary>How long an atom without a voice clip takes to say.</summary>
+	public float AtomSayTime = 0.3f;
+	public float HitTime = 1f;
+	public float HP;
+	public float MaxHP;
+
+	float Inflicting = -1f;
 	string VulnerabilityDescShort;
 	string Vulnerability;
 	bool Local = true;
 	bool Passed;
-	bool Continued;
 
 	public void SetupVulnerabilities(string shortDesc, string vulnerability)
 	{
@@ -69,149 +78,285 @@ public class PersonController : MonoBehaviour
 		return Passed;
 	}
 
+	/// <summary>His sentence goes on into the next round (it ends with a continuation).</summary>
 	public bool HasContinued()
 	{
-		return Continued;
+		List<Atom> atoms = AtomManager.Instance.CurrentSentences[Index].Atoms;
+		return atoms.Count > 0 && atoms[atoms.Count - 1].GetAtomType() == Atom.AtomType.CONTINUATION;
 	}
 
+	/// <summary>The right gentleman's hand texts read toward him.</summary>
 	public void FixHandTextsFlip()
 	{
-		throw new NotImplementedException(Issue);
+		foreach (HandButton button in Hand)
+		{
+			button.Label.alignment = Index == 0 ? TextAnchor.MiddleLeft : TextAnchor.MiddleRight;
+		}
 	}
 
+	void Start()
+	{
+		GentelmanAnimator.Initialize(AnimationScheme, Spritesheet, GentelmanImage, Index == 1);
+	}
+
+	/// <summary>A new duel: full cup, pass and comeback back, empty sentence, no counts.</summary>
 	public void Prepare(bool onRight = false)
 	{
-		throw new NotImplementedException(Issue);
+		Passed = false;
+		Inflicting = -1f;
+		MaxHP = 0f;
+		TotalCombos = TotalComebacksUsed = 0;
+		CupButton.Resetup();
+		Pass.Resetup();
+		MyComebackPanel.MainButton.gameObject.SetActive(true);
+		Cup.SetActive(true);
+		CardsUI.gameObject.SetActive(true);
+		CardsUI.SetInteractable(false);
+		GentelmanNameInputFieldUI.text = GentelmanName;
+		SideNotifierUI.HideWaiting();
+		SentenceClear();
 	}
 
 	public void OnGameBegin(bool isFirst, bool isLocal = true)
 	{
-		throw new NotImplementedException(Issue);
+		Local = isLocal;
+		OnRound(isFirst, isLocal);
 	}
 
 	public void OnRound(bool isFirst, bool isLocal = true)
 	{
-		throw new NotImplementedException(Issue);
+		Passed = false;
+		Pass.Resetup();
+		SideNotifierUI.HideWaiting();
+		SentenceClear();
+		SentenceUI.SentenceText.color = Color.white;
+		OnTurn(isFirst, isLocal);
 	}
 
+	/// <summary>The gentleman's cards are on while it is his turn and he plays here.</summary>
 	public void OnTurn(bool active = false, bool isLocal = true)
 	{
-		throw new NotImplementedException(Issue);
+		CardsUI.SetInteractable(active && isLocal);
+		if (HasPassed())
+		{
+			SideNotifierUI.ShowWaiting();
+		}
 	}
 
 	public void OnRoundEnd()
 	{
-		throw new NotImplementedException(Issue);
+		CardsUI.SetInteractable(false);
 	}
 
 	public void ClearAtomButtons()
 	{
-		throw new NotImplementedException(Issue);
+		foreach (HandButton button in Hand)
+		{
+			button.gameObject.SetActive(false);
+			button.ClearText();
+		}
 	}
 
 	public void RefreshAtomButtons(bool show, List<Atom> hand)
 	{
-		throw new NotImplementedException(Issue);
+		for (int i = 0; i < Hand.Length; i++)
+		{
+			Hand[i].Resetup();
+			Hand[i].SetAtom(i < hand.Count ? hand[i] : null);
+			Hand[i].gameObject.SetActive(show && i < hand.Count);
+		}
 	}
 
+	/// <summary>A fresh hand after tea, on for this turn.</summary>
 	public void RefreshHand()
 	{
-		throw new NotImplementedException(Issue);
+		RefreshAtomButtons(true, AtomManager.Instance.CurrentPlayerHands[Index]);
+		RefreshHandToMatch(AtomManager.Instance.ShouldNextEnderBePlural(Index), !GameBaseController.Instance.Players[(Index + 1) % 2].Male);
+		CardsUI.SetInteractable(true);
 	}
 
 	public void RefreshHandToMatch(bool isPluralEnder, bool isMale)
 	{
-		throw new NotImplementedException(Issue);
+		foreach (HandButton button in Hand)
+		{
+			button.RefreshToMatch(isPluralEnder);
+		}
 	}
 
 	public void OnHandButton(int index)
 	{
-		throw new NotImplementedException(Issue);
+		GameBaseController.Instance.OnHandButton(index);
 	}
 
+	/// <summary>Tea: a fresh hand, once a duel.</summary>
 	public void OnDrinkTea()
 	{
-		throw new NotImplementedException(Issue);
+		Cup.SetActive(false);
+		GameBaseController.Instance.OnTeaDrinking();
 	}
 
+	/// <summary>Answers with the strongest comeback left.</summary>
 	public void OnComeback()
 	{
-		throw new NotImplementedException(Issue);
+		if (GameBaseController.Instance.OnComebackButton(MyComebackPanel.GetStrength()))
+		{
+			TotalComebacksUsed++;
+			MyComebackPanel.Use();
+		}
 	}
 
+	/// <summary>Passing ends the gentleman's part of the round; the next turn follows.</summary>
 	public void OnPassed(bool byButton)
 	{
-		throw new NotImplementedException(Issue);
+		if (GameBaseController.Instance.GetCurrentPlayerIndex() != Index)
+		{
+			return;
+		}
+		Passed = true;
+		SentenceUI.typingListener = new NextTurnTypingListener();
+		GameBaseController.Instance.OnPassed(Index);
 	}
 
+	/// <summary>Nothing may follow his last atom: he has passed.</summary>
 	public void OnForcedPassed()
 	{
-		throw new NotImplementedException(Issue);
+		Passed = true;
 	}
 
 	public void JustComebackUsed(Atom.ComebackStrengthType strengthType, string atomId)
 	{
-		throw new NotImplementedException(Issue);
+		throw new NotImplementedException("Online duel over the Photon stand-in");
 	}
 
 	public void JustDrinkTea()
 	{
-		throw new NotImplementedException(Issue);
+		throw new NotImplementedException("Online duel over the Photon stand-in");
 	}
 
 	public void AddToActiveSentence(string toAdd, NextTurnTypingListener typingListener)
 	{
-		throw new NotImplementedException(Issue);
+		SentenceUI.AddText(toAdd, typingListener);
 	}
 
 	public void SentenceClear()
 	{
-		throw new NotImplementedException(Issue);
+		SentenceUI.Clear();
 	}
 
+	/// <summary>His spoken sentence steps back while the other one speaks.</summary>
 	public void SentenceMute()
 	{
-		throw new NotImplementedException(Issue);
+		SentenceUI.SentenceText.color = new Color(1f, 1f, 1f, 0.5f);
 	}
 
+	/// <summary>Says the sentence atom by atom (each its clip, or AtomSayTime without one), then OnGameSentenceFinished.</summary>
 	public void GameSentenceSpeak()
 	{
-		throw new NotImplementedException(Issue);
+		StartCoroutine(Speak());
 	}
 
+	System.Collections.IEnumerator Speak()
+	{
+		AtomManager.ActiveSentence sentence = AtomManager.Instance.CurrentSentences[Index];
+		bool subject = true;
+		foreach (Atom atom in sentence.Atoms)
+		{
+			AudioClip clip = GetClip(atom, subject);
+			subject = atom.IsConnector();
+			if (clip)
+			{
+				VOPlayer.Instance.PlayStereo(clip);
+				yield return new WaitWhile(() => VOPlayer.Instance.IsAudioPlaying());
+			}
+			else
+			{
+				yield return new WaitForSeconds(AtomSayTime);
+			}
+		}
+		GameBaseController.Instance.OnGameSentenceFinished(Index);
+	}
+
+	AudioClip GetClip(Atom atom, bool subject)
+	{
+		bool plural = atom.TextPlural.Length > 0 && SentenceUI.GetText().Contains(atom.TextPlural);
+		switch (atom.GetAtomType())
+		{
+			case Atom.AtomType.OBJECT: return VOManager.Instance.GetObjectClip(VoiceOverID, atom.ID, subject);
+			case Atom.AtomType.VERBPHRASE: return VOManager.Instance.GetVerbphraseClip(VoiceOverID, atom.ID, plural);
+			case Atom.AtomType.PREDICATE: return VOManager.Instance.GetPredicateClip(VoiceOverID, atom.ID, plural);
+			case Atom.AtomType.FINISHER: return VOManager.Instance.GetFinisherClip(VoiceOverID, atom.ID);
+			default: return atom.IsConnector() ? VOManager.Instance.GetConnectorClip(VoiceOverID, atom.ID) : VOManager.Instance.GetSpecialClip(VoiceOverID, atom.ID);
+		}
+	}
+
+	/// <summary>
+	/// Hits the other gentleman with the round's score (or what was set to inflict, or the
+	/// sudden-death damage), logs the phrases with their multipliers, then OnGameSentencePointsInflicted.
+	/// </summary>
 	public void HitAndNotifyPoints()
 	{
-		throw new NotImplementedException(Issue);
+		GameBaseController game = GameBaseController.Instance;
+		float points = game.IsSuddenDeath() ? game.SuddenDeathPointsInflicted(Index) : Inflicting >= 0f ? Inflicting : AtomManager.Instance.ComputeCurrentRoundScoreForPlayer(Index);
+		Inflicting = -1f;
+		foreach (AtomManager.PhraseScoring phrase in AtomManager.Instance.GetPhraseScorings(Index))
+		{
+			MyLogPanel.AddPhrase(phrase.Text, phrase.Score, false, 1f, phrase.BaseScore, phrase.Muls);
+			if (phrase.Muls.Exists(m => m.source == "combo"))
+			{
+				TotalCombos++;
+			}
+		}
+		MyLogPanel.AddPhrase(SentenceUI.GetText(), points, true);
+		PersonController other = game.Players[(Index + 1) % 2];
+		other.SetHP(other.HP - points);
+		other.GentelmanAnimator.OnLooseHit(points >= other.MaxHP / 2f ? OSGentelmanAnimator.SentenceForce.CRITICAL : points > 0f ? OSGentelmanAnimator.SentenceForce.MEDIUM : OSGentelmanAnimator.SentenceForce.LOW);
+		PointsInflicted shown = Instantiate(SceneController.Instance.PointsPrefab, other.transform.position, Quaternion.identity);
+		shown.Show(points);
+		LeanTween.delayedCall(HitTime, () => game.OnGameSentencePointsInflicted(Index));
 	}
 
+	/// <summary>
+	/// Sets the HP and its bar. The first value of a duel (and each sudden-death one) is the full
+	/// bar; the God's HP is not shown.
+	/// </summary>
 	public void SetHP(float hp, bool isGod = false, bool showFireworks = true, bool suddenDeath = false)
 	{
-		throw new NotImplementedException(Issue);
+		if (MaxHP <= 0f || suddenDeath)
+		{
+			MaxHP = hp;
+		}
+		HP = Mathf.Max(0f, hp);
+		HPBarCanvasGroup.alpha = isGod ? 0f : 1f;
+		HPBar.sizeDelta = new Vector2(HPBarWidth * HP / MaxHP, HPBar.sizeDelta.y);
 	}
 
+	/// <summary>What he will inflict at the end of this round, in place of his sentence's score.</summary>
 	public void OnInflicting(float damage)
 	{
-		throw new NotImplementedException(Issue);
+		Inflicting = damage;
 	}
 
 	public bool IsDead()
 	{
-		throw new NotImplementedException(Issue);
+		return HP <= 0f;
 	}
 
 	public void OnTimeoutFail()
 	{
-		throw new NotImplementedException(Issue);
+		SetHP(HP - FailDamage);
+		GentelmanAnimator.OnLooseHit(OSGentelmanAnimator.SentenceForce.LOW);
 	}
 
 	public void OnWrongAtomFail()
 	{
-		throw new NotImplementedException(Issue);
+		SetHP(HP - FailDamage);
+		GentelmanAnimator.OnLooseHit(OSGentelmanAnimator.SentenceForce.LOW);
 	}
 
 	public void OnSuddenDeath()
 	{
-		throw new NotImplementedException(Issue);
+		Passed = false;
+		GentelmanAnimator.OnIdle();
 	}
 
 	public void OnTwitchScore(int score)
@@ -221,11 +366,11 @@ public class PersonController : MonoBehaviour
 
 	public void OnWin()
 	{
-		throw new NotImplementedException(Issue);
+		GentelmanAnimator.OnSelectAndApprove();
 	}
 
 	public void OnLoose()
 	{
-		throw new NotImplementedException(Issue);
+		GentelmanAnimator.OnLooseHit(OSGentelmanAnimator.SentenceForce.CRITICAL);
 	}
 }

@@ -5,7 +5,6 @@ using UnityEngine;
 /// </summary>
 public class SoundManager : MonoBehaviour
 {
-	const string Duel = "Local two-player duel";
 
 	public static SoundManager Instance;
 
@@ -31,43 +30,53 @@ public class SoundManager : MonoBehaviour
 		throw new System.NotImplementedException("Single player: against the computer, story stages, tutorial, results");
 	}
 
+	public AudioSource GameSource;
+	public AudioSource AmbienceSource;
+	public string LastGameSound;
+
+	/// <summary>Plays Sounds/Game/&lt;id&gt; on the game source; the last one played is kept in LastGameSound.</summary>
 	public void PlayGameSound(string id)
 	{
-		throw new System.NotImplementedException(Duel);
+		LastGameSound = id;
+		GameSource.clip = Resources.Load<AudioClip>("Sounds/Game/" + id);
+		GameSource.Play();
 	}
 
 	public void PlaySceneSound(string sceneId, string soundName)
 	{
-		throw new System.NotImplementedException(Duel);
+		PlayGameSound(sceneId + "/" + soundName);
 	}
 
+	/// <summary>The stage's ambience loops until StopSceneAmbience.</summary>
 	public void PlaySceneAmbience(string sceneName)
 	{
-		throw new System.NotImplementedException(Duel);
+		AmbienceSource.clip = Resources.Load<AudioClip>("Sounds/Ambience/" + sceneName);
+		AmbienceSource.loop = true;
+		AmbienceSource.Play();
 	}
 
 	public void StopSceneAmbience()
 	{
-		throw new System.NotImplementedException(Duel);
+		AmbienceSource.Stop();
 	}
 
 	public void PlayRoundBegin()
 	{
-		throw new System.NotImplementedException(Duel);
+		PlayGameSound("RoundBegin");
 	}
 
 	public void PlaySuddenDeath()
 	{
-		throw new System.NotImplementedException(Duel);
+		PlayGameSound("SuddenDeath");
 	}
 
 	public void PlayTimerTimeout()
 	{
-		throw new System.NotImplementedException(Duel);
+		PlayGameSound("TimerTimeout");
 	}
 
 	public void PlayAtomChoosing()
 	{
-		throw new System.NotImplementedException(Duel);
+		PlayGameSound("AtomChoosing");
 	}
 }

@@ -36,12 +36,22 @@ public class VOManager
 
 	public void Load(string voId, string alternativeVoId)
 	{
-		TextAsset list = Resources.Load("VO/" + voId) as TextAsset;
+		Banks[voId] = new Dictionary<string, AudioClip>();
+		AddClips(voId, "VO/" + voId, "VO/" + alternativeVoId, alternativeVoId);
+	}
+
+	/// <summary>Adds the clips that Resources/path names, or else those of fallback.</summary>
+	void AddClips(string voId, string path, string fallback, string alternativeVoId)
+	{
+		TextAsset list = Resources.Load(path) as TextAsset;
 		if (!list && alternativeVoId.Length > 0)
 		{
-			list = Resources.Load("VO/" + alternativeVoId) as TextAsset;
+			list = Resources.Load(fallback) as TextAsset;
 		}
-		Banks[voId] = new Dictionary<string, AudioClip>();
+		if (!Banks.ContainsKey(voId))
+		{
+			Banks[voId] = new Dictionary<string, AudioClip>();
+		}
 		foreach (string name in list ? list.text.Split(new[] { '\n', '\r' }, System.StringSplitOptions.RemoveEmptyEntries) : new string[0])
 		{
 			Banks[voId][name] = AudioClip.Placeholder(voId + "/" + name);
@@ -55,9 +65,10 @@ public class VOManager
 		return Banks.TryGetValue(voId, out bank) && bank.TryGetValue(name, out clip) ? clip : null;
 	}
 
+	/// <summary>Adds the gentleman's lines of the stage's intro and outro: Resources/VO/Scenes/&lt;scene&gt;/&lt;VO id&gt;.</summary>
 	public void LoadScene(string voId, string alternativeVoId, string sceneName)
 	{
-		throw new System.NotImplementedException("Local two-player duel");
+		AddClips(voId, "VO/Scenes/" + sceneName + "/" + voId, "VO/Scenes/" + sceneName + "/" + alternativeVoId, alternativeVoId);
 	}
 
 	public void LoadForSelection(string voIdOrPath, string alternativeVoId)

@@ -1,13 +1,18 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays the gentlemen's voice-over clips, one at a time.
+/// Plays the gentlemen's voice-over clips, one at a time: a clip plays for its length, then its
+/// listener hears OnAudioClipFinished. A new clip cuts the one playing.
 /// </summary>
 public class VOPlayer : MonoBehaviour
 {
-	const string Issue = "Local two-player duel";
-
 	public static VOPlayer Instance;
+
+	public AudioClip Clip;
+	IAudioClipListener Listener;
+	float Delay;
+	float Left;
+	bool Paused;
 
 	void Awake()
 	{
@@ -16,26 +21,62 @@ public class VOPlayer : MonoBehaviour
 
 	public void PlayStereo(AudioClip clip, IAudioClipListener listener = null, float delay = 0f, float volume = 1f, float pitch = 1f, float pan = 0f)
 	{
-		throw new System.NotImplementedException(Issue);
+		Clip = clip;
+		Listener = listener;
+		Delay = delay;
+		Left = clip ? clip.length / pitch : 0f;
 	}
 
 	public bool IsAudioPlaying()
 	{
-		throw new System.NotImplementedException(Issue);
+		return Clip && (Delay > 0f || Left > 0f);
 	}
 
 	public void SkipAudio()
 	{
-		throw new System.NotImplementedException(Issue);
+		if (IsAudioPlaying())
+		{
+			Finish();
+		}
 	}
 
 	public void Pause()
 	{
-		throw new System.NotImplementedException(Issue);
+		Paused = true;
 	}
 
 	public void Resume()
 	{
-		throw new System.NotImplementedException(Issue);
+		Paused = false;
+	}
+
+	void Update()
+	{
+		if (!IsAudioPlaying() || Paused)
+		{
+			return;
+		}
+		if (Delay > 0f)
+		{
+			Delay -= Time.deltaTime;
+			return;
+		}
+		Left -= Time.deltaTime;
+		if (Left <= 0f)
+		{
+			Finish();
+		}
+	}
+
+	void Finish()
+	{
+		IAudioClipListener listener = Listener;
+		Clip = null;
+		Listener = null;
+		Delay = Left = 0f;
+		if (listener != null)
+		{
+			listener.OnAudioClipFinished();
+		}
 	}
 }

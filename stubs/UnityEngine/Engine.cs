@@ -47,6 +47,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			Screen.Reset();
+			Random.Reset();
 			PlayerPrefs.Reset();
 			Application.OpenedURLs.Clear();
 			Social.Reset();

@@ -217,7 +217,13 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random rng = new System.Random();
+		static System.Random rng = Seeded();
+		/// <summary>Seeded from GAME_RANDOM_SEED when it is set, for repeatable runs.</summary>
+		internal static System.Random Seeded()
+		{
+			return int.TryParse(Environment.GetEnvironmentVariable("GAME_RANDOM_SEED"), out int seed) ? new System.Random(seed) : new System.Random();
+		}
+		internal static void Reset() { rng = Seeded(); }
 		/// <summary>Seeds the generator (for repeatable runs).</summary>
 		public static void InitState(int seed) { rng = new System.Random(seed); }
 		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }

@@ -118,7 +118,8 @@ namespace UnityEngine
 	{
 		/// <summary>Set false to silence the console (tests).</summary>
 		public static bool Enabled = true;
-		public static bool isDebugBuild { get { return false; } }
+		/// <summary>A development build when GAME_DEBUG_BUILD is 1.</summary>
+		public static bool isDebugBuild { get { return Environment.GetEnvironmentVariable("GAME_DEBUG_BUILD") == "1"; } }
 		public static void Log(object message) { if (Enabled) Console.Error.WriteLine(message); }
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
