@@ -79,6 +79,10 @@ namespace Host
 					var said = StageScene.Duel(arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
 					Frames(1);
 					return said;
+				case "online":
+					return OnlineMenu.Choose(arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+				case "echo":
+					return arg + "\n";
 				case "quit":
 					Application.Quit();
 					return "";

@@ -14,6 +14,11 @@ namespace Host
 			Engine.RegisterScene("testgrammar", GrammarScene.Build);
 			Engine.RegisterPrefab("TestGrammarButton", GrammarScene.ButtonPrefab);
 			StageScene.RegisterAll();
+			Engine.RegisterScene("multijoining", OnlineMenu.Build);
+			Engine.RegisterPrefab("OSMAINNET", OnlineMenu.NetPrefab);
+			Engine.RegisterScene("winlose", WinLoseScene.Build);
+			Engine.RegisterPrefab("MultiMasterGameController", () => StageScene.ControllerPrefab(typeof(MultiMasterGameController)));
+			Engine.RegisterPrefab("MultiSlaveGameController", () => StageScene.ControllerPrefab(typeof(MultiSlaveGameController)));
 		}
 
 		/// <summary>A UI object under parent (a root when null) with a RectTransform and the given components.</summary>

@@ -105,6 +105,8 @@ namespace Host
 			scene.PointsPrefab = Resources.Load<PointsInflicted>("PointsInflicted");
 			scene.GentelmanControllerPrefab = Resources.Load<PersonController>("GentelmanController");
 			scene.MultiLocalGameControllerPrefab = Resources.Load<MultiLocalGameController>("MultiLocalGameController");
+			scene.MultiMasterGameControllerPrefab = Resources.Load<MultiMasterGameController>("MultiMasterGameController");
+			scene.MutliSlaveGameControllerPrefab = Resources.Load<MultiSlaveGameController>("MultiSlaveGameController");
 		}
 
 		static T AtomButton<T>(string name, Transform parent) where T : AtomButton
@@ -184,7 +186,7 @@ namespace Host
 		}
 
 		/// <summary>A game controller with its debug atom picker (inactive) under it.</summary>
-		static UnityEngine.Object ControllerPrefab(Type type)
+		public static UnityEngine.Object ControllerPrefab(Type type)
 		{
 			var go = Make(type.Name, null, type);
 			var controller = (GameBaseController)go.GetComponent(type);

@@ -271,10 +271,15 @@ public class GameSettings : MonoBehaviour
 		return CustomGentelmanIds[NetGentelmanIndex];
 	}
 
+	/// <summary>Learns the opponent and seats both: the master client on the left (slot 0).</summary>
 	public void SetOpponentNetGentelmanId(string id, string customId)
 	{
 		OpponentNetGentelmanId = id ?? string.Empty;
 		OpponentCustomNetGentelmanId = customId ?? string.Empty;
+		string myId = GetMyNetGentelmanId(true), myCustomId = GetMyCustomNetGentelmanId();
+		NetGentelmanIndex = PhotonNetwork.isMasterClient ? 0 : 1;
+		SetGentelmanId(NetGentelmanIndex, myId, myCustomId);
+		SetGentelmanId(1 - NetGentelmanIndex, GetOpponentNetGentelmanId(false), null);
 	}
 
 	/// <summary>false gives the opponent's workshop gentleman only when this build has that mod too.</summary>
@@ -288,6 +293,7 @@ public class GameSettings : MonoBehaviour
 	/// <summary>Forgets the online opponent and the last online result.</summary>
 	public void ResetMultiplayerData()
 	{
+		SetGentelmanId(0, GetMyNetGentelmanId(true), GetMyCustomNetGentelmanId());
 		NetGentelmanIndex = 0;
 		SetOpponentNetGentelmanId(string.Empty, string.Empty);
 		NetOpponentSceneId = NetOpponentPlatform = MultiOpponentNickName = string.Empty;
@@ -301,7 +307,9 @@ public class GameSettings : MonoBehaviour
 	/// <summary>The kept object whose PhotonView carries the online duel's RPCs.</summary>
 	public GameObject GetNetController()
 	{
-		throw new NotImplementedException("Online duel over the Photon stand-in");
+		if (!NetController)
+			NetController = OSNetController.Get().gameObject;
+		return NetController;
 	}
 
 	public void DestroyNetController()
@@ -312,9 +320,31 @@ public class GameSettings : MonoBehaviour
 	}
 
 	/// <summary>Sets WinLoseType (and FinalWinner) from the finished online duel and counts it in the save.</summary>
+	/// <remarks>A duel that ends with a winner takes back the abandon counted when it began.</remarks>
 	public void UpdateMultiplayerWinLoseType()
 	{
-		throw new NotImplementedException("Online duel over the Photon stand-in");
+		GameBaseController game = GameBaseController.Instance;
+		if (WinLoseILeft || !game || game.GetWinnerIndex() < 0)
+		{
+			WinLoseType = WinLoseILeft ? WinLoseController.WinLose.MULTIPLAYER_ABANDONED : WinLoseController.WinLose.MULTIPLAYER_DISCONNECTED;
+			return;
+		}
+		GameState.GameData data = GameState.Instance.Data;
+		bool won = game.GetWinnerIndex() == NetGentelmanIndex;
+		WinLoseType = won ? WinLoseController.WinLose.MULTIPLAYER_WIN : WinLoseController.WinLose.MULTIPLAYER_LOSE;
+		FinalWinner = won ? WinLoseController.WinLoseFinalWinner.ME : WinLoseController.WinLoseFinalWinner.OPPONENT;
+		if (won)
+			data.MultiWinsCount++;
+		else
+			data.MultiLosesCount++;
+		if (game.AbandonedWasIncrement)
+		{
+			data.MultiAbandonedCount--;
+			game.AbandonedWasIncrement = false;
+			if (GameState.Instance.SteamEnabled && SteamManager.Initialized)
+				OSSteamController.UpdateStat("S_MULTI_ABANDONED_COUNT", data.MultiAbandonedCount);
+		}
+		data.WasStatsChanges = true;
 	}
 
 	public Sprite GetIcon(string iconName)

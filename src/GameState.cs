@@ -167,19 +167,22 @@ public class GameState
 		return JsonUtility.ToJson(GetAvailableScenes());
 	}
 
+	/// <summary>No ranking service is reached in this build: the places stay unknown.</summary>
 	public void UpdateGlobalRankingPlace()
 	{
-		throw new NotImplementedException("Online duel over the Photon stand-in");
 	}
 
+	/// <summary>Empty while the place is unknown: the portrait keeps its text.</summary>
 	public string GetNewTextForRankPlce(bool mine)
 	{
-		throw new NotImplementedException("Online duel over the Photon stand-in");
+		return string.Empty;
 	}
 
+	/// <summary>Sends my nickname and online counts to the opponent (none without a connection).</summary>
 	public void NetSentMyState(PhotonView photonView)
 	{
-		throw new NotImplementedException("Online duel over the Photon stand-in");
+		if (photonView)
+			photonView.RPC("OnRemoteOpponentState", PhotonTargets.Others, Data.MultiNickName, Data.MultiWinsCount, Data.MultiLosesCount, Data.MultiAbandonedCount);
 	}
 
 	/// <summary>Sets up the scene and opponent of the story stage.</summary>

@@ -169,7 +169,8 @@ public class MainMenuButtonPanel : VerticalButtonPanel
 			break;
 		case 2:
 			NewStartController.Instance.OnPlayMultiPlayer();
-			throw new NotImplementedException("Online duel over the Photon stand-in");
+			GameSettings.Instance.LoadScene("multijoining", true);
+			break;
 		case 3:
 			NewStartController.Instance.OnStartWorkshop();
 			GameSettings.Instance.LoadScene("workshop_main_menu", true);

@@ -1,24 +1,29 @@
-using System;
+using I2.Loc;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 /// <summary>
-/// The online menu: join a random room or a private one, and the label that reports progress.
+/// The online menu (scene "multijoining"): a public game or a private one by password, and while
+/// OSNetController joins, the label that reports progress with Cancel. Buttons: 0 public game,
+/// 1 private game, 2 join the private game, 3 back or cancel. A click hits the button, the
+/// buttons fall, then the next menu rises.
 /// </summary>
 public class MultiJoiningButtonPanel : VerticalButtonPanel
 {
-	const string Issue = "Online duel over the Photon stand-in";
-
 	public static MultiJoiningButtonPanel MultiJoiningButtonPanelInstance;
 	public MainMenuLabel Label;
-	public MainMenuButton[] Buttons;
-	private MenuState State;
+	public MainMenuButton[] Buttons = new MainMenuButton[4];
+	public InputField Password;
+	private MenuState State = MenuState.MULTIONLINE;
 	private bool Back;
 
 	public enum MenuState
 	{
 		JOINONLINE,
 		MULTIPRIVATE,
-		LOADING
+		LOADING,
+		MULTIONLINE
 	}
 
 	public static MultiJoiningButtonPanel Get()
@@ -40,30 +45,140 @@ public class MultiJoiningButtonPanel : VerticalButtonPanel
 	{
 		VerticalButtonPanel.Instance = this;
 		MultiJoiningButtonPanelInstance = this;
+		IgnoreClick = true;
+		DontMoveHands = true;
+		for (int i = 0; i < Buttons.Length; i++)
+		{
+			Buttons[i].Index = i;
+		}
+	}
+
+	private void Start()
+	{
+		for (int i = 0; i < Buttons.Length; i++)
+		{
+			Buttons[i].SetupUnderCamera();
+		}
+		Label.SetupUnderCamera();
+		RiseUp();
+	}
+
+	void RiseUp()
+	{
+		SoundManager.Instance.PlayMenuSound("SlideInBig");
+		SelectedIndex = -1;
+		bool[] shown = { State == MenuState.MULTIONLINE, State == MenuState.MULTIONLINE, State == MenuState.MULTIPRIVATE, true };
+		Label.gameObject.SetActive(State == MenuState.JOINONLINE);
+		Label.GetUp(0f);
+		Password.gameObject.SetActive(State == MenuState.MULTIPRIVATE);
+		Buttons[3].SetText(ScriptLocalization.Get(State == MenuState.JOINONLINE ? "OnlineMulti/CANCEL" : "MainMenu/BACK"));
+		for (int i = 0; i < Buttons.Length; i++)
+		{
+			Buttons[i].gameObject.SetActive(shown[i]);
+			Buttons[i].GetUp(0.1f * i);
+		}
+		LeanTween.delayedCall(0.75f, () =>
+		{
+			IgnoreClick = false;
+			DontMoveHands = false;
+			SetButtonsRaycastTarget(Buttons, true);
+		});
 	}
 
 	public override void OnSelect(int index, bool fromSelect = false)
 	{
-		throw new NotImplementedException(Issue);
+		if (index != SelectedIndex)
+		{
+			SelectedIndex = index;
+			if (!fromSelect)
+			{
+				EventSystem.current.SetSelectedGameObject(Buttons[index].gameObject);
+			}
+			if (!DontMoveHands)
+			{
+				Hands.Show(Buttons[index].gameObject);
+				LeanTween.moveLocalY(Hands.gameObject, Buttons[index].gameObject.transform.localPosition.y - 10f, 0.1f);
+			}
+		}
 	}
 
 	public override void OnDeselect(int index)
 	{
-		throw new NotImplementedException(Issue);
+		SelectedIndex = -1;
+		if (!DontMoveHands)
+		{
+			Hands.Hide();
+		}
 	}
 
 	public override void OnClick(int index)
 	{
-		throw new NotImplementedException(Issue);
+		if (IgnoreClick)
+		{
+			return;
+		}
+		ClickedButton = Buttons[index];
+		SetButtonsRaycastTarget(Buttons, false, ClickedButton);
+		IgnoreClick = true;
+		DontMoveHands = true;
+		Hands.Hit();
 	}
 
 	public override void OnHit()
 	{
-		throw new NotImplementedException(Issue);
+		ClickedButton.Shrink();
+		Label.FallDown(0f);
+		for (int i = 0; i < Buttons.Length; i++)
+		{
+			Buttons[Buttons.Length - 1 - i].FallDown(0.1f * i);
+		}
+		LeanTween.delayedCall(0.65f, OnFallDownFinished);
+	}
+
+	/// <summary>The stage (GameSettings.NetMySceneId) is proposed to the opponent; a joined room's stage wins.</summary>
+	void OnFallDownFinished()
+	{
+		string sceneName = Google2u.SceneList.Instance.GetRow(GameSettings.Instance.NetMySceneId)._UnitySceneName;
+		switch (ClickedButton.Index)
+		{
+		case 0:
+			GameSettings.Instance.OnlineMultiPlayerGameType = GameSettings.EOnlineMultiPlayerGameType.PUBLIC;
+			State = MenuState.JOINONLINE;
+			OSNetController.Get().JoinOrCreateCustomPublicRoom(sceneName);
+			break;
+		case 1:
+			State = MenuState.MULTIPRIVATE;
+			break;
+		case 2:
+			GameSettings.Instance.OnlineMultiPlayerGameType = GameSettings.EOnlineMultiPlayerGameType.PRIVATE;
+			State = MenuState.JOINONLINE;
+			Label.SetText(ScriptLocalization.Get("OnlineMulti/JOINING_TO_GAME"));
+			OSNetController.Get().JoinOrCreatePrivateRoom(sceneName, Password.text);
+			break;
+		case 3:
+			if (State == MenuState.JOINONLINE)
+			{
+				OSNetController.Get().Disconnect();
+				State = GameSettings.Instance.OnlineMultiPlayerGameType == GameSettings.EOnlineMultiPlayerGameType.PRIVATE ? MenuState.MULTIPRIVATE : MenuState.MULTIONLINE;
+			}
+			else if (State == MenuState.MULTIPRIVATE)
+			{
+				State = MenuState.MULTIONLINE;
+			}
+			else
+			{
+				Back = true;
+				GameSettings.Instance.LoadScene("menu", true);
+				return;
+			}
+			break;
+		}
+		RiseUp();
 	}
 
 	public override void OnHitFinished()
 	{
-		throw new NotImplementedException(Issue);
+		SoundManager.Instance.PlayMenuSound("FallDownBig");
+		Hands.Hide();
 	}
 }

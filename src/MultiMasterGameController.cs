@@ -615,7 +615,7 @@ public class MultiMasterGameController : GameBaseController
             Atom atom = AtomManager.Instance.CurrentCloud[i];
             cloudIDs[i] = atom.ID;
         }
-        SceneController.Instance.NetControllerPhotonView.RPC("OnMasterSetCloud", PhotonTargets.Others, cloudIDs);
+        SceneController.Instance.NetControllerPhotonView.RPC("OnMasterSetCloud", PhotonTargets.Others, (object)cloudIDs);
     }
 
     //==============================================================================

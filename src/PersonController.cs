@@ -223,14 +223,17 @@ public class PersonController : MonoBehaviour
 		Passed = true;
 	}
 
+	/// <summary>The remote player used a comeback: counted as OnComeback counts one here.</summary>
 	public void JustComebackUsed(Atom.ComebackStrengthType strengthType, string atomId)
 	{
-		throw new NotImplementedException("Online duel over the Photon stand-in");
+		TotalComebacksUsed++;
 	}
 
+	/// <summary>The remote player drank his tea: his cup empties and the button is used.</summary>
 	public void JustDrinkTea()
 	{
-		throw new NotImplementedException("Online duel over the Photon stand-in");
+		Cup.SetActive(false);
+		CupButton.OnUsed();
 	}
 
 	public void AddToActiveSentence(string toAdd, NextTurnTypingListener typingListener)

@@ -7,26 +7,29 @@ using UnityEngine.SceneManagement;
 
 public class RoomInfo
 {
+	internal bool isOpen = true, isVisible = true;
+	internal List<PhotonPlayer> players = new List<PhotonPlayer>();
 	public string name { get; internal set; }
-	public int playerCount { get; internal set; }
-	public bool open { get; set; } = true;
-	public bool visible { get; set; } = true;
+	public int playerCount { get { return players.Count; } }
+	public bool open { get { return isOpen; } set { isOpen = value; PhotonNetwork.SendRoomState(this as Room); } }
+	public bool visible { get { return isVisible; } set { isVisible = value; PhotonNetwork.SendRoomState(this as Room); } }
 	public Hashtable customProperties { get; internal set; } = new Hashtable();
 }
 
+/// <summary>The room this client is in; setting open or visible tells the server.</summary>
 public class Room : RoomInfo
 {
+	internal Room() { }
+
 	internal Room(string roomName, RoomOptions options)
 	{
 		name = roomName;
-		playerCount = 1;
-		open = options.isOpen;
-		visible = options.isVisible;
+		isOpen = options.isOpen;
+		isVisible = options.isVisible;
 		if (options.customRoomProperties != null)
 			foreach (var pair in options.customRoomProperties) customProperties[pair.Key] = pair.Value;
 	}
 }
-
 public class RoomOptions
 {
 	public bool isVisible = true;
