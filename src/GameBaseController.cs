@@ -1034,6 +1034,7 @@ public abstract class GameBaseController : GameController {
 			OSInputController.Instance.LastSelectedCloudButton = null;
 		}
 		CurrentPlayerIndex = newIndex;
+		UpdateTestGrammarAtomsContainer();
 	}
 
 	public void UpdateTestGrammarAtomsContainer() {

@@ -68,7 +68,7 @@ public class GameSettings : MonoBehaviour
 	public bool ShowFadeLogs;
 	public bool ShowFullScoreInLogPanels;
 	public bool HideLogPanelInGame;
-	public bool TestGrammarAtomContainerInGame;
+	public bool TestGrammarAtomContainerInGame = true;
 
 	[Header("Game")]
 	public EGameType GameType = EGameType.NONE;

@@ -98,6 +98,7 @@ public class GameState
 				GameSettings.IsSomeFreshNewUnlock = true;
 			}
 		}
+		Save();
 	}
 
 	/// <summary>The first unfinished story stage of the gentleman (the last one when all are finished).</summary>

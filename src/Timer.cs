@@ -9,7 +9,7 @@ public class Timer : MonoBehaviour
 
 	public float TurnTime = 20f;
 
-	float TimeLeft;
+	public float TimeLeft;
 	bool Running;
 	bool Paused;
 
