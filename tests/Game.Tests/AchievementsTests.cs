@@ -57,5 +57,21 @@ namespace Game.Tests
 			achievements.SetSteps("ITS_A_LONG_WAY_TO_THE_TOP", 25);
 			Assert.Equal((25, STATE.UNLOCKED), (top.CurrentSteps, top.State));
 		}
+
+		[Fact]
+		public void WinningAFirstLocalDuelUnlocksTheFirstFilmForGood()
+		{
+			var p = DuelTests.StartDuel(1f);
+			var before = AchieveThat.Get().Achievements.GetAchievementSavedState("THE_FIRST_FILM");
+			Assert.True(before == null || before.State != STATE.UNLOCKED);
+			DuelTests.Click(p, DuelTests.Button(true));
+			DuelTests.Click(p, DuelTests.Player(DuelTests.Current).Pass);
+			DuelTests.Click(p, DuelTests.Player(DuelTests.Current).Pass);
+			p.Wait(8f);
+			Assert.Equal(STATE.UNLOCKED, AchieveThat.Get().Achievements.GetAchievementSavedState("THE_FIRST_FILM").State);
+			var dir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+			MenuTests.StartGame(dir);
+			Assert.Equal(STATE.UNLOCKED, AchieveThat.Get().Achievements.GetAchievementSavedState("THE_FIRST_FILM").State);
+		}
 	}
 }
