@@ -79,6 +79,11 @@ namespace Host
 					var said = StageScene.Duel(arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
 					Frames(1);
 					return said;
+				case "chat":
+					var words = arg.Split(new[] { ' ' }, 2);
+					TwitchChat.Say(words[0], words.Length > 1 ? words[1] : "");
+					Frames(1);
+					return "";
 				case "quit":
 					Application.Quit();
 					return "";

@@ -78,6 +78,7 @@ namespace Host
 			var middle = Make("Middle", ui, typeof(SentenceUIController)).GetComponent<SentenceUIController>();
 			middle.MiddleText = Label("Text", middle.transform);
 			Make("Hints", ui, typeof(HintsController));
+			TwitchPanel.Build(ui);
 
 			var canvas = Make("Canvas", ui, typeof(CanvasController)).GetComponent<CanvasController>();
 			canvas.Pause = MakeButton<Button>("Pause", canvas.transform, "Pause");

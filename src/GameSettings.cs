@@ -75,7 +75,7 @@ public class GameSettings : MonoBehaviour
 	public ESinglePlayerGameType SinglePlayerGameType = ESinglePlayerGameType.INSTANT;
 	public EOnlineMultiPlayerGameType OnlineMultiPlayerGameType = EOnlineMultiPlayerGameType.PUBLIC;
 	public int NewGrammarIteration = NewGrammar.NEW_GRAMMAR_OLD;
-	public bool TwitchEnabled;
+	public bool TwitchEnabled = Environment.GetEnvironmentVariable("GAME_TWITCH") == "1";
 	public string SceneId = string.Empty;
 	public int CurrentCampaignStageIndex = -1;
 	/// <summary>The player index that takes role 0 in a story stage; -1 lets the stage decide.</summary>

@@ -361,7 +361,7 @@ public class PersonController : MonoBehaviour
 
 	public void OnTwitchScore(int score)
 	{
-		throw new NotImplementedException("Twitch audience voting");
+		Inflicting = score;
 	}
 
 	public void OnWin()
