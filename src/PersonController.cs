@@ -296,7 +296,7 @@ public class PersonController : MonoBehaviour
 	public void HitAndNotifyPoints()
 	{
 		GameBaseController game = GameBaseController.Instance;
-		float points = game.IsSuddenDeath() ? game.SuddenDeathPointsInflicted(Index) : Inflicting >= 0f ? Inflicting : AtomManager.Instance.ComputeCurrentRoundScoreForPlayer(Index);
+		float points = game.IsSuddenDeath() ? game.SuddenDeathPointsInflicted((Index + 1) % 2) : Inflicting >= 0f ? Inflicting : AtomManager.Instance.ComputeCurrentRoundScoreForPlayer(Index);
 		Inflicting = -1f;
 		foreach (AtomManager.PhraseScoring phrase in AtomManager.Instance.GetPhraseScorings(Index))
 		{
@@ -361,7 +361,7 @@ public class PersonController : MonoBehaviour
 
 	public void OnTwitchScore(int score)
 	{
-		throw new NotImplementedException("Twitch audience voting");
+		Inflicting = score;
 	}
 
 	public void OnWin()

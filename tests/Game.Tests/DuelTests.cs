@@ -168,12 +168,14 @@ namespace Game.Tests
 			Assert.Contains("/InGameUI/Middle/Text: \"Draw!\"", p.Run("screen"));
 			Assert.Equal(new[] { 1f, 1f }, new[] { Player(0).HP, Player(1).HP });
 			p.Wait(2f);
+			int scorer = Current;
 			Click(p, Button(true));
 			Click(p, Player(Current).Pass);
 			Click(p, Player(Current).Pass);
 			Until(p, () => GameBaseController.Instance.IsGameFinished());
-			Assert.True(Player(GameBaseController.Instance.GetWinnerIndex()).HP > 0f);
-			Assert.True(Player(1 - GameBaseController.Instance.GetWinnerIndex()).IsDead());
+			Assert.Equal(scorer, GameBaseController.Instance.GetWinnerIndex());
+			Assert.True(Player(scorer).HP > 0f);
+			Assert.True(Player(1 - scorer).IsDead());
 		}
 
 		[Fact]
