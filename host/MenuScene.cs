@@ -20,7 +20,7 @@ namespace Host
 			managers.AddComponent<SoundManager>().MenuSource = managers.AddComponent<AudioSource>();
 			managers.AddComponent<OSInputController>();
 			managers.AddComponent<OSAnimationManager>();
-			managers.AddComponent<WorkshopController>().enabled = false;
+			managers.AddComponent<WorkshopController>();
 			managers.AddComponent<ScreenLocker>();
 			var loading = Scenes.Make("LoadingScreen", managers.transform);
 			loading.AddComponent<LoadingScreen>().CutMachine = Scenes.Make("CutMachine", loading.transform).GetComponent<RectTransform>();

@@ -64,6 +64,14 @@ namespace Host
 					field.Type(split.Length > 1 ? split[1] : "");
 					Frames(1);
 					return "";
+				case "choose":
+					var choice = arg.Split(new[] { ' ' }, 2);
+					var dropdown = Find(choice[0]) ? Find(choice[0]).GetComponent<Dropdown>() : null;
+					var option = dropdown == null ? -1 : dropdown.options.FindIndex(o => o.text == (choice.Length > 1 ? choice[1] : ""));
+					if (option < 0) return "no active dropdown with that option at " + choice[0] + "\n";
+					dropdown.value = option;
+					Frames(1);
+					return "";
 				case "wait":
 					Wait(float.Parse(arg, CultureInfo.InvariantCulture));
 					return "";

@@ -9,7 +9,9 @@ namespace Host
 		{
 			Engine.RegisterScene("menu", MenuScene.Build);
 			Engine.RegisterScene("newselection", NewSelection);
-			Engine.RegisterScene("workshop_main_menu", () => { });
+			Engine.RegisterScene("workshop_main_menu", WorkshopScenes.MainMenu);
+			Engine.RegisterScene("workshop_selection", WorkshopScenes.Selection);
+			Engine.RegisterScene("workshop_editor", WorkshopScenes.Editor);
 			Engine.RegisterPrefab("ACHIEVETHAT", AchievementsPrefab.Build);
 			foreach (var row in Google2u.SceneList.Instance.Rows)
 				if (!Engine.HasScene(row._UnitySceneName)) Engine.RegisterScene(row._UnitySceneName, () => { });

@@ -42,8 +42,15 @@ public class CanvasController : MonoBehaviour
 		throw new System.NotImplementedException(Issue);
 	}
 
+	/// <summary>The frame shows around the target and fades out over a second.</summary>
 	public void ShowElementFrameNotify(RectTransform target)
 	{
-		throw new System.NotImplementedException("Steam Workshop: mods menu, wheel and editor");
+		RectTransform frame = ElementFrameNotify.rectTransform;
+		frame.position = target.position;
+		frame.sizeDelta = target.rect.size;
+		ElementFrameNotify.color = Color.white;
+		ElementFrameNotify.gameObject.SetActive(true);
+		LeanTween.cancel(frame.gameObject);
+		LeanTween.color(frame, Color.clear, 1f).setOnComplete(() => ElementFrameNotify.gameObject.SetActive(false));
 	}
 }

@@ -22,9 +22,10 @@ public class OSGentelmanAnimator : MonoBehaviour
 
 	public string Animation = string.Empty;
 	public int Frame;
+	/// <summary>The Image the frames go to.</summary>
+	public Image Target;
 	string Scheme;
 	GentelmanSpritesheet Spritesheet;
-	Image Target;
 	Sprite FrameSprite;
 	bool Paused;
 	float FrameElapsed;
@@ -32,12 +33,16 @@ public class OSGentelmanAnimator : MonoBehaviour
 	public void Initialize(string scheme, GentelmanSpritesheet spritesheet, Image target, bool flag)
 	{
 		Target = target;
-		OSAnimationManager.Instance.LiveAnimators.Add(this);
 		ResetupAnimator(scheme, spritesheet);
 	}
 
 	public void ResetupAnimator(string scheme, GentelmanSpritesheet spritesheet)
 	{
+		if (!OSAnimationManager.Instance.LiveAnimators.Contains(this))
+		{
+			OSAnimationManager.Instance.LiveAnimators.Add(this);
+		}
+		enabled = true;
 		Scheme = scheme;
 		Spritesheet = spritesheet;
 		OSAnimationManager.Instance.LoadAnimator(scheme, spritesheet);
@@ -49,7 +54,7 @@ public class OSGentelmanAnimator : MonoBehaviour
 	public void RemoveAnimator()
 	{
 		OSAnimationManager.Instance.LiveAnimators.Remove(this);
-		Target = null;
+		enabled = false;
 	}
 
 	public Sprite GetPortrait()
@@ -105,7 +110,7 @@ public class OSGentelmanAnimator : MonoBehaviour
 
 	void Update()
 	{
-		if (Paused || !Target)
+		if (Paused)
 		{
 			return;
 		}

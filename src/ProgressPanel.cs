@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -6,6 +5,10 @@ using UnityEngine.UI;
 public class ProgressPanel : MonoBehaviour
 {
 	public Button CloseButton;
+	public Text TitleText;
+	public Text FileNameText;
+	public Text BytesText;
+	public Scrollbar ProgressBar;
 	public long TotalBytes;
 	public long CurrentBytes;
 
@@ -21,13 +24,28 @@ public class ProgressPanel : MonoBehaviour
 	}
 
 	/// <summary>A value of -1 (or an empty text) leaves that part as it is.</summary>
+	/// <summary>Without a progress the bar shows the bytes copied; without a count, the bytes.</summary>
 	public void UpdateProgress(string title, string fileName, float progress, int current, int total)
 	{
-		throw new NotImplementedException("Steam Workshop: mods menu, wheel and editor");
+		if (title.Length > 0)
+		{
+			TitleText.text = title;
+		}
+		if (fileName.Length > 0)
+		{
+			FileNameText.text = fileName;
+		}
+		ProgressBar.size = progress >= 0f ? progress : TotalBytes > 0 ? (float)CurrentBytes / TotalBytes : 0f;
+		BytesText.text = current >= 0 ? current + " / " + total : CurrentBytes + " / " + TotalBytes + " bytes";
 	}
 
 	public void SetFinished(bool success, string message)
 	{
-		throw new NotImplementedException("Steam Workshop: mods menu, wheel and editor");
+		TitleText.text = message;
+		if (success)
+		{
+			ProgressBar.size = 1f;
+		}
+		SetCloseButtonInteractable(true);
 	}
 }

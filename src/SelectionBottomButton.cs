@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
@@ -10,6 +11,8 @@ public class SelectionBottomButton : Button
 	public Action OnClickAction;
 	public Action OnHitFinishedAction;
 	public bool CanOnClick = true;
+	/// <summary>The hand that points at the button while a key presses it.</summary>
+	public GameObject Hand;
 
 	protected override void Awake()
 	{
@@ -36,6 +39,9 @@ public class SelectionBottomButton : Button
 
 	public void ShowHandIfCan()
 	{
-		throw new NotImplementedException("Steam Workshop: mods menu, wheel and editor");
+		if (Hand && IsInteractable())
+		{
+			Hand.SetActive(true);
+		}
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Google2u;
 using Steamworks;
 using UnityEngine;
 
@@ -132,9 +133,17 @@ public class WorkshopController : MonoBehaviour
 	/// <summary>The character mods of the source last loaded by ReloadModsIfNeeded.</summary>
 	public List<WorkshopMod> AllOwnedCharacterMods = new List<WorkshopMod>();
 
+	string LoadedModsStamp;
+
 	void Awake()
 	{
 		Instance = this;
+	}
+
+	/// <summary>Every mod on disk becomes a character when the game starts.</summary>
+	void Start()
+	{
+		ReloadModsIfNeeded(EModSource.MAX_COUNT, true);
 	}
 
 	public static string GenerateSecretKey()
@@ -154,9 +163,10 @@ public class WorkshopController : MonoBehaviour
 		return spritesheet.Length > 0 && !GentelmenListManager.CheckSpritesheetIsBuiltIn(spritesheet);
 	}
 
+	/// <summary>A subscribed mod is known by its Workshop item, a mod made here by its name ID.</summary>
 	public static string GetModID(WorkshopMod mod)
 	{
-		throw new NotImplementedException("Steam Workshop: mods menu, wheel and editor");
+		return mod._InternalData.Source == EModSource.STEAM ? mod._PublishedFileID.ToString() : mod._NameID;
 	}
 
 	/// <summary>
@@ -202,9 +212,67 @@ public class WorkshopController : MonoBehaviour
 		SteamFriends.ActivateGameOverlayToWebPage(OSSteamController.WorkshopLegalAgreementURL);
 	}
 
-	/// <summary>Loads the mods of that source (MAX_COUNT: all) into AllOwnedCharacterMods.</summary>
+	/// <summary>
+	/// Lists the mods of that source (MAX_COUNT: all) in AllOwnedCharacterMods. Every owned mod is
+	/// a character; the characters are made again when forced or when a mod file changed.
+	/// </summary>
 	public void ReloadModsIfNeeded(EModSource source, bool force)
 	{
-		throw new NotImplementedException("Steam Workshop: mods menu, wheel and editor");
+		VisibleModsBySource = source;
+		List<WorkshopMod> mods = LoadMods(Directory.Exists(GetCustomContentLocalization()) ? Directory.GetDirectories(GetCustomContentLocalization()) : new string[0], EModSource.CUSTOM);
+		string stamp = string.Empty;
+		foreach (WorkshopMod mod in mods)
+		{
+			stamp += mod._InternalData.ID + File.GetLastWriteTimeUtc(Path.Combine(mod._InternalData.ModDirectoryPath, mod._NameID + ".osm")).Ticks;
+		}
+		if (force || stamp != LoadedModsStamp)
+		{
+			LoadedModsStamp = stamp;
+			GentelmenListManager.Reset();
+			mods.ForEach(AddCharacter);
+		}
+		AllOwnedCharacterMods = mods.FindAll(m => source == EModSource.MAX_COUNT || m._InternalData.Source == source);
+	}
+
+	/// <summary>The mods in those folders, each folder holding its NameID.osm.</summary>
+	static List<WorkshopMod> LoadMods(IEnumerable<string> dirs, EModSource source)
+	{
+		List<WorkshopMod> mods = new List<WorkshopMod>();
+		foreach (string dir in dirs)
+		{
+			foreach (string file in Directory.GetFiles(dir, "*.osm"))
+			{
+				WorkshopMod mod = JsonUtility.FromJson<WorkshopMod>(File.ReadAllText(file));
+				mod._InternalData.Source = source;
+				mod._InternalData.ID = GetModID(mod);
+				mod._InternalData.ModDirectoryPath = dir;
+				string preview = Path.Combine(dir, mod._NameID + "_th.png");
+				mod._InternalData.PreviewImagePath = File.Exists(preview) ? preview : string.Empty;
+				mods.Add(mod);
+			}
+		}
+		return mods;
+	}
+
+	/// <summary>
+	/// The mod's gentleman: its base character's row with the mod's name, bio, skin (a PNG in
+	/// character_skin) and voice (a folder registered under the mod's voice ID).
+	/// </summary>
+	static void AddCharacter(WorkshopMod mod)
+	{
+		WorkshopMod.CharacterData data = mod._CharacterData;
+		GentelmenListRow b = GentelmenListManager.GetGentelmanDesc(data._ModedCharacterNameID, true);
+		if (b == null)
+		{
+			return;
+		}
+		string content = Path.Combine(mod._InternalData.ModDirectoryPath, mod._NameID);
+		string skin = IsExternalSkin(data._Spritesheet) ? Path.Combine(content, "character_skin", data._Spritesheet) : data._Spritesheet;
+		if (IsExternalVoice(data._VO_ID))
+		{
+			GentelmenListManager.AdditionalVOList.Add(new GentelmenListManager.AdditionalVO { _VO_ID = data._VO_ID, _Path = Path.Combine(content, "voice_over") });
+			VOManager.Instance.LoadForSelection(data._VO_ID, string.Empty);
+		}
+		GentelmenListManager.AddGentelman(mod._InternalData.ID, new GentelmenListRow(mod._InternalData.ID, data._Name, data._Bio, b._PortaitOffsetX.ToString(), b._PortaitOffsetY.ToString(), skin, b._AnimationScheme, b._SpritesheetOffsetX.ToString(), b._SpritesheetOffsetY.ToString(), b._Male.ToString(), data._VO_ID, b._Vulnerability, b._VulnerabilityDescShort, b._VulnerabilityDesc, b._Locked.ToString(), b._Hidden.ToString(), b._ToUnlock.ToString(), b._MultiUnlock.ToString()));
 	}
 }
