@@ -13,6 +13,8 @@ namespace Host
 			Engine.RegisterScene("workshop_selection", WorkshopScenes.Selection);
 			Engine.RegisterScene("workshop_editor", WorkshopScenes.Editor);
 			Engine.RegisterPrefab("ACHIEVETHAT", AchievementsPrefab.Build);
+			Engine.RegisterScene("testgrammar", GrammarScene.Build);
+			Engine.RegisterPrefab("TestGrammarButton", GrammarScene.ButtonPrefab);
 			foreach (var row in Google2u.SceneList.Instance.Rows)
 				if (!Engine.HasScene(row._UnitySceneName)) Engine.RegisterScene(row._UnitySceneName, () => { });
 		}

@@ -7,7 +7,6 @@ using UnityEngine.UI;
 /// </summary>
 public class CanvasController : MonoBehaviour
 {
-	const string Issue = "Local two-player duel";
 
 	public static CanvasController Instance;
 
@@ -24,22 +23,28 @@ public class CanvasController : MonoBehaviour
 
 	public void EnablePause(bool enable)
 	{
-		throw new System.NotImplementedException(Issue);
+		Pause.interactable = enable;
 	}
 
+	/// <summary>The pause menu opens and the game stops.</summary>
 	public void OnPause()
 	{
-		throw new System.NotImplementedException(Issue);
+		Menu.gameObject.SetActive(true);
+		GameBaseController.Instance.Pause();
 	}
 
 	public void OnResume()
 	{
-		throw new System.NotImplementedException(Issue);
+		Menu.gameObject.SetActive(false);
+		GameBaseController.Instance.Resume();
 	}
 
+	/// <summary>Back to the menu from the pause menu: the duel is left (as abandoned while it runs).</summary>
 	public void OnMainMenu()
 	{
-		throw new System.NotImplementedException(Issue);
+		OnResume();
+		EnablePause(false);
+		GameBaseController.Instance.OnMainMenu();
 	}
 
 	/// <summary>The frame shows around the target and fades out over a second.</summary>

@@ -1,5 +1,5 @@
-using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// A gentleman's cards: his hand, tea, comeback panel and pass button.
@@ -8,13 +8,18 @@ public class CardsUI : MonoBehaviour
 {
 	public GameObject Pass;
 
+	/// <summary>Used cards, tea and comeback stay off.</summary>
 	public void SetInteractable(bool interactable)
 	{
-		throw new NotImplementedException("Local two-player duel");
+		foreach (Button button in GetComponentsInChildren<Button>(true))
+		{
+			bool used = (button is AtomButton && ((AtomButton)button).Used) || (button is GentelmanButton && ((GentelmanButton)button).Used);
+			button.interactable = interactable && !used;
+		}
 	}
 
 	public void HideUI()
 	{
-		throw new NotImplementedException("Local two-player duel");
+		gameObject.SetActive(false);
 	}
 }

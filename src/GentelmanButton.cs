@@ -1,13 +1,21 @@
-using System;
 using UnityEngine.UI;
 
 /// <summary>
-/// A gentleman's tea cup or pass button.
+/// A gentleman's tea cup or pass button: once used it stays off until Resetup.
 /// </summary>
 public class GentelmanButton : Button
 {
+	public bool Used;
+
 	public void OnUsed()
 	{
-		throw new NotImplementedException("Local two-player duel");
+		Used = true;
+		interactable = false;
+	}
+
+	public void Resetup()
+	{
+		Used = false;
+		interactable = true;
 	}
 }

@@ -1,25 +1,32 @@
-using System;
 using UnityEngine;
 
 /// <summary>
-/// A scene marker that shows whose turn it is.
+/// A scene marker that shows whose turn it is: it faces the current player.
 /// </summary>
 public class Indicator : MonoBehaviour
 {
-	const string Issue = "Local two-player duel";
+	public int PlayerIndex = -1;
 
 	public void OnRoundBegin(int playerIndex)
 	{
-		throw new NotImplementedException(Issue);
+		gameObject.SetActive(true);
+		Face(playerIndex);
 	}
 
 	public void Switch()
 	{
-		throw new NotImplementedException(Issue);
+		Face((PlayerIndex + 1) % 2);
 	}
 
 	public void Disable()
 	{
-		throw new NotImplementedException(Issue);
+		PlayerIndex = -1;
+		gameObject.SetActive(false);
+	}
+
+	void Face(int playerIndex)
+	{
+		PlayerIndex = playerIndex;
+		transform.localScale = new Vector3(playerIndex == 0 ? -1f : 1f, 1f, 1f);
 	}
 }

@@ -3,4 +3,8 @@
 /// </summary>
 public class NextTurnTypingListener
 {
+	public void OnTypingFinished()
+	{
+		GameBaseController.Instance.NextTurn();
+	}
 }

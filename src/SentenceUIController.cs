@@ -1,5 +1,5 @@
-using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The speech bubbles and the notice in the middle of the screen (FIGHT, DRAW, THE END).
@@ -8,21 +8,37 @@ public class SentenceUIController : MonoBehaviour
 {
 	public static SentenceUIController Instance;
 
+	public Text MiddleText;
+	public float MiddleDuration = 1.5f;
+	public int MiddleFontSize = 40;
+
 	void Awake()
 	{
 		Instance = this;
+		MiddleText.gameObject.SetActive(false);
 	}
 
 	public void ClearSentences()
 	{
-		throw new NotImplementedException("Local two-player duel");
+		foreach (SentenceUI sentence in FindObjectsOfType<SentenceUI>())
+		{
+			sentence.Clear();
+		}
 	}
 
 	/// <summary>
-	/// Shows a notice in the middle; its end calls GameBaseController.OnMiddleNotificationFinished.
+	/// Shows a notice in the middle, big or at half size; its end calls
+	/// GameBaseController.OnMiddleNotificationFinished.
 	/// </summary>
 	public void Middle(string text, bool big)
 	{
-		throw new NotImplementedException("Local two-player duel");
+		MiddleText.text = text;
+		MiddleText.fontSize = big ? MiddleFontSize : MiddleFontSize / 2;
+		MiddleText.gameObject.SetActive(true);
+		LeanTween.delayedCall(MiddleDuration, () =>
+		{
+			MiddleText.gameObject.SetActive(false);
+			GameBaseController.Instance.OnMiddleNotificationFinished();
+		});
 	}
 }
