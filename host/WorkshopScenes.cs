@@ -93,23 +93,6 @@ namespace Host
 		public static void Selection()
 		{
 			var canvas = Canvas();
-			var controller = canvas.gameObject.AddComponent<WorkshopSelectionController>();
-			controller.MyMenuLayout = Layout(canvas);
-			controller.LeftPortrait = Portrait("LeftPortrait", canvas, out controller.LeftPortraitImage, out controller.LeftPortraitName);
-			controller.RightPortrait = Portrait("RightPortrait", canvas, out controller.RightPortraitImage, out controller.RightPortraitName);
-			controller.Info = Make<WorkshopSelectionInfo>("Info", canvas);
-			controller.Info.Label = Make<Text>("Label", controller.Info.transform);
-			controller.Info.InfoText = Make<Text>("Text", controller.Info.transform);
-			controller.Info.Vulnerabilities = Scenes.Make("Vulnerabilities", controller.Info.transform).GetComponent<RectTransform>();
-			controller.Info.VulnerabilitiesText = Make<Text>("Text", controller.Info.Vulnerabilities);
-			controller.SelectionBottomButtonLeft = Scenes.Make("Left", canvas).GetComponent<RectTransform>();
-			Button<SelectionBottomButton>("Back", controller.SelectionBottomButtonLeft, "MainMenu/BACK");
-			controller.SelectionBottomButtonRight = Scenes.Make("Right", canvas).GetComponent<RectTransform>();
-			Button<SelectionBottomButton>("Action", controller.SelectionBottomButtonRight);
-			controller.UnsubscribeConfirmBox = Box("UnsubscribeConfirmBox", canvas, "Unsubscribe from this mod?");
-			controller.UnsubscribeDisconnectedConfirmBox = Box("DisconnectedConfirmBox", canvas, "Steam is offline: the mod cannot be unsubscribed now.");
-			controller.IconsDescConfirmBox = Box("IconsDescConfirmBox", canvas, "The icons tell where a mod comes from and whether it is shown in the game.");
-
 			var frame = Make<WorkshopSelectionFrame>("Frame", canvas);
 			frame.LeftHand = Make<Image>("LeftHand", frame.transform);
 			frame.RightHand = Make<Image>("RightHand", frame.transform);
@@ -147,6 +130,22 @@ namespace Host
 				element.TournamentFinishedIcon = Make<Image>("Tournament", go.transform);
 				wheeler.Elements[i] = element;
 			}
+			var controller = canvas.gameObject.AddComponent<WorkshopSelectionController>();
+			controller.MyMenuLayout = Layout(canvas);
+			controller.LeftPortrait = Portrait("LeftPortrait", canvas, out controller.LeftPortraitImage, out controller.LeftPortraitName);
+			controller.RightPortrait = Portrait("RightPortrait", canvas, out controller.RightPortraitImage, out controller.RightPortraitName);
+			controller.Info = Make<WorkshopSelectionInfo>("Info", canvas);
+			controller.Info.Label = Make<Text>("Label", controller.Info.transform);
+			controller.Info.InfoText = Make<Text>("Text", controller.Info.transform);
+			controller.Info.Vulnerabilities = Scenes.Make("Vulnerabilities", controller.Info.transform).GetComponent<RectTransform>();
+			controller.Info.VulnerabilitiesText = Make<Text>("Text", controller.Info.Vulnerabilities);
+			controller.SelectionBottomButtonLeft = Scenes.Make("Left", canvas).GetComponent<RectTransform>();
+			Button<SelectionBottomButton>("Back", controller.SelectionBottomButtonLeft, "MainMenu/BACK");
+			controller.SelectionBottomButtonRight = Scenes.Make("Right", canvas).GetComponent<RectTransform>();
+			Button<SelectionBottomButton>("Action", controller.SelectionBottomButtonRight);
+			controller.UnsubscribeConfirmBox = Box("UnsubscribeConfirmBox", canvas, "Unsubscribe from this mod?");
+			controller.UnsubscribeDisconnectedConfirmBox = Box("DisconnectedConfirmBox", canvas, "Steam is offline: the mod cannot be unsubscribed now.");
+			controller.IconsDescConfirmBox = Box("IconsDescConfirmBox", canvas, "The icons tell where a mod comes from and whether it is shown in the game.");
 		}
 
 		/// <summary>"workshop_editor": the fields of a character mod, its portraits and preview, and the publishing panels.</summary>

@@ -46,12 +46,7 @@ public class OSAnimationManager : MonoBehaviour
 		{
 			return;
 		}
-		Texture2D atlas = GentelmenListManager.LoadGentelmanTexture(GentelmenListManager.GetSpritesheetPath(spritesheet.Spritesheet));
-		Animators[key] = atlas;
-		if (atlas && !GentelmenListManager.AllGentelmenAtlasTextures.Contains(atlas))
-		{
-			GentelmenListManager.AllGentelmenAtlasTextures.Add(atlas);
-		}
+		Animators[key] = GentelmenListManager.LoadGentelmanTexture(GentelmenListManager.GetSpritesheetPath(spritesheet.Spritesheet));
 	}
 
 	public Sprite GetPortrait(GentelmenListRow gentelmanDesc)

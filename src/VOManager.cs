@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -60,9 +61,33 @@ public class VOManager
 		throw new System.NotImplementedException("Local two-player duel");
 	}
 
+	/// <summary>
+	/// A voice folder (a path, or the VO id of one in AdditionalVOList) gives a clip per .wav file
+	/// found in it, named by the file; any other id loads its built-in bank.
+	/// </summary>
 	public void LoadForSelection(string voIdOrPath, string alternativeVoId)
 	{
-		throw new System.NotImplementedException("Steam Workshop: mods menu, wheel and editor");
+		string path = voIdOrPath;
+		foreach (GentelmenListManager.AdditionalVO vo in GentelmenListManager.AdditionalVOList)
+		{
+			if (vo._VO_ID.ToLower() == voIdOrPath.ToLower())
+			{
+				path = vo._Path;
+			}
+		}
+		if (!Directory.Exists(path))
+		{
+			Load(voIdOrPath, alternativeVoId);
+			return;
+		}
+		Banks[voIdOrPath] = new Dictionary<string, AudioClip>(System.StringComparer.OrdinalIgnoreCase);
+		foreach (string file in Directory.GetFiles(path, "*", SearchOption.AllDirectories))
+		{
+			if (Path.GetExtension(file).ToLower() == ".wav")
+			{
+				Banks[voIdOrPath][Path.GetFileNameWithoutExtension(file)] = new WWW("file://" + file).GetAudioClip(false, false, AudioType.WAV);
+			}
+		}
 	}
 
 	public AudioClip GetSpecialClip(string voId, string name)

@@ -9,14 +9,34 @@ public class VOPlayer : MonoBehaviour
 
 	public static VOPlayer Instance;
 
+	AudioSource Source;
+	IAudioClipListener Listener;
+	float FinishTime;
+
 	void Awake()
 	{
 		Instance = this;
+		Source = GetComponent<AudioSource>();
 	}
 
+	/// <summary>The clip (none: silence) plays after delay; the listener hears when it ends.</summary>
 	public void PlayStereo(AudioClip clip, IAudioClipListener listener = null, float delay = 0f, float volume = 1f, float pitch = 1f, float pan = 0f)
 	{
-		throw new System.NotImplementedException(Issue);
+		SkipAudio();
+		Listener = listener;
+		FinishTime = Time.time + delay + (clip ? clip.length : 0f);
+		Source.clip = clip;
+		Source.volume = volume;
+		Source.pitch = pitch;
+		Source.Play();
+	}
+
+	void Update()
+	{
+		if (Listener != null && Time.time >= FinishTime)
+		{
+			SkipAudio();
+		}
 	}
 
 	public bool IsAudioPlaying()
@@ -24,9 +44,16 @@ public class VOPlayer : MonoBehaviour
 		throw new System.NotImplementedException(Issue);
 	}
 
+	/// <summary>Ends the clip at once, as if it had played to its end.</summary>
 	public void SkipAudio()
 	{
-		throw new System.NotImplementedException(Issue);
+		Source.Stop();
+		IAudioClipListener listener = Listener;
+		Listener = null;
+		if (listener != null)
+		{
+			listener.OnAudioClipFinished();
+		}
 	}
 
 	public void Pause()

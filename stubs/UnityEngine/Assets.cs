@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: assets (blank placeholders for art and sound), Resources,
-// AudioSource, Camera, Canvas, CanvasGroup, AnimationCurve, JsonUtility and KeyCode.
+// WWW (local files, WAV clips), AudioSource, Camera, Canvas, CanvasGroup, AnimationCurve, JsonUtility and KeyCode.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -50,6 +50,24 @@ namespace UnityEngine
 		public bool UnloadAudioData() { return true; }
 		/// <summary>A placeholder clip; its length is the default for speech and sounds alike.</summary>
 		public static AudioClip Placeholder(string name, float length = 1f) { return new AudioClip { name = name, length = length }; }
+	}
+
+	public enum AudioType { UNKNOWN = 0, WAV = 20 }
+
+	/// <summary>A local file (file:// URL) read at once; a WAV gives a blank clip of the file's length.</summary>
+	public class WWW
+	{
+		readonly string path;
+		public WWW(string url) { path = new Uri(url).LocalPath; }
+		public bool isDone { get { return true; } }
+		public string error { get { return File.Exists(path) ? null : "Couldn't open file " + path; } }
+		public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType)
+		{
+			if (error != null) return null;
+			var bytes = File.ReadAllBytes(path);
+			int byteRate = bytes.Length >= 44 ? BitConverter.ToInt32(bytes, 28) : 0;
+			return AudioClip.Placeholder(Path.GetFileNameWithoutExtension(path), byteRate > 0 ? (bytes.Length - 44f) / byteRate : 0f);
+		}
 	}
 
 	public class AudioSource : Behaviour
