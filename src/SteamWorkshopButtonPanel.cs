@@ -245,7 +245,7 @@ public class SteamWorkshopButtonPanel : VerticalButtonPanel
                         // SetButtonsTexts adds the initialization warning label.
                         if (GameState.Instance.SteamEnabled && SteamManager.Initialized)
                         {
-                            SteamFriends.ActivateGameOverlayToWebPage("http://steamcommunity.com/app/" + AppId_t.Invalid.m_AppId + "/workshop/");
+                            SteamFriends.ActivateGameOverlayToWebPage("http://steamcommunity.com/app/" + SteamUtils.GetAppID().m_AppId + "/workshop/");
                             float timeToOpenWebPage = OSSteamController.TimeToOpenWebPage;
                             LeanTween.delayedCall(timeToOpenWebPage, () => 
                             {
@@ -255,7 +255,7 @@ public class SteamWorkshopButtonPanel : VerticalButtonPanel
                                 }
                                 else if (!SteamUtils.IsOverlayEnabled())
                                 {
-                                    Process.Start("steam://url/SteamWorkshopPage/" + AppId_t.Invalid.m_AppId);
+                                    Process.Start("steam://url/SteamWorkshopPage/" + SteamUtils.GetAppID().m_AppId);
                                 }
                             });
                         }

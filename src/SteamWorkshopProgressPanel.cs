@@ -29,7 +29,7 @@ public class SteamWorkshopProgressPanel : MonoBehaviour
     /// Share of the whole bar given to each EItemUpdateStatus value, indexed by the enum's integer
     /// value. The entries add up to 1.0, so the bar fills only when every stage is complete.
     /// </summary>
-    readonly float[] DefaultMaxDeltaPerState = { 0.00f, 0.05f, 0.75f, 0.05f, 0.10f, 0.05f };
+    readonly float[] DefaultMaxDeltaPerState = { 0.00f, 0.05f, 0.05f, 0.75f, 0.10f, 0.05f };
     float[] MaxDeltaPerState;
 
     static readonly string[] SizeSuffixes =
@@ -136,7 +136,7 @@ public class SteamWorkshopProgressPanel : MonoBehaviour
                     // Progress is the sum of the shares of all earlier stages plus a part of the
                     // current stage. The stage's enum value indexes MaxDeltaPerState, so the enum
                     // order must match the six entries. With the default table, uploading content
-                    // at half done gives 0.00 + 0.05 + 0.75 * 0.5 = 0.425.
+                    // at half done gives 0.00 + 0.05 + 0.05 + 0.75 * 0.5 = 0.475.
                     for (int i = 0; i < (int)UpdateStatus; i++)
                     {
                         CurrentProgress += MaxDeltaPerState[i];

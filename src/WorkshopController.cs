@@ -107,9 +107,24 @@ public class WorkshopController : MonoBehaviour
 		public List<string> Types = new List<string>();
 		public Dictionary<string, List<string>> Tags = new Dictionary<string, List<string>>();
 
+		/// <summary>The mod's type; its base gentleman, and which of skin and voice are its own.</summary>
 		public void GatherFromMod(WorkshopMod mod)
 		{
-			throw new NotImplementedException("Steam Workshop: publishing, progress and unsubscribing");
+			Types.Add(mod._Type.ToString());
+			Tags["Gentleman"] = new List<string> { mod._CharacterData._ModedCharacterNameID };
+			List<string> content = new List<string>();
+			if (IsExternalSkin(mod._CharacterData._Spritesheet))
+			{
+				content.Add("Skin");
+			}
+			if (IsExternalVoice(mod._CharacterData._VO_ID))
+			{
+				content.Add("Voice");
+			}
+			if (content.Count > 0)
+			{
+				Tags["Content"] = content;
+			}
 		}
 	}
 
@@ -132,6 +147,8 @@ public class WorkshopController : MonoBehaviour
 
 	/// <summary>The character mods of the source last loaded by ReloadModsIfNeeded.</summary>
 	public List<WorkshopMod> AllOwnedCharacterMods = new List<WorkshopMod>();
+	/// <summary>Every mod owned, of any source.</summary>
+	List<WorkshopMod> OwnedMods = new List<WorkshopMod>();
 
 	string LoadedModsStamp;
 
@@ -187,7 +204,7 @@ public class WorkshopController : MonoBehaviour
 
 	public List<WorkshopMod> GetOwnedMods(EModType type, EModSource source, EModState state)
 	{
-		return AllOwnedCharacterMods.FindAll(m => m._Type == type && (source == EModSource.MAX_COUNT || m._InternalData.Source == source) && (state == EModState.MAX_COUNT || m._InternalData.State == state));
+		return OwnedMods.FindAll(m => m._Type == type && (source == EModSource.MAX_COUNT || m._InternalData.Source == source) && (state == EModState.MAX_COUNT || m._InternalData.State == state));
 	}
 
 	public int GetOwnedModsCount(EModType type, EModSource source, EModState state)
@@ -198,7 +215,7 @@ public class WorkshopController : MonoBehaviour
 	/// <summary>The owned mod with that ID, or null.</summary>
 	public WorkshopMod GetOwnedMod(string id)
 	{
-		return AllOwnedCharacterMods.Find(m => m._InternalData.ID == id);
+		return OwnedMods.Find(m => m._InternalData.ID == id);
 	}
 
 	/// <summary>The folder of the mods made on this machine.</summary>
@@ -220,6 +237,7 @@ public class WorkshopController : MonoBehaviour
 	{
 		VisibleModsBySource = source;
 		List<WorkshopMod> mods = LoadMods(Directory.Exists(GetCustomContentLocalization()) ? Directory.GetDirectories(GetCustomContentLocalization()) : new string[0], EModSource.CUSTOM);
+		mods.AddRange(LoadMods(OSSteamController.GetSubscribedItemFolders(), EModSource.STEAM));
 		string stamp = string.Empty;
 		foreach (WorkshopMod mod in mods)
 		{
@@ -231,6 +249,7 @@ public class WorkshopController : MonoBehaviour
 			GentelmenListManager.Reset();
 			mods.ForEach(AddCharacter);
 		}
+		OwnedMods = mods;
 		AllOwnedCharacterMods = mods.FindAll(m => source == EModSource.MAX_COUNT || m._InternalData.Source == source);
 	}
 

@@ -41,16 +41,17 @@ namespace Game.Tests
 			return player;
 		}
 
-		/// <summary>A mod of the Baron as the editor saves it, with a skin and a voice.</summary>
-		public void WriteMod(string id, string name)
+		/// <summary>A mod of the Baron as the editor saves it (in its folder of CustomContent unless told), with a skin and a voice.</summary>
+		public void WriteMod(string id, string name, ulong published = 0, string folder = null)
 		{
-			var mod = new WorkshopController.WorkshopMod { _NameID = id, _SecretKey = "key" };
+			folder = folder ?? Path.Combine(Content, id);
+			var mod = new WorkshopController.WorkshopMod { _NameID = id, _SecretKey = "key", _PublishedFileID = published };
 			mod._CharacterData = new WorkshopController.WorkshopMod.CharacterData { _Name = name, _Bio = "Bio of " + name, _ModedCharacterNameID = "Baron", _VO_ID = id, _Spritesheet = "skin.png" };
-			Directory.CreateDirectory(Path.Combine(Content, id, id, "character_skin"));
-			File.Copy(Path.Combine(Inputs, "skin.png"), Path.Combine(Content, id, id, "character_skin", "skin.png"));
-			Directory.CreateDirectory(Path.Combine(Content, id, id, "voice_over", "specials"));
-			File.Copy(Path.Combine(Inputs, "voice", "specials", "INTRODUCTION.wav"), Path.Combine(Content, id, id, "voice_over", "specials", "INTRODUCTION.wav"));
-			File.WriteAllText(Path.Combine(Content, id, id + ".osm"), JsonUtility.ToJson(mod));
+			Directory.CreateDirectory(Path.Combine(folder, id, "character_skin"));
+			File.Copy(Path.Combine(Inputs, "skin.png"), Path.Combine(folder, id, "character_skin", "skin.png"));
+			Directory.CreateDirectory(Path.Combine(folder, id, "voice_over", "specials"));
+			File.Copy(Path.Combine(Inputs, "voice", "specials", "INTRODUCTION.wav"), Path.Combine(folder, id, "voice_over", "specials", "INTRODUCTION.wav"));
+			File.WriteAllText(Path.Combine(folder, id + ".osm"), JsonUtility.ToJson(mod));
 		}
 
 		static T Get<T>(string path) where T : Component { return GameObject.Find(path).GetComponent<T>(); }

@@ -1,6 +1,8 @@
 // Stand-in for Steamworks.NET (the Steam client): whether Steam runs and the user is logged on comes
 // from GAME_STEAM_RUNNING=1 and GAME_STEAM_LOGGED_ON=1 (default: not running); the overlay records
-// the page it was asked to open; the user's stats and achievements record what StoreStats sent, for the run.
+// the page it was asked to open (the overlay reports itself through GameOverlayActivated_t); the user's
+// stats and achievements record what StoreStats sent, for the run. Call results and callbacks are
+// delivered by RunCallbacks, a frame later; a call made while Steam has stopped running fails (IO failure).
 using System;
 using System.Collections.Generic;
 
@@ -9,7 +11,10 @@ namespace Steamworks
 	public static class SteamAPI
 	{
 		internal static bool initialized;
-		static SteamAPI() { UnityEngine.Engine.ResetHooks += () => { initialized = false; SteamFriends.LastOverlayWebPage = null; SteamUserStats.Reset(); }; }
+		static readonly List<Func<bool>> work = new List<Func<bool>>();
+		static readonly Dictionary<ulong, Action<object, bool>> bound = new Dictionary<ulong, Action<object, bool>>();
+		static ulong lastCall;
+		static SteamAPI() { UnityEngine.Engine.ResetHooks += () => { initialized = false; SteamFriends.LastOverlayWebPage = null; SteamUserStats.Reset(); work.Clear(); bound.Clear(); }; }
 
 		static bool Env(string name) { return Environment.GetEnvironmentVariable(name) == "1"; }
 		internal static bool LoggedOn { get { return initialized && Env("GAME_STEAM_LOGGED_ON"); } }
@@ -17,7 +22,26 @@ namespace Steamworks
 		public static bool IsSteamRunning() { return Env("GAME_STEAM_RUNNING"); }
 		public static bool Init() { return initialized = IsSteamRunning(); }
 		public static void Shutdown() { initialized = false; }
-		public static void RunCallbacks() { }
+		/// <summary>Each frame every pending job takes a step; a job is done when its step answers true.</summary>
+		public static void RunCallbacks() { foreach (var job in work.ToArray()) if (job()) work.Remove(job); }
+
+		internal static void Post(Func<bool> job) { work.Add(job); }
+		internal static void Bind(SteamAPICall_t call, Action<object, bool> handler) { bound[call.m_SteamAPICall] = handler; }
+
+		/// <summary>A call whose step answers its result when done (null: not yet).</summary>
+		internal static SteamAPICall_t Call(Func<object> step)
+		{
+			var call = new SteamAPICall_t { m_SteamAPICall = ++lastCall };
+			Post(() =>
+			{
+				bool failed = !IsSteamRunning();
+				object result = failed ? null : step();
+				if (!failed && result == null) return false;
+				if (bound.TryGetValue(call.m_SteamAPICall, out var handler)) handler(result, failed);
+				return true;
+			});
+			return call;
+		}
 	}
 
 	public static class SteamUser
@@ -30,7 +54,12 @@ namespace Steamworks
 		/// <summary>The last page the overlay was asked to open (null when none).</summary>
 		public static string LastOverlayWebPage { get; internal set; }
 
-		public static void ActivateGameOverlayToWebPage(string pchURL) { if (SteamAPI.initialized) LastOverlayWebPage = pchURL; }
+		public static void ActivateGameOverlayToWebPage(string pchURL)
+		{
+			if (!SteamAPI.initialized) return;
+			LastOverlayWebPage = pchURL;
+			SteamAPI.Post(() => { Callback<GameOverlayActivated_t>.Dispatch(new GameOverlayActivated_t { m_bActive = 1 }); return true; });
+		}
 	}
 
 	public static class SteamUserStats
@@ -51,6 +80,8 @@ namespace Steamworks
 	public static class SteamUtils
 	{
 		public static bool IsOverlayEnabled() { return SteamAPI.initialized; }
+		/// <summary>Valve's example app id, as a development steam_appid.txt gives it.</summary>
+		public static AppId_t GetAppID() { return new AppId_t(480); }
 	}
 
 	public struct AppId_t
@@ -73,6 +104,34 @@ namespace Steamworks
 	public enum EResult
 	{
 		k_EResultOK = 1,
+		k_EResultFail = 2,
+		k_EResultFileNotFound = 9,
 		k_EResultLimitExceeded = 25
+	}
+
+	public struct SteamAPICall_t { public ulong m_SteamAPICall; }
+
+	public struct GameOverlayActivated_t { public byte m_bActive; }
+
+	/// <summary>The result of one call, handed to its handler by RunCallbacks.</summary>
+	public sealed class CallResult<T>
+	{
+		public delegate void APIDispatchDelegate(T param, bool bIOFailure);
+		APIDispatchDelegate func;
+		public static CallResult<T> Create(APIDispatchDelegate func = null) { return new CallResult<T> { func = func }; }
+		public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func = null)
+		{
+			if (func != null) this.func = func;
+			SteamAPI.Bind(hAPICall, (result, failed) => this.func(result == null ? default(T) : (T)result, failed));
+		}
+	}
+
+	/// <summary>A callback that Steam sends on its own, to every handler created for it.</summary>
+	public sealed class Callback<T>
+	{
+		public delegate void DispatchDelegate(T param);
+		static readonly List<DispatchDelegate> handlers = new List<DispatchDelegate>();
+		public static Callback<T> Create(DispatchDelegate func) { handlers.Add(func); return new Callback<T>(); }
+		internal static void Dispatch(T param) { handlers.ForEach(h => h(param)); }
 	}
 }
