@@ -51,7 +51,6 @@ namespace Host
 		{
 			MenuScene.Managers();
 			new GameObject("EventSystem", typeof(EventSystem));
-			new GameObject("VOPlayer", typeof(AudioSource), typeof(VOPlayer));
 			return Scenes.Make("Canvas", null, typeof(Canvas)).transform;
 		}
 

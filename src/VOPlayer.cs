@@ -1,68 +1,82 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays the gentlemen's voice-over clips, one at a time.
+/// Plays the gentlemen's voice-over clips, one at a time: a clip plays for its length, then its
+/// listener hears OnAudioClipFinished. A new clip cuts the one playing.
 /// </summary>
 public class VOPlayer : MonoBehaviour
 {
-	const string Issue = "Local two-player duel";
-
 	public static VOPlayer Instance;
 
-	AudioSource Source;
+	public AudioClip Clip;
 	IAudioClipListener Listener;
-	float FinishTime;
+	float Delay;
+	float Left;
+	bool Paused;
 
 	void Awake()
 	{
 		Instance = this;
-		Source = GetComponent<AudioSource>();
 	}
 
-	/// <summary>The clip (none: silence) plays after delay; the listener hears when it ends.</summary>
 	public void PlayStereo(AudioClip clip, IAudioClipListener listener = null, float delay = 0f, float volume = 1f, float pitch = 1f, float pan = 0f)
 	{
-		SkipAudio();
+		Clip = clip;
 		Listener = listener;
-		FinishTime = Time.time + delay + (clip ? clip.length : 0f);
-		Source.clip = clip;
-		Source.volume = volume;
-		Source.pitch = pitch;
-		Source.Play();
-	}
-
-	void Update()
-	{
-		if (Listener != null && Time.time >= FinishTime)
-		{
-			SkipAudio();
-		}
+		Delay = delay;
+		Left = clip ? clip.length / pitch : 0f;
 	}
 
 	public bool IsAudioPlaying()
 	{
-		throw new System.NotImplementedException(Issue);
+		return Clip && (Delay > 0f || Left > 0f);
 	}
 
-	/// <summary>Ends the clip at once, as if it had played to its end.</summary>
 	public void SkipAudio()
 	{
-		Source.Stop();
-		IAudioClipListener listener = Listener;
-		Listener = null;
-		if (listener != null)
+		if (IsAudioPlaying())
 		{
-			listener.OnAudioClipFinished();
+			Finish();
 		}
 	}
 
 	public void Pause()
 	{
-		throw new System.NotImplementedException(Issue);
+		Paused = true;
 	}
 
 	public void Resume()
 	{
-		throw new System.NotImplementedException(Issue);
+		Paused = false;
+	}
+
+	void Update()
+	{
+		if ((!IsAudioPlaying() && Listener == null) || Paused)
+		{
+			return;
+		}
+		if (Delay > 0f)
+		{
+			Delay -= Time.deltaTime;
+			return;
+		}
+		Left -= Time.deltaTime;
+		if (Left <= 0f)
+		{
+			Finish();
+		}
+	}
+
+	void Finish()
+	{
+		IAudioClipListener listener = Listener;
+		Clip = null;
+		Listener = null;
+		Delay = Left = 0f;
+		if (listener != null)
+		{
+			listener.OnAudioClipFinished();
+		}
 	}
 }

@@ -149,7 +149,7 @@ namespace Game.Tests
 			Assert.Contains("/Canvas/Info/Text: \"Bio of Sir Mock\"", screen);
 			Assert.Contains("/Canvas/Info/Vulnerabilities/Text: \"Cannot bear a word against his ancestors.\"", screen);
 			Assert.Equal(0f, Get<RectTransform>("/Canvas/Info").anchoredPosition.x);
-			Assert.Equal("INTRODUCTION", Get<AudioSource>("/VOPlayer").clip.name);
+			Assert.Equal("INTRODUCTION", VOPlayer.Instance.Clip.name);
 			player.Run("click /Canvas/Right/Action");
 			player.Wait(2f);
 			Assert.Equal("workshop_editor", SceneManager.GetActiveScene().name);
