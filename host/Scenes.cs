@@ -9,7 +9,9 @@ namespace Host
 		{
 			Engine.RegisterScene("menu", MenuScene.Build);
 			Engine.RegisterScene("newselection", NewSelection);
-			Engine.RegisterScene("workshop_main_menu", () => { });
+			Engine.RegisterScene("workshop_main_menu", WorkshopScenes.MainMenu);
+			Engine.RegisterScene("workshop_selection", WorkshopScenes.Selection);
+			Engine.RegisterScene("workshop_editor", WorkshopScenes.Editor);
 			Engine.RegisterPrefab("ACHIEVETHAT", AchievementsPrefab.Build);
 			Engine.RegisterScene("testgrammar", GrammarScene.Build);
 			Engine.RegisterPrefab("TestGrammarButton", GrammarScene.ButtonPrefab);

@@ -52,7 +52,7 @@ public class VOPlayer : MonoBehaviour
 
 	void Update()
 	{
-		if (!IsAudioPlaying() || Paused)
+		if ((!IsAudioPlaying() && Listener == null) || Paused)
 		{
 			return;
 		}
