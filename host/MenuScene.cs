@@ -24,7 +24,7 @@ namespace Host
 			managers.AddComponent<VOPlayer>();
 			managers.AddComponent<OSInputController>();
 			managers.AddComponent<OSAnimationManager>();
-			managers.AddComponent<WorkshopController>().enabled = false;
+			managers.AddComponent<WorkshopController>();
 			managers.AddComponent<ScreenLocker>();
 			var loading = Scenes.Make("LoadingScreen", managers.transform);
 			loading.AddComponent<LoadingScreen>().CutMachine = Scenes.Make("CutMachine", loading.transform).GetComponent<RectTransform>();
