@@ -41,7 +41,7 @@ namespace PhotonServer
 			new Thread(() =>
 			{
 				try { while (true) { var tcp = listener.AcceptTcpClient(); new Thread(() => Serve(tcp)) { IsBackground = true }.Start(); } }
-				catch (SocketException) { }
+				catch (Exception) { }
 			}) { IsBackground = true }.Start();
 		}
 
