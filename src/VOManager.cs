@@ -35,10 +35,29 @@ public class VOManager
 	{
 	}
 
+	/// <summary>A mod's voice comes from its folder of .wav files; a built-in one from its Resources list.</summary>
 	public void Load(string voId, string alternativeVoId)
 	{
+		if (Directory.Exists(FolderOf(voId)))
+		{
+			LoadForSelection(voId, alternativeVoId);
+			return;
+		}
 		Banks[voId] = new Dictionary<string, AudioClip>();
 		AddClips(voId, "VO/" + voId, "VO/" + alternativeVoId, alternativeVoId);
+	}
+
+	static string FolderOf(string voIdOrPath)
+	{
+		string path = voIdOrPath;
+		foreach (GentelmenListManager.AdditionalVO vo in GentelmenListManager.AdditionalVOList)
+		{
+			if (vo._VO_ID.ToLower() == voIdOrPath.ToLower())
+			{
+				path = vo._Path;
+			}
+		}
+		return path;
 	}
 
 	/// <summary>Adds the clips that Resources/path names, or else those of fallback.</summary>
@@ -78,14 +97,7 @@ public class VOManager
 	/// </summary>
 	public void LoadForSelection(string voIdOrPath, string alternativeVoId)
 	{
-		string path = voIdOrPath;
-		foreach (GentelmenListManager.AdditionalVO vo in GentelmenListManager.AdditionalVOList)
-		{
-			if (vo._VO_ID.ToLower() == voIdOrPath.ToLower())
-			{
-				path = vo._Path;
-			}
-		}
+		string path = FolderOf(voIdOrPath);
 		if (!Directory.Exists(path))
 		{
 			Load(voIdOrPath, alternativeVoId);

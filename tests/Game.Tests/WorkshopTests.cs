@@ -195,5 +195,21 @@ namespace Game.Tests
 			Assert.DoesNotContain("Hidden", GameState.Instance.VisibleGentelman);
 			Assert.Contains("Baron", GameState.Instance.VisibleGentelman);
 		}
+
+		[Fact]
+		public void ASavedModDuelsAsAGentlemanWithItsNameVoiceAndSkin()
+		{
+			WriteMod("Gaston", "Gaston the Great");
+			var p = MenuTests.StartGame(Dir);
+			Assert.Equal("", p.Run("duel local Library Gaston Captain"));
+			p.Wait(7f);
+			var gaston = DuelTests.Player(0);
+			Assert.Equal(("Gaston", "Baron", "Gaston the Great"), (gaston.GentelmanID, gaston.BuiltInGentelmanID, gaston.GentelmanName));
+			Assert.Contains("/InGameUI/HPBarLeft/NameInputField/Text: \"Gaston the Great\"", p.Run("screen"));
+			Assert.NotNull(VOManager.Instance.GetSpecialClip(gaston.VoiceOverID, "INTRODUCTION"));
+			Assert.True(gaston.GentelmanImage.sprite);
+			DuelTests.PlayRound(p);
+			Assert.Equal(2, GameBaseController.Instance.RoundsCount);
+		}
 	}
 }
