@@ -14,6 +14,11 @@ namespace Host
 			Engine.RegisterScene("testgrammar", GrammarScene.Build);
 			Engine.RegisterPrefab("TestGrammarButton", GrammarScene.ButtonPrefab);
 			StageScene.RegisterAll();
+			Engine.RegisterPrefab("SinglePlayerGameController", () => StageScene.ControllerPrefab(typeof(SinglePlayerGameController)));
+			Engine.RegisterPrefab("TutorialGameController", () => StageScene.ControllerPrefab(typeof(TutorialGameController)));
+			Engine.RegisterScene("singlemodefinished", SingleModeScenes.Finished);
+			Engine.RegisterPrefab("SummaryRow", SingleModeScenes.SummaryRow);
+			Engine.RegisterScene("singlemodeinfo", SingleModeScenes.Info);
 		}
 
 		/// <summary>A UI object under parent (a root when null) with a RectTransform and the given components.</summary>

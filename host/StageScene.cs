@@ -20,10 +20,12 @@ namespace Host
 		/// <summary>The host's stand-in for the selection screen: the choice through GameSettings' setters, then the stage.</summary>
 		public static string Duel(string[] args)
 		{
-			if (args.Length != 4 || args[0] != "local") return "usage: duel local STAGE GENTLEMAN_ONE GENTLEMAN_TWO\n";
+			if (args.Length == 2 && args[0] == "story") return SingleModeScenes.Story(args[1]);
+			if (args.Length != 4 || (args[0] != "local" && args[0] != "single")) return "usage: duel local|single STAGE GENTLEMAN_ONE GENTLEMAN_TWO, or duel story GENTLEMAN_ONE\n";
 			var row = Google2u.SceneList.Instance.GetRow(args[1]);
 			if (row == null) return "no stage " + args[1] + "\n";
-			GameSettings.Instance.GameType = GameSettings.EGameType.LOCAL_MULTIPLAYER;
+			GameSettings.Instance.GameType = args[0] == "local" ? GameSettings.EGameType.LOCAL_MULTIPLAYER : GameSettings.EGameType.SINGLE_PLAYER;
+			GameSettings.Instance.SinglePlayerGameType = GameSettings.ESinglePlayerGameType.INSTANT;
 			GameSettings.Instance.SetGentelmanOneId(args[2]);
 			GameSettings.Instance.SetGentelmanTwoId(args[3]);
 			if (GameSettings.Instance.GetGentelmanOneId(true).Length == 0 || GameSettings.Instance.GetGentelmanTwoId(true).Length == 0)
@@ -105,6 +107,9 @@ namespace Host
 			scene.PointsPrefab = Resources.Load<PointsInflicted>("PointsInflicted");
 			scene.GentelmanControllerPrefab = Resources.Load<PersonController>("GentelmanController");
 			scene.MultiLocalGameControllerPrefab = Resources.Load<MultiLocalGameController>("MultiLocalGameController");
+			scene.SinglePlayerGameControllerPrefab = Resources.Load<SinglePlayerGameController>("SinglePlayerGameController");
+			scene.TutorialGameControllerPrefab = Resources.Load<TutorialGameController>("TutorialGameController");
+			if (sceneName == GameSettings.Instance.TutorialSceneId) scene.Tutorial = SingleModeScenes.Tutorial(ui);
 		}
 
 		static T AtomButton<T>(string name, Transform parent) where T : AtomButton
@@ -184,7 +189,7 @@ namespace Host
 		}
 
 		/// <summary>A game controller with its debug atom picker (inactive) under it.</summary>
-		static UnityEngine.Object ControllerPrefab(Type type)
+		public static UnityEngine.Object ControllerPrefab(Type type)
 		{
 			var go = Make(type.Name, null, type);
 			var controller = (GameBaseController)go.GetComponent(type);

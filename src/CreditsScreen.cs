@@ -1,12 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// The credits shown after the last unlock.
+/// The credits shown after the story's last stage.
 /// </summary>
 public class CreditsScreen : MonoBehaviour
 {
+	public CanvasGroup MyCanvasGroup;
+	public float FadeTime = 0.5f;
+
+	/// <summary>The credits fade away and close.</summary>
 	public void FadeOut()
 	{
-		throw new System.NotImplementedException("Single player: against the computer, story stages, tutorial, results");
+		LeanTween.alphaCanvas(MyCanvasGroup, 0f, FadeTime).setOnComplete(() => gameObject.SetActive(false));
 	}
 }

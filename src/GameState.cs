@@ -182,16 +182,58 @@ public class GameState
 		throw new NotImplementedException("Online duel over the Photon stand-in");
 	}
 
-	/// <summary>Sets up the scene and opponent of the story stage.</summary>
+	/// <summary>Sets up the scene and opponent of the story stage (nothing outside the story).</summary>
 	public void SetupScene(int campaignStageIndex)
 	{
-		throw new NotImplementedException("Single player: against the computer, story stages, tutorial, results");
+		if (!GameSettings.Instance.IsTournament())
+			return;
+		SingleModeRow row = SingleMode.Instance.Rows[campaignStageIndex];
+		GameSettings.Instance.SceneId = row._SceneID;
+		GameSettings.Instance.SetGentelmanTwoId(row._OpponentID);
 	}
 
-	/// <summary>Goes on with the story after a lost stage.</summary>
+	/// <summary>Goes on with the story: the current story stage is set up and loaded.</summary>
 	public void LoadScene()
 	{
-		throw new NotImplementedException("Single player: against the computer, story stages, tutorial, results");
+		SetupScene(GameSettings.Instance.CurrentCampaignStageIndex);
+		GameSettings.Instance.StartWithFadeIn = true;
+		GameSettings.Instance.LoadScene(SceneList.Instance.GetRow(GameSettings.Instance.SceneId)._UnitySceneName, true);
+	}
+
+	/// <summary>
+	/// A story stage won for the first time: its parrot (a finished condition), the stage's scene
+	/// and every gentleman whose _ToUnlock parrots are reached unlocked, and the credits after the
+	/// story's last stage.
+	/// </summary>
+	public void FinishStage(string gentelmanId, int campaignStageIndex)
+	{
+		GameData.CampaignStage stage = Data.GetOrGreateGentelman(gentelmanId).CampaignStageData[campaignStageIndex];
+		if (stage.Finished)
+			return;
+		stage.Finished = true;
+		GameSettings.Instance.FreshFinishedConditionsInLastGame++;
+		string sceneId = SingleMode.Instance.Rows[campaignStageIndex]._SceneID;
+		if (SceneList.Instance.GetRow(sceneId)._Locked)
+			Unlock(Data.UnlockedScenes, sceneId);
+		int parrots = CountParrots();
+		for (int i = 0; i < GentelmenList.Instance.rowNames.Length; i++)
+		{
+			int needed = GentelmenList.Instance.Rows[i]._ToUnlock;
+			if (needed >= 0 && parrots >= needed)
+				Unlock(Data.UnlockedGentelmans, GentelmenList.Instance.rowNames[i]);
+		}
+		CheckParrotsAchievements();
+		if (IsCareerCompleted(gentelmanId))
+			GameSettings.Instance.IsShowingCreditsAfterLastUnlock = true;
+	}
+
+	void Unlock(StringList unlocked, string id)
+	{
+		if (unlocked.Contains(id))
+			return;
+		unlocked.Add(id);
+		Data.NewUnlocks.Add(id);
+		GameSettings.IsSomeFreshNewUnlock = true;
 	}
 
 	/// <summary>Applies the saved volume to the source, or to the whole game when none is given.</summary>
@@ -206,13 +248,17 @@ public class GameState
 	/// <summary>Each finished story stage earns its parrot; the parrots count as PARROT_COLLECTOR's steps.</summary>
 	public void CheckParrotsAchievements()
 	{
-		int parrots = 0;
-		foreach (GameData.GentelmanData gentelman in Data.Gentelmans.Values)
-			foreach (GameData.CampaignStage stage in gentelman.CampaignStageData)
-				if (stage.Finished)
-					parrots++;
+		int parrots = CountParrots();
 		if (parrots > 0)
 			AchieveThat.Get().Achievements.SetSteps("PARROT_COLLECTOR", parrots);
+	}
+
+	int CountParrots()
+	{
+		int parrots = 0;
+		foreach (GameData.GentelmanData gentelman in Data.Gentelmans.Values)
+			parrots += gentelman.CampaignStageData.FindAll(stage => stage.Finished).Count;
+		return parrots;
 	}
 
 	[Serializable]

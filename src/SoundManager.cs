@@ -27,7 +27,7 @@ public class SoundManager : MonoBehaviour
 
 	public void PlayButtonFinish()
 	{
-		throw new System.NotImplementedException("Single player: against the computer, story stages, tutorial, results");
+		PlayMenuSound("ButtonFinish");
 	}
 
 	public AudioSource GameSource;

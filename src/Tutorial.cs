@@ -1,13 +1,34 @@
-using System;
+using I2.Loc;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// The tutorial's explanations before the fight; GameBaseController.OnTutorialFinished follows.
+/// The tutorial's explanations before the fight, one step at a time (the Next button goes on);
+/// GameBaseController.OnTutorialFinished follows the last.
 /// </summary>
 public class Tutorial : MonoBehaviour
 {
+	public Text StepText;
+	/// <summary>The steps' localization terms, in order.</summary>
+	public string[] Steps;
+
+	int Step;
+
 	public void Play()
 	{
-		throw new NotImplementedException("Single player: against the computer, story stages, tutorial, results");
+		Step = -1;
+		OnNext();
+	}
+
+	public void OnNext()
+	{
+		if (++Step < Steps.Length)
+		{
+			StepText.text = ScriptLocalization.Get(Steps[Step]);
+		}
+		else
+		{
+			GameBaseController.Instance.OnTutorialFinished();
+		}
 	}
 }

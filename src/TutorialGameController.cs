@@ -1,9 +1,8 @@
-using System;
-
 /// <summary>
-/// The tutorial duel; while it exists, TGCInstance tells the other classes that the tutorial runs.
+/// The tutorial duel: the tutorial pair of gentlemen, the Teacher played by the computer; while it
+/// exists, TGCInstance tells the other classes that the tutorial runs.
 /// </summary>
-public class TutorialGameController : GameBaseController
+public class TutorialGameController : SinglePlayerGameController
 {
 	public static TutorialGameController TGCInstance;
 
@@ -11,10 +10,5 @@ public class TutorialGameController : GameBaseController
 	{
 		base.Awake();
 		TGCInstance = this;
-	}
-
-	public override void OnFailFinished()
-	{
-		throw new NotImplementedException("Single player: against the computer, story stages, tutorial, results");
 	}
 }

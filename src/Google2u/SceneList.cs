@@ -15,7 +15,7 @@ namespace Google2u
 			Rows.Add(new SceneListRow("Library", "The Library", "library", "Silence is golden; insults are whispered.", "0", "FALSE", "FALSE", "Professor", "TRUE", "0"));
 			Rows.Add(new SceneListRow("Harbour", "The Harbour", "harbour", "Gulls, ropes and salty remarks.", "1", "FALSE", "FALSE", "Captain", "FALSE", "1"));
 			Rows.Add(new SceneListRow("Garden", "The Garden", "garden", "Roses, hedges and thorny words.", "2", "TRUE", "FALSE", "", "", "0"));
-			Rows.Add(new SceneListRow("Tutorial", "The Classroom", "tutorial", "Where every gentleman learns to insult.", "3", "TRUE", "TRUE", "", "", "0"));
+			Rows.Add(new SceneListRow("Tutorial", "The Classroom", "tutorial", "Where every gentleman learns to insult.", "3", "TRUE", "TRUE", "Teacher", "TRUE", "0"));
 		}
 
 		public SceneListRow GetRow(string in_RowString)
