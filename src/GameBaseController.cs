@@ -245,7 +245,7 @@ public abstract class GameBaseController : GameController {
 
 	/// <summary>
 	/// Turns the two raw round scores into damage dealt in sudden death. Each slot ends up holding
-	/// the damage its player takes. If exactly one player scored zero, the scorer deals the
+	/// the damage its player deals. If exactly one player scored zero, the scorer deals the
 	/// zero-scorer's full remaining HP. If one player outscored the other, the winner deals the
 	/// loser's full HP and the loser deals a proportional share of the winner's HP. Equal non-zero
 	/// scores make both deal the other's full HP. If both scores are zero, nothing is changed.
@@ -906,7 +906,7 @@ public abstract class GameBaseController : GameController {
 
 	public float SuddenDeathPointsInflicted(int playerIndex) {
 		if(SceneState == State.END_ROUND) {
-			// During END_ROUND this returns the damage player playerIndex deals, which
+			// During END_ROUND this returns the damage dealt to player playerIndex, which
 			// RecalculateSuddenDeathPoints stores in the opponent's slot. Outside END_ROUND the
 			// player's own full HP is returned instead.
 			return SuddenDeathScore[(playerIndex + 1) % 2];
@@ -1034,6 +1034,7 @@ public abstract class GameBaseController : GameController {
 			OSInputController.Instance.LastSelectedCloudButton = null;
 		}
 		CurrentPlayerIndex = newIndex;
+		UpdateTestGrammarAtomsContainer();
 	}
 
 	public void UpdateTestGrammarAtomsContainer() {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Google2u;
 using Steamworks;
 using UnityEngine;
 
@@ -106,9 +107,24 @@ public class WorkshopController : MonoBehaviour
 		public List<string> Types = new List<string>();
 		public Dictionary<string, List<string>> Tags = new Dictionary<string, List<string>>();
 
+		/// <summary>The mod's type; its base gentleman, and which of skin and voice are its own.</summary>
 		public void GatherFromMod(WorkshopMod mod)
 		{
-			throw new NotImplementedException("Steam Workshop: publishing, progress and unsubscribing");
+			Types.Add(mod._Type.ToString());
+			Tags["Gentleman"] = new List<string> { mod._CharacterData._ModedCharacterNameID };
+			List<string> content = new List<string>();
+			if (IsExternalSkin(mod._CharacterData._Spritesheet))
+			{
+				content.Add("Skin");
+			}
+			if (IsExternalVoice(mod._CharacterData._VO_ID))
+			{
+				content.Add("Voice");
+			}
+			if (content.Count > 0)
+			{
+				Tags["Content"] = content;
+			}
 		}
 	}
 
@@ -131,10 +147,20 @@ public class WorkshopController : MonoBehaviour
 
 	/// <summary>The character mods of the source last loaded by ReloadModsIfNeeded.</summary>
 	public List<WorkshopMod> AllOwnedCharacterMods = new List<WorkshopMod>();
+	/// <summary>Every mod owned, of any source.</summary>
+	List<WorkshopMod> OwnedMods = new List<WorkshopMod>();
+
+	string LoadedModsStamp;
 
 	void Awake()
 	{
 		Instance = this;
+	}
+
+	/// <summary>Every mod on disk becomes a character when the game starts.</summary>
+	void Start()
+	{
+		ReloadModsIfNeeded(EModSource.MAX_COUNT, true);
 	}
 
 	public static string GenerateSecretKey()
@@ -154,9 +180,10 @@ public class WorkshopController : MonoBehaviour
 		return spritesheet.Length > 0 && !GentelmenListManager.CheckSpritesheetIsBuiltIn(spritesheet);
 	}
 
+	/// <summary>A subscribed mod is known by its Workshop item, a mod made here by its name ID.</summary>
 	public static string GetModID(WorkshopMod mod)
 	{
-		throw new NotImplementedException("Steam Workshop: mods menu, wheel and editor");
+		return mod._InternalData.Source == EModSource.STEAM ? mod._PublishedFileID.ToString() : mod._NameID;
 	}
 
 	/// <summary>
@@ -177,7 +204,7 @@ public class WorkshopController : MonoBehaviour
 
 	public List<WorkshopMod> GetOwnedMods(EModType type, EModSource source, EModState state)
 	{
-		return AllOwnedCharacterMods.FindAll(m => m._Type == type && (source == EModSource.MAX_COUNT || m._InternalData.Source == source) && (state == EModState.MAX_COUNT || m._InternalData.State == state));
+		return OwnedMods.FindAll(m => m._Type == type && (source == EModSource.MAX_COUNT || m._InternalData.Source == source) && (state == EModState.MAX_COUNT || m._InternalData.State == state));
 	}
 
 	public int GetOwnedModsCount(EModType type, EModSource source, EModState state)
@@ -188,7 +215,7 @@ public class WorkshopController : MonoBehaviour
 	/// <summary>The owned mod with that ID, or null.</summary>
 	public WorkshopMod GetOwnedMod(string id)
 	{
-		return AllOwnedCharacterMods.Find(m => m._InternalData.ID == id);
+		return OwnedMods.Find(m => m._InternalData.ID == id);
 	}
 
 	/// <summary>The folder of the mods made on this machine.</summary>
@@ -202,9 +229,69 @@ public class WorkshopController : MonoBehaviour
 		SteamFriends.ActivateGameOverlayToWebPage(OSSteamController.WorkshopLegalAgreementURL);
 	}
 
-	/// <summary>Loads the mods of that source (MAX_COUNT: all) into AllOwnedCharacterMods.</summary>
+	/// <summary>
+	/// Lists the mods of that source (MAX_COUNT: all) in AllOwnedCharacterMods. Every owned mod is
+	/// a character; the characters are made again when forced or when a mod file changed.
+	/// </summary>
 	public void ReloadModsIfNeeded(EModSource source, bool force)
 	{
-		throw new NotImplementedException("Steam Workshop: mods menu, wheel and editor");
+		VisibleModsBySource = source;
+		List<WorkshopMod> mods = LoadMods(Directory.Exists(GetCustomContentLocalization()) ? Directory.GetDirectories(GetCustomContentLocalization()) : new string[0], EModSource.CUSTOM);
+		mods.AddRange(LoadMods(OSSteamController.GetSubscribedItemFolders(), EModSource.STEAM));
+		string stamp = string.Empty;
+		foreach (WorkshopMod mod in mods)
+		{
+			stamp += mod._InternalData.ID + File.GetLastWriteTimeUtc(Path.Combine(mod._InternalData.ModDirectoryPath, mod._NameID + ".osm")).Ticks;
+		}
+		if (force || stamp != LoadedModsStamp)
+		{
+			LoadedModsStamp = stamp;
+			GentelmenListManager.Reset();
+			mods.ForEach(AddCharacter);
+		}
+		OwnedMods = mods;
+		AllOwnedCharacterMods = mods.FindAll(m => source == EModSource.MAX_COUNT || m._InternalData.Source == source);
+	}
+
+	/// <summary>The mods in those folders, each folder holding its NameID.osm.</summary>
+	static List<WorkshopMod> LoadMods(IEnumerable<string> dirs, EModSource source)
+	{
+		List<WorkshopMod> mods = new List<WorkshopMod>();
+		foreach (string dir in dirs)
+		{
+			foreach (string file in Directory.GetFiles(dir, "*.osm"))
+			{
+				WorkshopMod mod = JsonUtility.FromJson<WorkshopMod>(File.ReadAllText(file));
+				mod._InternalData.Source = source;
+				mod._InternalData.ID = GetModID(mod);
+				mod._InternalData.ModDirectoryPath = dir;
+				string preview = Path.Combine(dir, mod._NameID + "_th.png");
+				mod._InternalData.PreviewImagePath = File.Exists(preview) ? preview : string.Empty;
+				mods.Add(mod);
+			}
+		}
+		return mods;
+	}
+
+	/// <summary>
+	/// The mod's gentleman: its base character's row with the mod's name, bio, skin (a PNG in
+	/// character_skin) and voice (a folder registered under the mod's voice ID).
+	/// </summary>
+	static void AddCharacter(WorkshopMod mod)
+	{
+		WorkshopMod.CharacterData data = mod._CharacterData;
+		GentelmenListRow b = GentelmenListManager.GetGentelmanDesc(data._ModedCharacterNameID, true);
+		if (b == null)
+		{
+			return;
+		}
+		string content = Path.Combine(mod._InternalData.ModDirectoryPath, mod._NameID);
+		string skin = IsExternalSkin(data._Spritesheet) ? Path.Combine(content, "character_skin", data._Spritesheet) : data._Spritesheet;
+		if (IsExternalVoice(data._VO_ID))
+		{
+			GentelmenListManager.AdditionalVOList.Add(new GentelmenListManager.AdditionalVO { _VO_ID = data._VO_ID, _Path = Path.Combine(content, "voice_over") });
+			VOManager.Instance.LoadForSelection(data._VO_ID, string.Empty);
+		}
+		GentelmenListManager.AddGentelman(mod._InternalData.ID, new GentelmenListRow(mod._InternalData.ID, data._Name, data._Bio, b._PortaitOffsetX.ToString(), b._PortaitOffsetY.ToString(), skin, b._AnimationScheme, b._SpritesheetOffsetX.ToString(), b._SpritesheetOffsetY.ToString(), b._Male.ToString(), data._VO_ID, b._Vulnerability, b._VulnerabilityDescShort, b._VulnerabilityDesc, b._Locked.ToString(), b._Hidden.ToString(), b._ToUnlock.ToString(), b._MultiUnlock.ToString()));
 	}
 }
