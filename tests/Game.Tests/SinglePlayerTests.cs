@@ -25,7 +25,7 @@ namespace Game.Tests
 				p.Frames(20);
 				var game = GameBaseController.Instance;
 				if (!game || game.GetCurrentPlayerIndex() != 0 || !game.Players[0].Pass.IsInteractable()) continue;
-				Component pick = onlyPass ? null : game.Players[0].Hand.Concat(Cloud.Instance.CloudButtons).FirstOrDefault(b => b.gameObject.activeInHierarchy && b.IsInteractable() && AtomManager.Instance.IsNextAtomValid(0, b.AtomHolder.Atom));
+				Component pick = onlyPass ? null : DuelTests.Button(true);
 				p.Run("click " + Player.PathOf((pick ?? game.Players[0].Pass).transform));
 			}
 			p.Wait(1f);
