@@ -298,6 +298,10 @@ public class PersonController : MonoBehaviour
 		GameBaseController game = GameBaseController.Instance;
 		float points = game.IsSuddenDeath() ? game.SuddenDeathPointsInflicted((Index + 1) % 2) : Inflicting >= 0f ? Inflicting : AtomManager.Instance.ComputeCurrentRoundScoreForPlayer(Index);
 		Inflicting = -1f;
+		if (Index == (GameSettings.Instance.GameType == GameSettings.EGameType.MULTIPLAYER ? GameSettings.Instance.NetGentelmanIndex : 0))
+		{
+			GameState.Instance.LastGameStats.BestInsultScore = Mathf.Max(GameState.Instance.LastGameStats.BestInsultScore, points);
+		}
 		foreach (AtomManager.PhraseScoring phrase in AtomManager.Instance.GetPhraseScorings(Index))
 		{
 			MyLogPanel.AddPhrase(phrase.Text, phrase.Score, false, 1f, phrase.BaseScore, phrase.Muls);

@@ -129,6 +129,7 @@ namespace Game.Tests
 			Assert.Equal(100f - score[1], Player(0).HP);
 			Assert.Equal(100f - score[0], Player(1).HP);
 			Assert.True(score.Sum() > 0);
+			Assert.Equal(score[0], GameState.Instance.LastGameStats.BestInsultScore);
 			Assert.Equal(2, GameBaseController.Instance.RoundsCount);
 			Assert.Equal(1 - opener, Current);
 			Assert.All(new[] { 0, 1 }, i => Assert.Equal("", Player(i).SentenceUI.GetText()));
