@@ -21,6 +21,11 @@ namespace Host
 			Engine.RegisterScene("winlose", WinLoseScene.Build);
 			Engine.RegisterPrefab("MultiMasterGameController", () => StageScene.ControllerPrefab(typeof(MultiMasterGameController)));
 			Engine.RegisterPrefab("MultiSlaveGameController", () => StageScene.ControllerPrefab(typeof(MultiSlaveGameController)));
+			Engine.RegisterPrefab("SinglePlayerGameController", () => StageScene.ControllerPrefab(typeof(SinglePlayerGameController)));
+			Engine.RegisterPrefab("TutorialGameController", () => StageScene.ControllerPrefab(typeof(TutorialGameController)));
+			Engine.RegisterScene("singlemodefinished", SingleModeScenes.Finished);
+			Engine.RegisterPrefab("SummaryRow", SingleModeScenes.SummaryRow);
+			Engine.RegisterScene("singlemodeinfo", SingleModeScenes.Info);
 		}
 
 		/// <summary>A UI object under parent (a root when null) with a RectTransform and the given components.</summary>
