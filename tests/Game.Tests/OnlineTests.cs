@@ -41,7 +41,7 @@ namespace Game.Tests
 			foreach (var c in commands) other.StandardInput.WriteLine(c);
 			other.StandardInput.WriteLine("echo @done");
 			var output = new StringBuilder();
-			for (string line; (line = other.StandardOutput.ReadLine()) != "@done";) output.AppendLine(line);
+			for (string line; (line = other.StandardOutput.ReadLine()) != "@done";) output.AppendLine(line ?? throw new EndOfStreamException("the other copy ended"));
 			return output.ToString();
 		}
 

@@ -83,7 +83,7 @@ public static class PhotonNetwork
 			return true;
 		}
 		PhotonHandler.Run();
-		connection.Send(new JsonObject { ["op"] = "hello", ["version"] = gameVersion });
+		connection.Send(new JsonObject { ["op"] = "hello" });
 		connection.Send(new JsonObject { ["op"] = "props", ["props"] = Codec.Props(localPlayer.customProperties) });
 		return true;
 	}
