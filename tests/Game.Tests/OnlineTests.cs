@@ -253,5 +253,18 @@ namespace Game.Tests
 			Assert.Contains("\"Duel abandoned\"", others);
 			Assert.Contains("/Canvas/RightPortrait/Stats/Abandoned: \"1\"", others);
 		}
+
+		[Fact]
+		public void AFinishedOnlineDuelRaisesTheLongWayToItsTotalAndNeverLowersSteps()
+		{
+			GameSettings.Instance.GentelmenOneHP = GameSettings.Instance.GentelmenTwoHP = 5f;
+			QuickMatch();
+			GameState.Instance.Data.OnlineMultiFinishedDuelsCount = 24;
+			AchieveThat.Get().Achievements.SetSteps("YOURE_THE_INSULT_MASTER", 30);
+			LoseAtOnce();
+			var top = AchieveThat.Get().Achievements.GetAchievementSavedState("ITS_A_LONG_WAY_TO_THE_TOP");
+			Assert.Equal((25, ATAchievements.Achievement.STATE.UNLOCKED), (top.CurrentSteps, top.State));
+			Assert.Equal(30, AchieveThat.Get().Achievements.GetAchievementSavedState("YOURE_THE_INSULT_MASTER").CurrentSteps);
+		}
 	}
 }
