@@ -44,7 +44,7 @@ namespace Host
 			new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
 			Make("Canvas", null, typeof(Canvas));
 			Make("Text", GameObject.Find("Canvas").transform, typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>().text =
-				"The selection screen is not part of this code: start a duel with the host command duel local STAGE GENTLEMAN_ONE GENTLEMAN_TWO";
+				"The selection screen is not part of this code: start a duel with the host command duel local|single STAGE GENTLEMAN_ONE GENTLEMAN_TWO, or duel story GENTLEMAN_ONE";
 		}
 	}
 }
