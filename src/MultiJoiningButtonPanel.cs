@@ -45,6 +45,8 @@ public class MultiJoiningButtonPanel : VerticalButtonPanel
 	{
 		VerticalButtonPanel.Instance = this;
 		MultiJoiningButtonPanelInstance = this;
+		// A new online session: no result of an earlier duel (such as leaving a local one) carries over.
+		GameSettings.Instance.ResetMultiplayerData();
 		IgnoreClick = true;
 		DontMoveHands = true;
 		for (int i = 0; i < Buttons.Length; i++)

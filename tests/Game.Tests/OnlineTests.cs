@@ -115,7 +115,9 @@ namespace Game.Tests
 		[Fact]
 		public void QuickMatchMeetsInARoomThatClosesAndBothLoadTheStageWithTheSameRoles()
 		{
+			GameSettings.Instance.WinLoseILeft = true;
 			QuickMatch();
+			Assert.False(GameBaseController.Instance.IsAbandoned());
 			Assert.Equal("library", SceneManager.GetActiveScene().name);
 			Assert.Contains("\"The Captain\"", me.Run("screen"));
 			Assert.Equal(Shown(me.Run("screen")), Shown(Other("screen")));
