@@ -34,7 +34,6 @@ namespace Host
 		public static CameraController Camera(GameController controller)
 		{
 			var camera = new GameObject("Main Camera", typeof(Camera), typeof(CameraController));
-			camera.tag = "MainCamera";
 			camera.GetComponent<CameraController>().GameController = controller;
 			controller.CameraController = camera.GetComponent<CameraController>();
 			return controller.CameraController;

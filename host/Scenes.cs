@@ -28,6 +28,14 @@ namespace Host
 			Engine.RegisterScene("singlemodeinfo", SingleModeScenes.Info);
 		}
 
+		/// <summary>A Text object under parent showing text.</summary>
+		public static UnityEngine.UI.Text Text(string name, Transform parent, string text = "")
+		{
+			var label = Make(name, parent, typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>();
+			label.text = text;
+			return label;
+		}
+
 		/// <summary>A UI object under parent (a root when null) with a RectTransform and the given components.</summary>
 		public static GameObject Make(string name, Transform parent, params System.Type[] components)
 		{

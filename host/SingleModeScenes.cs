@@ -23,13 +23,6 @@ namespace Host
 
 		static GameObject Make(string name, Transform parent, params System.Type[] components) { return Scenes.Make(name, parent, components); }
 
-		static Text Text(string name, Transform parent, string text = "")
-		{
-			var label = Make(name, parent, typeof(Text)).GetComponent<Text>();
-			label.text = text;
-			return label;
-		}
-
 		static Sprite Sprite(string name) { return new Sprite { name = name }; }
 
 		static AnimationCurve Linear() { return new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)); }
@@ -61,12 +54,12 @@ namespace Host
 
 			var label = Make("LabelContainer", canvas);
 			screen.LabelContainerRectTransform = label.GetComponent<RectTransform>();
-			screen.Label = Text("Label", label.transform);
+			screen.Label = Scenes.Text("Label", label.transform);
 			foreach (var side in new[] { "Left", "Right" })
 			{
 				var portrait = Make(side + "Portrait", canvas);
 				var image = Make("Image", portrait.transform, typeof(Image)).GetComponent<Image>();
-				var name = Text("Name", portrait.transform);
+				var name = Scenes.Text("Name", portrait.transform);
 				if (side == "Left") { screen.LeftPortrait = portrait.GetComponent<RectTransform>(); screen.LeftPortraitImage = image; screen.LeftPortraitName = name; }
 				else { screen.RightPortrait = portrait.GetComponent<RectTransform>(); screen.RightPortraitImage = image; screen.RightPortraitName = name; }
 			}
@@ -78,8 +71,8 @@ namespace Host
 			screen.SummaryPanel = summary.GetComponent<RectTransform>();
 			screen.SummaryContent = Make("Content", summary.transform, typeof(VerticalLayoutGroup)).GetComponent<RectTransform>();
 			screen.SummaryRowPrefab = Resources.Load<GameObject>("SummaryRow");
-			screen.InfoText = Text("Info", summary.transform);
-			screen.InfoColTwoText = Text("InfoColTwo", summary.transform);
+			screen.InfoText = Scenes.Text("Info", summary.transform);
+			screen.InfoColTwoText = Scenes.Text("InfoColTwo", summary.transform);
 
 			screen.ConditionCompletedHand = Badge("ConditionCompleted", canvas, "StageMenu/CONDITION_COMPLETED");
 			screen.ComebackUnlockedHand = Badge("ComebackUnlocked", canvas, "StageMenu/COMEBACK_UNLOCKED");
@@ -102,8 +95,8 @@ namespace Host
 		public static Object SummaryRow()
 		{
 			var row = Make("SummaryRow", null, typeof(HorizontalLayoutGroup));
-			Text("Label", row.transform);
-			Text("Value", row.transform);
+			Scenes.Text("Label", row.transform);
+			Scenes.Text("Value", row.transform);
 			return row;
 		}
 
@@ -132,13 +125,13 @@ namespace Host
 				button.SpriteSetHighlighted = new StageButton.SpriteSet { FrameSprite = Sprite("Highlighted") };
 				button.SpriteSetPressed = new StageButton.SpriteSet { FrameSprite = Sprite("Pressed") };
 				button.SpriteSetDisabled = new StageButton.SpriteSet { FrameSprite = Sprite("Disabled") };
-				Text("Label", button.transform, I2.Loc.ScriptLocalization.Get("StageMenu/STAGE") + " " + (i + 1));
+				Scenes.Text("Label", button.transform, I2.Loc.ScriptLocalization.Get("StageMenu/STAGE") + " " + (i + 1));
 				element.MyStageButton = button;
 				info.StageElements[i] = element;
 			}
 			var condition = Make("Condition", canvas, typeof(ConditionElement)).GetComponent<ConditionElement>();
 			condition.CheckIcon = Make("Check", condition.transform, typeof(Image)).GetComponent<Image>();
-			condition._Text = Text("Text", condition.transform);
+			condition._Text = Scenes.Text("Text", condition.transform);
 			info.Condition = condition;
 			MenuScene.MakeButton("Play", canvas, "StageMenu/PLAY", info.OnPlay);
 			MenuScene.MakeButton("Back", canvas, "MainMenu/BACK", info.OnBack);
@@ -148,7 +141,7 @@ namespace Host
 		public static Tutorial Tutorial(Transform ui)
 		{
 			var tutorial = Make("Tutorial", ui, typeof(Tutorial)).GetComponent<Tutorial>();
-			tutorial.StepText = Text("Text", tutorial.transform);
+			tutorial.StepText = Scenes.Text("Text", tutorial.transform);
 			tutorial.Steps = new[] { "Tutorial/CARDS", "Tutorial/GRAMMAR", "Tutorial/FAIL", "Tutorial/PASS", "Tutorial/TEA_AND_COMEBACK", "Tutorial/MULTIPLIERS" };
 			MenuScene.MakeButton("Next", tutorial.transform, "Tutorial/NEXT", tutorial.OnNext);
 			tutorial.gameObject.SetActive(false);

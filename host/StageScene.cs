@@ -37,17 +37,10 @@ namespace Host
 
 		static GameObject Make(string name, Transform parent, params Type[] components) { return Scenes.Make(name, parent, components); }
 
-		static Text Label(string name, Transform parent, string text = "")
-		{
-			var label = Make(name, parent, typeof(Text)).GetComponent<Text>();
-			label.text = text;
-			return label;
-		}
-
 		static T MakeButton<T>(string name, Transform parent, string text) where T : Button
 		{
 			var button = Make(name, parent, typeof(Image), typeof(T)).GetComponent<T>();
-			Label("Label", button.transform, text);
+			Scenes.Text("Label", button.transform, text);
 			return button;
 		}
 
@@ -56,7 +49,6 @@ namespace Host
 			MenuScene.Managers();
 			new GameObject("EventSystem", typeof(EventSystem));
 			var camera = new GameObject("Main Camera", typeof(Camera), typeof(CameraController));
-			camera.tag = "MainCamera";
 			new GameObject("teaLeftGFX");
 			new GameObject("teaRightGFX");
 			new GameObject("LeftGentelmanPosition").transform.position = new Vector3(-200, 0, 0);
@@ -78,7 +70,7 @@ namespace Host
 
 			Make("Timer", ui, typeof(Timer));
 			var middle = Make("Middle", ui, typeof(SentenceUIController)).GetComponent<SentenceUIController>();
-			middle.MiddleText = Label("Text", middle.transform);
+			middle.MiddleText = Scenes.Text("Text", middle.transform);
 			Make("Hints", ui, typeof(HintsController));
 			TwitchPanel.Build(ui);
 
@@ -97,7 +89,7 @@ namespace Host
 			scene.MainCamera = camera;
 			scene.Players = new PersonController[2];
 			var fail = Make("Fail", ui, typeof(Fail));
-			Label("Text", fail.transform, "FAIL");
+			Scenes.Text("Text", fail.transform, "FAIL");
 			fail.SetActive(false);
 			scene.Fail = fail.GetComponent<Fail>();
 			var intro = Make("Intro", ui, typeof(Intro));
@@ -118,7 +110,7 @@ namespace Host
 		static T AtomButton<T>(string name, Transform parent) where T : AtomButton
 		{
 			var button = Make(name, parent, typeof(Image), typeof(AtomHolder), typeof(T)).GetComponent<T>();
-			button.Label = Label("Label", button.transform);
+			button.Label = Scenes.Text("Label", button.transform);
 			return button;
 		}
 
@@ -151,16 +143,16 @@ namespace Host
 			Make("HPBarBonusFix", barCanvas, typeof(Image));
 			Make("Marker", bar);
 			var name = Make("NameInputField", bar, typeof(Image), typeof(InputField)).GetComponent<InputField>();
-			name.textComponent = Label("Text", name.transform);
+			name.textComponent = Scenes.Text("Text", name.transform);
 			name.readOnly = true;
 
 			var bubble = Make(side, ui.Find("SpeechBubbles"), typeof(SentenceUI));
 			bubble.GetComponent<SentenceUI>().PlayerIndex = side == "Left" ? 0 : 1;
-			bubble.GetComponent<SentenceUI>().SentenceText = Label("Text", bubble.transform);
+			bubble.GetComponent<SentenceUI>().SentenceText = Scenes.Text("Text", bubble.transform);
 			Make("Notifier", bubble.transform);
 
 			var notifiers = Make(side + "SideNotifiers", ui, typeof(SideNotifierUIController)).GetComponent<SideNotifierUIController>();
-			notifiers.Waiting = Label("Waiting", notifiers.transform, "Waiting...").gameObject;
+			notifiers.Waiting = Scenes.Text("Waiting", notifiers.transform, "Waiting...").gameObject;
 			notifiers.Waiting.SetActive(false);
 		}
 
@@ -169,8 +161,8 @@ namespace Host
 		{
 			var row = Make(name, parent, typeof(HorizontalLayoutGroup), typeof(PhraseContainer));
 			var phrase = row.GetComponent<PhraseContainer>();
-			phrase.MainText = Label("Text", row.transform);
-			phrase.PointsText = Label("Points", row.transform);
+			phrase.MainText = Scenes.Text("Text", row.transform);
+			phrase.PointsText = Scenes.Text("Points", row.transform);
 			Make("Outline", row.transform, typeof(Outline));
 			return row;
 		}
@@ -187,7 +179,7 @@ namespace Host
 		static UnityEngine.Object PointsPrefab()
 		{
 			var go = Make("PointsInflicted", null, typeof(PointsInflicted));
-			go.GetComponent<PointsInflicted>().PointsText = Label("Text", go.transform);
+			go.GetComponent<PointsInflicted>().PointsText = Scenes.Text("Text", go.transform);
 			return go;
 		}
 

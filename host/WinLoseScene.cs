@@ -24,31 +24,30 @@ namespace Host
 			win.Labels = Rect("Labels", canvas);
 			var layout = Scenes.Make("Header", win.Labels, typeof(MenuLayout)).GetComponent<MenuLayout>();
 			layout.LabelContainerRectTransform = layout.GetComponent<RectTransform>();
-			layout.Label = Text("Title", layout.transform);
+			layout.Label = Scenes.Text("Title", layout.transform);
 			layout.Icon = Scenes.Make("Icon", layout.transform, typeof(Image)).GetComponent<Image>();
-			layout.SubLabel = Text("Subtitle", layout.transform);
+			layout.SubLabel = Scenes.Text("Subtitle", layout.transform);
 			win.MyMenuLayout = layout;
 			win.WinLoseImage = Scenes.Make("Parrot", canvas, typeof(Image)).GetComponent<Image>();
 			win.ParrotWin = Sprite.Create(new Texture2D(64, 64), new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f));
 			win.ParrotLose = Sprite.Create(new Texture2D(64, 64), new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f));
 			win.ContentUnlockedHand = Rect("ContentUnlockedHand", canvas);
-			win.ContentUnlockedHandText = Text("Text", win.ContentUnlockedHand).rectTransform;
+			win.ContentUnlockedHandText = Scenes.Text("Text", win.ContentUnlockedHand).rectTransform;
 		}
 
 		static RectTransform Rect(string name, Transform parent) { return Scenes.Make(name, parent).GetComponent<RectTransform>(); }
 
-		static Text Text(string name, Transform parent) { return Scenes.Make(name, parent, typeof(Text)).GetComponent<Text>(); }
 
 		/// <summary>A portrait with the name and the online stats: wins/losses, abandons, place.</summary>
 		static RectTransform Portrait(string name, Transform canvas, out PortraitPanel panel)
 		{
 			panel = Scenes.Make(name, canvas, typeof(PortraitPanel)).GetComponent<PortraitPanel>();
 			panel.PortraitImage = Scenes.Make("Image", panel.transform, typeof(Image)).GetComponent<Image>();
-			panel.PortraitName = Text("Name", panel.transform);
+			panel.PortraitName = Scenes.Text("Name", panel.transform);
 			panel.PortraitMultiStat = Scenes.Make("Stats", panel.transform);
-			panel.PortraitWinLoseText = Text("WinLose", panel.PortraitMultiStat.transform);
-			panel.PortraitAbandonedText = Text("Abandoned", panel.PortraitMultiStat.transform);
-			panel.PortraitPlaceText = Text("Place", panel.PortraitMultiStat.transform);
+			panel.PortraitWinLoseText = Scenes.Text("WinLose", panel.PortraitMultiStat.transform);
+			panel.PortraitAbandonedText = Scenes.Text("Abandoned", panel.PortraitMultiStat.transform);
+			panel.PortraitPlaceText = Scenes.Text("Place", panel.PortraitMultiStat.transform);
 			return panel.GetComponent<RectTransform>();
 		}
 	}

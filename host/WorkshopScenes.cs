@@ -67,7 +67,6 @@ namespace Host
 		{
 			var canvas = Canvas();
 			var camera = new GameObject("Main Camera", typeof(Camera));
-			camera.tag = "MainCamera";
 			var menu = Scenes.Make("Menu", canvas);
 			var panel = menu.AddComponent<SteamWorkshopButtonPanel>();
 			panel.ButtonsGetUpCurve = panel.ShrinkingCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));

@@ -51,6 +51,12 @@ public class Atom : ScriptableObject
 	/// </summary>
 	public string Topic = string.Empty;
 
+	/// <summary>The plural text when the next ender must be plural and the atom has one.</summary>
+	public string GetText(bool plural)
+	{
+		return plural && TextPlural.Length > 0 ? TextPlural : Text;
+	}
+
 	public AtomType GetAtomType()
 	{
 		return Type;

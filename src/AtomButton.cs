@@ -48,7 +48,7 @@ public class AtomButton : Button
 		Atom atom = AtomHolder.Atom;
 		if (atom)
 		{
-			Label.text = isPluralEnder && atom.TextPlural.Length > 0 ? atom.TextPlural : atom.Text;
+			Label.text = atom.GetText(isPluralEnder);
 		}
 	}
 }

@@ -203,7 +203,7 @@ public class AtomManager
 			sentence.Failed = true;
 			return AtomChoiceResult.FAIL;
 		}
-		string text = ShouldNextEnderBePlural(playerIndex) && atom.TextPlural.Length > 0 ? atom.TextPlural : atom.Text;
+		string text = atom.GetText(ShouldNextEnderBePlural(playerIndex));
 		sentence.Atoms.Add(atom);
 		sentence.String = sentence.String.Length > 0 ? sentence.String + " " + text : text;
 		foreach (AtomList comebacks in CurrentPlayerComebacks[playerIndex].Values)

@@ -77,15 +77,11 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; }
 		public float time { get { return isPlaying ? Time.time - startedAt : 0f; } }
 		public bool isPlaying { get { return startedAt >= 0 && clip != null && (loop || Time.time - startedAt < clip.length); } }
 		public void Play() { startedAt = Time.time; }
 		public void Stop() { startedAt = -1; }
 		public void Pause() { startedAt = -1; }
-		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { }
 	}
 
 	public static class AudioListener
@@ -96,30 +92,21 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
-		public Color backgroundColor { get; set; }
 	}
 
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
 	public sealed class Canvas : Behaviour
 	{
 		public Camera worldCamera { get; set; }
-		public RenderMode renderMode { get; set; }
-		public int sortingOrder { get; set; }
-		public bool overrideSorting { get; set; }
-		public float scaleFactor { get; set; } = 1f;
-		public static void ForceUpdateCanvases() { }
 	}
 
 	public sealed class CanvasGroup : Behaviour
 	{
 		public float alpha { get; set; } = 1f;
 		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 		public bool ignoreParentGroups { get; set; }
 	}
 
-	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
 
 	[Serializable]
 	public struct Keyframe
@@ -141,7 +128,6 @@ namespace UnityEngine
 			float s = (v1 - v0) / (t1 - t0);
 			return new AnimationCurve(new Keyframe(t0, v0, 0, s), new Keyframe(t1, v1, s, 0));
 		}
-		public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) { return new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1)); }
 		public float Evaluate(float t)
 		{
 			if (keys.Length == 0) return 0;
@@ -207,7 +193,6 @@ namespace UnityEngine
 			return loaded.Values.OfType<T>().Concat(Object.FindObjectsOfType<T>()).ToArray();
 		}
 		public static void UnloadAsset(Object asset) { }
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
 	}
 
 	/// <summary>Public and [SerializeField] fields, through System.Text.Json.</summary>

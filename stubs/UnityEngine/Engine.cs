@@ -22,7 +22,7 @@ namespace UnityEngine
 		static int suspend, assetDepth;
 		static string pendingScene;
 
-		class Invocation { public MonoBehaviour target; public string method; public float time, repeat; }
+		class Invocation { public MonoBehaviour target; public string method; public float time; }
 
 		public static bool QuitRequested { get; internal set; }
 		internal static bool BuildingAsset { get { return assetDepth > 0; } }
@@ -48,7 +48,6 @@ namespace UnityEngine
 			Input.Reset();
 			Screen.Reset();
 			Random.Reset();
-			PlayerPrefs.Reset();
 			Application.OpenedURLs.Clear();
 			Social.Reset();
 			SceneManagement.SceneManager.Reset();
@@ -72,7 +71,6 @@ namespace UnityEngine
 		internal static void Register(GameObject go) { roots.Add(go); }
 		internal static void Root(GameObject go) { if (!go.isAsset && !roots.Contains(go)) roots.Add(go); }
 		internal static void Unroot(GameObject go) { roots.Remove(go); }
-		internal static int RootIndex(GameObject go) { return roots.IndexOf(go); }
 
 		/// <summary>Every live scene object in hierarchy order.</summary>
 		public static IEnumerable<GameObject> SceneObjects()
@@ -268,20 +266,17 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour mb, string method, float time)
 		{
-			invokes.Add(new Invocation { target = mb, method = method, time = Time.time + time, repeat = repeat });
+			invokes.Add(new Invocation { target = mb, method = method, time = Time.time + time });
 		}
-		internal static void CancelInvoke(MonoBehaviour mb, string method) { invokes.RemoveAll(i => i.target == mb && (method == null || i.method == method)); }
-		internal static bool IsInvoking(MonoBehaviour mb, string method) { return invokes.Any(i => i.target == mb && i.method == method); }
 		static void RunInvokes()
 		{
 			foreach (var i in invokes.ToArray())
 			{
 				if (!i.target) { invokes.Remove(i); continue; }
 				if (i.time > Time.time || !i.target.isActiveAndEnabled) continue;
-				if (i.repeat < 0) invokes.Remove(i);
-				else i.time += i.repeat;
+				invokes.Remove(i);
 				CallMessage(i.target, i.method, null);
 			}
 		}

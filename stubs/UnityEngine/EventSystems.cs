@@ -51,7 +51,6 @@ namespace UnityEngine.EventSystems
 		public object currentInputModule { get; }
 		public bool used { get; private set; }
 		public void Use() { used = true; }
-		public GameObject selectedObject { get { return EventSystem.current ? EventSystem.current.currentSelectedGameObject : null; } }
 	}
 
 	public class PointerEventData : BaseEventData
@@ -112,7 +111,6 @@ namespace UnityEngine.EventSystems
 		public static EventFunction<IPointerDownHandler> pointerDownHandler = (h, d) => h.OnPointerDown((PointerEventData)d);
 		public static EventFunction<IPointerUpHandler> pointerUpHandler = (h, d) => h.OnPointerUp((PointerEventData)d);
 		public static EventFunction<IPointerClickHandler> pointerClickHandler = (h, d) => h.OnPointerClick((PointerEventData)d);
-		public static EventFunction<ISubmitHandler> submitHandler = (h, d) => h.OnSubmit(d);
 	}
 
 	/// <summary>Delivers a mouse click as Unity's input module does: enter, down, up, click.</summary>

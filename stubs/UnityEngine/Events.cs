@@ -14,7 +14,6 @@ namespace UnityEngine.Events
 	{
 		protected List<Delegate> listeners = new List<Delegate>();
 		public void RemoveAllListeners() { listeners.Clear(); }
-		public int GetPersistentEventCount() { return 0; }
 		internal UnityEventBase CloneFor(Dictionary<Object, Object> map)
 		{
 			var copy = (UnityEventBase)MemberwiseClone();

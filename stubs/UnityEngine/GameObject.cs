@@ -30,15 +30,11 @@ namespace UnityEngine
 
 		public Transform transform { get { return transformValue; } }
 		public GameObject gameObject { get { return this; } }
-		public string tag { get; set; } = "Untagged";
-		public int layer { get; set; }
 		public bool activeSelf { get { return activeSelfValue; } }
 		public bool activeInHierarchy
 		{
 			get { return activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
-		public bool CompareTag(string t) { return tag == t; }
-		public UnityEngine.SceneManagement.Scene scene { get { return SceneManagement.SceneManager.GetActiveScene(); } }
 
 		public void SetActive(bool value)
 		{
@@ -69,18 +65,13 @@ namespace UnityEngine
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.Attach(this);
 			components.Add(c);
-			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var rt in new[] { req.m_Type0, req.m_Type1 })
-					if (rt != null && GetComponent(rt) == null) AddComponentInternal(rt, wake);
 			if (wake) Engine.ComponentAdded(c);
 			return c;
 		}
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
-		public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed); }
 		public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
-		public Component[] GetComponents(Type type) { return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray(); }
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -89,10 +80,6 @@ namespace UnityEngine
 			var list = new List<T>();
 			Collect(this, includeInactive, list);
 			return list.ToArray();
-		}
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			return GetComponentsInChildren<Component>(includeInactive).Where(type.IsInstanceOfType).ToArray();
 		}
 		static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
 		{
@@ -109,8 +96,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
@@ -119,10 +104,6 @@ namespace UnityEngine
 				if (c is MonoBehaviour mb && !mb.destroyed) received |= Engine.CallMessage(mb, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (var mb in GetComponentsInChildren<MonoBehaviour>()) Engine.CallMessage(mb, methodName, value);
 		}
 
 		/// <summary>An active object by name, or by a "/Root/Child" path.</summary>
@@ -143,11 +124,6 @@ namespace UnityEngine
 			}
 			return Engine.SceneObjects().FirstOrDefault(go => go.activeInHierarchy && go.name == name);
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return Engine.SceneObjects().Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
-		}
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -158,13 +134,10 @@ namespace UnityEngine
 		internal virtual void Attach(GameObject go) { owner = go; }
 		public GameObject gameObject { get { return owner; } }
 		public Transform transform { get { return owner.transform; } }
-		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 		public override string name { get { return owner != null ? owner.name : base.name; } set { if (owner != null) owner.name = value; else base.name = value; } }
-		public bool CompareTag(string t) { return owner.tag == t; }
 
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
-		public Component GetComponent(string type) { return owner.GetComponent(type); }
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
@@ -172,8 +145,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
 		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return owner.GetComponentsInParent<T>(includeInactive); }
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { owner.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { owner.BroadcastMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component
@@ -190,13 +161,5 @@ namespace UnityEngine
 			}
 		}
 		public bool isActiveAndEnabled { get { return enabledValue && gameObject && gameObject.activeInHierarchy; } }
-	}
-
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute
-	{
-		public Type m_Type0, m_Type1;
-		public RequireComponent(Type t) { m_Type0 = t; }
-		public RequireComponent(Type t0, Type t1) { m_Type0 = t0; m_Type1 = t1; }
 	}
 }

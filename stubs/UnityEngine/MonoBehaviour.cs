@@ -34,11 +34,7 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { foreach (var c in coroutines) if (c.methodName == methodName) c.done = true; }
 		public void StopAllCoroutines() { foreach (var c in coroutines) c.done = true; }
 
-		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
+		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -96,7 +92,6 @@ namespace UnityEngine
 
 	public class YieldInstruction { }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction
 	{
 		internal readonly float seconds;
@@ -134,6 +129,5 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1f : 0.9f; } }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 }

@@ -7,8 +7,6 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public bool isLoaded { get { return name != null; } }
-		public int buildIndex { get { return -1; } }
 	}
 
 	public enum LoadSceneMode { Single, Additive }
@@ -32,7 +30,6 @@ namespace UnityEngine.SceneManagement
 		internal static void SetActive(string name) { active = new Scene { name = name }; }
 		internal static void OnLoaded(string name)
 		{
-			Time.LevelLoaded();
 			if (loading != null) { loading.isDone = true; loading = null; }
 			sceneLoaded?.Invoke(active, LoadSceneMode.Single);
 		}

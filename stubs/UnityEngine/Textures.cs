@@ -53,10 +53,7 @@ namespace UnityEngine
 				return ms.ToArray();
 			}
 		}
-		public Color[] GetPixels() { return Array.ConvertAll(pixels, c => (Color)c); }
-		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
 		public void SetPixels(Color[] colors) { pixels = Array.ConvertAll(colors, c => (Color32)c); }
-		public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
 		public void Apply() { }
 		/// <summary>Copies from RenderTexture.active into this texture at (destX, destY).</summary>
 		public void ReadPixels(Rect source, int destX, int destY)
@@ -79,7 +76,6 @@ namespace UnityEngine
 		public static RenderTexture active { get; set; }
 		public RenderTexture(int width, int height) { this.width = width; this.height = height; pixels = new Color32[width * height]; }
 		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height); }
-		public static void ReleaseTemporary(RenderTexture temp) { }
 	}
 
 	public static class Graphics
