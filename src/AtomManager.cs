@@ -252,7 +252,7 @@ public class AtomManager
 		return last.IsConnector() || last.IsVerbphrase() || last.IsPredicate() ? new[] { AtomType.OBJECT } : new AtomType[0];
 	}
 
-	static bool IsSubject(List<Atom> atoms, int index)
+	public static bool IsSubject(List<Atom> atoms, int index)
 	{
 		return atoms[index].IsObject() && (index == 0 || atoms[index - 1].IsConnector());
 	}
@@ -355,7 +355,7 @@ public class AtomManager
 			if (i == sentence.Atoms.Count || sentence.Atoms[i].IsConnector())
 			{
 				List<Atom> phrase = sentence.Atoms.GetRange(start, i - start);
-				PhraseScoring scoring = new PhraseScoring { Text = string.Join(" ", phrase.Select(a => a.Text)), BaseScore = phrase.Sum(a => a.Points) };
+				PhraseScoring scoring = new PhraseScoring { Text = string.Join(" ", phrase.Select((a, k) => a.GetText(ShouldNextEnderBePlural(playerIndex, start + k)))), BaseScore = phrase.Sum(a => a.Points) };
 				if (vulnerability.Length > 0 && phrase.Any(a => a.Topic == vulnerability))
 				{
 					scoring.Muls.Add(new PhraseScoring.MulData { value = VulnerabilityMultiplier, source = "vulnerability" });

@@ -261,11 +261,9 @@ public class PersonController : MonoBehaviour
 	System.Collections.IEnumerator Speak()
 	{
 		AtomManager.ActiveSentence sentence = AtomManager.Instance.CurrentSentences[Index];
-		bool subject = true;
-		foreach (Atom atom in sentence.Atoms)
+		for (int i = 0; i < sentence.Atoms.Count; i++)
 		{
-			AudioClip clip = GetClip(atom, subject);
-			subject = atom.IsConnector();
+			AudioClip clip = GetClip(sentence.Atoms[i], AtomManager.IsSubject(sentence.Atoms, i), AtomManager.Instance.ShouldNextEnderBePlural(Index, i));
 			if (clip)
 			{
 				VOPlayer.Instance.PlayStereo(clip);
@@ -279,9 +277,9 @@ public class PersonController : MonoBehaviour
 		GameBaseController.Instance.OnGameSentenceFinished(Index);
 	}
 
-	AudioClip GetClip(Atom atom, bool subject)
+	/// <summary>The atom's take as it was said: subject or not, plural or not.</summary>
+	AudioClip GetClip(Atom atom, bool subject, bool plural)
 	{
-		bool plural = atom.TextPlural.Length > 0 && SentenceUI.GetText().Contains(atom.TextPlural);
 		switch (atom.GetAtomType())
 		{
 			case Atom.AtomType.OBJECT: return VOManager.Instance.GetObjectClip(VoiceOverID, atom.ID, subject);
