@@ -12,7 +12,7 @@ namespace Host
 			new GameObject("GameSettings", typeof(GameSettings));
 			new GameObject("EventSystem", typeof(EventSystem));
 			MenuScene.Managers();
-			var root = Scenes.Make("TestGrammar", null, typeof(TestGrammarController));
+			var root = Scenes.Make("TestGrammar", null, typeof(Canvas), typeof(TestGrammarController));
 			var controller = root.GetComponent<TestGrammarController>();
 			controller.Messages = Scenes.Make("Messages", root.transform, typeof(Text)).GetComponent<Text>();
 			controller.Sentence = Scenes.Make("Sentence", root.transform, typeof(Text)).GetComponent<Text>();

@@ -104,7 +104,7 @@ namespace Host
 			}
 		}
 
-		/// <summary>An active object by its path; "Name#N" is the sibling of that name after N others.</summary>
+		/// <summary>An active object under a Canvas by its path; "Name#N" is the sibling of that name after N others.</summary>
 		public static GameObject Find(string path)
 		{
 			Transform t = null;
@@ -116,8 +116,11 @@ namespace Host
 				if (n >= siblings.Count) return null;
 				t = siblings[n];
 			}
-			return t ? t.gameObject : null;
+			return t && Drawn(t.gameObject) ? t.gameObject : null;
 		}
+
+		/// <summary>What a Canvas holds: Unity draws and raycasts no UI outside one.</summary>
+		static bool Drawn(GameObject go) { return go.GetComponentInParent<Canvas>() != null; }
 
 		public static string PathOf(Transform t)
 		{
@@ -126,11 +129,11 @@ namespace Host
 			return (t.parent == null ? "" : PathOf(t.parent)) + "/" + name;
 		}
 
-		/// <summary>Every active Text and button in hierarchy order.</summary>
+		/// <summary>Every active Text and button under a Canvas in hierarchy order.</summary>
 		public static string Screen()
 		{
 			var sb = new StringBuilder();
-			foreach (var go in Engine.SceneObjects().Where(g => g.activeInHierarchy))
+			foreach (var go in Engine.SceneObjects().Where(g => g.activeInHierarchy && Drawn(g)))
 			{
 				var button = go.GetComponent<Button>();
 				if (button != null && button.enabled)

@@ -178,7 +178,7 @@ namespace Host
 
 		static UnityEngine.Object PointsPrefab()
 		{
-			var go = Make("PointsInflicted", null, typeof(PointsInflicted));
+			var go = Make("PointsInflicted", null, typeof(Canvas), typeof(PointsInflicted));
 			go.GetComponent<PointsInflicted>().PointsText = Scenes.Text("Text", go.transform);
 			return go;
 		}
@@ -186,7 +186,7 @@ namespace Host
 		/// <summary>A game controller with its debug atom picker (inactive) under it.</summary>
 		public static UnityEngine.Object ControllerPrefab(Type type)
 		{
-			var go = Make(type.Name, null, type);
+			var go = Make(type.Name, null, type, typeof(Canvas));
 			var controller = (GameBaseController)go.GetComponent(type);
 			controller.PlayerHP = new float[2];
 			controller._TestGrammarAtomsContainer = GrammarScene.Container(go.transform);

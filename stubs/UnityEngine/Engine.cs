@@ -239,8 +239,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Time.Advance(FrameTime);
-			foreach (var mb in Live())
-				if (!mb.started && mb.isActiveAndEnabled && !mb.destroyed) { mb.started = true; CallMessage(mb, "Start", null); }
+			StartNew();
 			foreach (var mb in Live())
 				if (mb.started && mb.isActiveAndEnabled && !mb.destroyed) CallMessage(mb, "Update", null);
 			RunInvokes();
@@ -254,7 +253,16 @@ namespace UnityEngine
 				destroyQueue.Remove(d);
 				DestroyNow(d.obj);
 			}
-			if (pendingScene != null) LoadPendingScene();
+			if (pendingScene == null) return;
+			LoadPendingScene();
+			StartNew();
+		}
+
+		// Start comes before the first Update of the frame in which an object is active: a scene's in the frame that loads it.
+		static void StartNew()
+		{
+			foreach (var mb in Live())
+				if (!mb.started && mb.isActiveAndEnabled && !mb.destroyed) { mb.started = true; CallMessage(mb, "Start", null); }
 		}
 
 		static void StepCoroutines(Coroutine.Phase phase)

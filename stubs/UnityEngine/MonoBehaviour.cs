@@ -8,8 +8,9 @@ namespace UnityEngine
 {
 	public class MonoBehaviour : Behaviour
 	{
-		internal bool awoken, started, enabledCalled;
-		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+		// The engine's own state of this object: a clone starts without it.
+		[NonSerialized] internal bool awoken, started, enabledCalled;
+		[NonSerialized] internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
 		public static void print(object message) { Debug.Log(message); }
 

@@ -178,11 +178,12 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(v);
 			}
 		}
-		/// <summary>What a user's typing does: each character goes in (none into a read-only field).</summary>
+		/// <summary>What a user does who selects all and types: the first character replaces the text, each other goes in (none into a read-only field; nothing typed empties it).</summary>
 		public void Type(string typed)
 		{
 			if (readOnly) return;
-			foreach (var c in typed) text = m_Text + c;
+			if (typed.Length == 0) text = "";
+			for (int i = 0; i < typed.Length; i++) text = (i == 0 ? "" : m_Text) + typed[i];
 		}
 	}
 

@@ -136,6 +136,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void LogRowsAreClonesThatFadeInAndDimAsTheyAge()
+		{
+			var p = StartDuel();
+			PlayRound(p);
+			PlayRound(p);
+			p.Wait(1f);
+			var alphas = GameObject.Find("/InGameUI/LeftLogPanel/ScrollView/Viewport/Content").transform.Cast<Transform>()
+				.Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<CanvasGroup>().alpha).ToArray();
+			Assert.True(alphas.Length >= 2);
+			Assert.Equal(1f, alphas[0], 3);
+			Assert.Equal(0.6f, alphas[1], 3);
+		}
+
+		[Fact]
 		public void AWinnerEndsTheDuelWithOutroStatsAndTheWayBackToSelection()
 		{
 			var p = StartDuel(1f);

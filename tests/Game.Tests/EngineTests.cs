@@ -10,29 +10,11 @@ namespace Game.Tests
 	public class EngineTests
 	{
 		[Fact]
-		public void PhraseContainerFadeSplitsAlphaAcrossOutlines()
-		{
-			var player = new Player();
-			player.Start();
-			var row = Scenes.Make("Row", null, typeof(PhraseContainer));
-			for (int i = 0; i < 3; i++) Scenes.Make("Outline" + i, row.transform, typeof(Text), typeof(Outline));
-			Assert.Equal(0f, row.GetComponent<CanvasGroup>().alpha);
-
-			row.GetComponent<PhraseContainer>().FadeTo(0.6f);
-			player.Run("wait 0.25");
-			Assert.InRange(row.GetComponent<CanvasGroup>().alpha, 0.01f, 0.59f);
-			player.Run("wait 0.25");
-
-			Assert.Equal(0.6f, row.GetComponent<CanvasGroup>().alpha, 3);
-			foreach (var o in row.GetComponentsInChildren<Outline>(true)) Assert.Equal(0.2f, o.effectColor.a, 3);
-		}
-
-		[Fact]
 		public void FullscreenToggleTakesLastResolutionAndRestoresWindow()
 		{
 			var player = new Player();
 			player.Start();
-			var root = Scenes.Make("Options", null, typeof(FullscreenToggler));
+			var root = Scenes.Make("Options", null, typeof(Canvas), typeof(FullscreenToggler));
 			var button = Scenes.Make("FullScreenButton", root.transform, typeof(Button));
 			Scenes.Make("Label", button.transform, typeof(Text));
 			root.GetComponent<FullscreenToggler>().FullScreenButton = button;

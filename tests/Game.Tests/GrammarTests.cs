@@ -66,6 +66,7 @@ namespace Game.Tests
 				Assert.Contains("/TestGrammar/Atoms/Comebacks/TestGrammarButton(Clone)/Text: \"" + atom.Text + "\"", screen);
 			Assert.Equal(atoms.Count + 4 + 3, screen.Split('\n').Count(l => l.StartsWith("[button] /TestGrammar/Atoms/")));
 			Assert.DoesNotContain("a cracked teapot", screen);
+			Assert.DoesNotContain("[button] /TestGrammarButton(Clone)", screen);
 			AssertStart(p);
 		}
 

@@ -95,10 +95,10 @@ namespace Game.Tests
 			player.Run("click /Canvas/Save");
 			Assert.True(GameObject.Find("/Canvas/Notify").activeSelf);
 			Assert.Equal(Get<RectTransform>("/Canvas/Info/Name").position, Get<RectTransform>("/Canvas/Notify").position);
-			player.Run("type /Canvas/Info/Name ken!");
+			player.Run("type /Canvas/Info/Name Taken!");
 			Assert.Contains("/Canvas/ModIDWarning: \"A mod with this ID already exists.\"", player.Run("screen"));
 			Assert.False(Get<Button>("/Canvas/Save").interactable);
-			player.Run("type /Canvas/Info/Name  2");
+			player.Run("type /Canvas/Info/Name Taken! 2");
 			Assert.DoesNotContain("ModIDWarning", player.Run("screen"));
 			Assert.True(Get<Button>("/Canvas/Save").interactable);
 		}
@@ -200,7 +200,9 @@ namespace Game.Tests
 		public void ASavedModDuelsAsAGentlemanWithItsNameVoiceAndSkin()
 		{
 			WriteMod("Gaston", "Gaston the Great");
-			var p = MenuTests.StartGame(Dir);
+			Environment.SetEnvironmentVariable("GAME_DATA_DIR", Dir);
+			var p = new Player();
+			p.Start();
 			Assert.Equal("", p.Run("duel local Library Gaston Captain"));
 			p.Wait(7f);
 			var gaston = DuelTests.Player(0);
