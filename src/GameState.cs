@@ -29,7 +29,8 @@ public class GameState
 
 	public bool SteamEnabled = true;
 	public bool GOGGalaxyEnabled;
-	public bool MacAppStore;
+	/// <summary>A player on the Mac is the Mac App Store build.</summary>
+	public bool MacAppStore { get { return Application.platform == RuntimePlatform.OSXPlayer; } }
 
 	public GameData Data;
 	/// <summary>The stats of the last duel played, for the results screens; not saved.</summary>

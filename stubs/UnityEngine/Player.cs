@@ -54,7 +54,8 @@ namespace UnityEngine
 				return dir;
 			}
 		}
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		/// <summary>The platform the player runs on: GAME_PLATFORM (a RuntimePlatform name), LinuxPlayer by default.</summary>
+		public static RuntimePlatform platform { get { return Enum.TryParse(Environment.GetEnvironmentVariable("GAME_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer; } }
 		public static bool isMobilePlatform { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool isLoadingLevel { get { return false; } }

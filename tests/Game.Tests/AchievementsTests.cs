@@ -12,6 +12,7 @@ namespace Game.Tests
 		public void Dispose()
 		{
 			Environment.SetEnvironmentVariable("GAME_STEAM_RUNNING", null);
+			Environment.SetEnvironmentVariable("GAME_PLATFORM", null);
 			GameState.Instance.GOGGalaxyEnabled = false;
 		}
 
@@ -59,15 +60,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void WinningAFirstLocalDuelUnlocksTheFirstFilmForGood()
+		public void WinningAFirstLocalDuelOnTheMacReportsTheFirstFilmToGameCenterAndKeepsItForGood()
 		{
+			Environment.SetEnvironmentVariable("GAME_PLATFORM", "OSXPlayer");
 			var p = DuelTests.StartDuel(1f);
+			Assert.IsType<ATMacAppStoreMethods>(AchieveThat.Get().Methods);
 			var before = AchieveThat.Get().Achievements.GetAchievementSavedState("THE_FIRST_FILM");
 			Assert.True(before == null || before.State != STATE.UNLOCKED);
 			DuelTests.Click(p, DuelTests.Button(true));
 			DuelTests.Click(p, DuelTests.Player(DuelTests.Current).Pass);
 			DuelTests.Click(p, DuelTests.Player(DuelTests.Current).Pass);
 			p.Wait(8f);
+			Assert.Equal(100, Social.ReportedProgress["grp.THE_FIRST_FILM"]);
 			Assert.Equal(STATE.UNLOCKED, AchieveThat.Get().Achievements.GetAchievementSavedState("THE_FIRST_FILM").State);
 			var dir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
 			MenuTests.StartGame(dir);

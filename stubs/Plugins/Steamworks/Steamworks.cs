@@ -1,7 +1,7 @@
 // Stand-in for Steamworks.NET (the Steam client): whether Steam runs and the user is logged on comes
 // from GAME_STEAM_RUNNING=1 and GAME_STEAM_LOGGED_ON=1 (default: not running); the overlay records
-// the page it was asked to open (the overlay reports itself through GameOverlayActivated_t); the user's
-// stats and achievements record what StoreStats sent, for the run. Call results and callbacks are
+// the page it was asked to open (the overlay reports itself through GameOverlayActivated_t); StoreStats
+// sends the user's stats and achievements, each told by a line on standard error, the unlocked recorded for the run. Call results and callbacks are
 // delivered by RunCallbacks, a frame later; a call made while Steam has stopped running fails (IO failure).
 using System;
 using System.Collections.Generic;
@@ -64,17 +64,23 @@ namespace Steamworks
 
 	public static class SteamUserStats
 	{
-		/// <summary>What StoreStats sent: stat values and unlocked achievements; and the progress last shown for each achievement.</summary>
-		public static readonly Dictionary<string, int> Stats = new Dictionary<string, int>(), Progress = new Dictionary<string, int>();
+		/// <summary>The achievements StoreStats sent as unlocked; and the progress last shown for each achievement.</summary>
+		public static readonly Dictionary<string, int> Progress = new Dictionary<string, int>();
 		public static readonly HashSet<string> Achieved = new HashSet<string>();
-		static readonly List<Action> pending = new List<Action>();
+		static readonly List<(string line, Action set)> pending = new List<(string, Action)>();
 
-		static bool Set(Action set) { if (SteamAPI.initialized) pending.Add(set); return SteamAPI.initialized; }
-		public static bool SetStat(string pchName, int nData) { return Set(() => Stats[pchName] = nData); }
-		public static bool SetAchievement(string pchName) { return Set(() => Achieved.Add(pchName)); }
+		static bool Set(string line, Action set) { if (SteamAPI.initialized) pending.Add((line, set)); return SteamAPI.initialized; }
+		public static bool SetStat(string pchName, int nData) { return Set("stat " + pchName + " = " + nData, () => { }); }
+		public static bool SetAchievement(string pchName) { return Set("achievement " + pchName + " unlocked", () => Achieved.Add(pchName)); }
 		public static bool IndicateAchievementProgress(string pchName, uint nCurProgress, uint nMaxProgress) { if (SteamAPI.initialized) Progress[pchName] = (int)nCurProgress; return SteamAPI.initialized; }
-		public static bool StoreStats() { if (SteamAPI.initialized) pending.ForEach(set => set()); pending.Clear(); return SteamAPI.initialized; }
-		internal static void Reset() { Stats.Clear(); Progress.Clear(); Achieved.Clear(); pending.Clear(); }
+		/// <summary>Sends what was set; a line on standard error tells of each.</summary>
+		public static bool StoreStats()
+		{
+			if (SteamAPI.initialized) foreach (var p in pending) { p.set(); Console.Error.WriteLine("Steam: " + p.line); }
+			pending.Clear();
+			return SteamAPI.initialized;
+		}
+		internal static void Reset() { Progress.Clear(); Achieved.Clear(); pending.Clear(); }
 	}
 
 	public static class SteamUtils
