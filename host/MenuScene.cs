@@ -87,10 +87,11 @@ namespace Host
 			hands.GetComponent<MainMenuHands>().MyCanvasGroup = hands.GetComponent<CanvasGroup>();
 			panel.Hands = hands.GetComponent<MainMenuHands>();
 
-			var confirm = Scenes.Make("ConfirmBox", canvas);
-			Label("Text", confirm.transform, "MainMenu/QUIT_CONFIRM");
-			MakeButton("Yes", confirm.transform, "MainMenu/YES", start.OnConfirm);
-			MakeButton("No", confirm.transform, "MainMenu/NO", start.OnNonConfirm);
+			var confirm = Scenes.Make("ConfirmBox", canvas, typeof(ConfirmBox));
+			var box = confirm.GetComponent<ConfirmBox>();
+			box.InfoText = Label("Text", confirm.transform, "MainMenu/QUIT_CONFIRM");
+			box.AcceptButton = MakeButton("Yes", confirm.transform, "MainMenu/YES", start.OnConfirm);
+			box.DeclineButton = MakeButton("No", confirm.transform, "MainMenu/NO", start.OnNonConfirm);
 			confirm.SetActive(false);
 			start.ConfirmBox = confirm.GetComponent<RectTransform>();
 

@@ -89,6 +89,11 @@ namespace Host
 					return said;
 				case "online":
 					return OnlineMenu.Choose(arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+				case "window":
+					if (arg != "fullscreen" && arg != "windowed") return "window takes fullscreen or windowed\n";
+					UnityEngine.Screen.fullScreen = arg == "fullscreen";
+					Frames(1);
+					return "";
 				case "echo":
 					return arg + "\n";
 				case "chat":

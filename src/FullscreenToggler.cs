@@ -18,6 +18,7 @@ public class FullscreenToggler : MonoBehaviour
 
     public GameObject FullScreenButton;
     bool WasFirstLateUpdate = false;
+    bool WasScreenFullScreen;
     public static bool IsFullScreen;
     /// <summary>
     /// Set after a change made by the button, so the next UpdateFullscreenResolution call ignores
@@ -29,8 +30,19 @@ public class FullscreenToggler : MonoBehaviour
 	void Awake ()
 	{
         IsFullScreen = Screen.fullScreen;
+        WasScreenFullScreen = Screen.fullScreen;
         Instance = this;
 	}
+
+    void Update()
+    {
+        // The window changed its mode (the button's own change is skipped through DuringChange).
+        if (Screen.fullScreen != WasScreenFullScreen)
+        {
+            WasScreenFullScreen = Screen.fullScreen;
+            UpdateFullscreenResolution();
+        }
+    }
 
     void LateUpdate()
     {

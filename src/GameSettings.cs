@@ -177,14 +177,14 @@ public class GameSettings : MonoBehaviour
 			SceneManager.LoadScene(sceneName);
 	}
 
-	/// <summary>Closes the open confirm box, if any; true when one was open.</summary>
+	/// <summary>Answers the open confirm box, if any, as its No button would; true when one was open.</summary>
 	public static bool TryCloseConfirmBox()
 	{
 		foreach (ConfirmBox box in FindObjectsOfType<ConfirmBox>())
 		{
 			if (box.gameObject.activeInHierarchy)
 			{
-				box.gameObject.SetActive(false);
+				box.DeclineButton.onClick.Invoke();
 				return true;
 			}
 		}

@@ -155,12 +155,12 @@ public class MainMenuButtonPanel : VerticalButtonPanel
 		switch (ClickedButton.Index)
 		{
 		case 0:
+			NewStartController.Instance.OnPlaySinglePlayer();
 			if (!GameState.Instance.Data.TutorialPrompted)
 			{
 				NewStartController.Instance.ShowTutorialPrompt();
 				return;
 			}
-			NewStartController.Instance.OnPlaySinglePlayer();
 			GameSettings.Instance.LoadScene("newselection", true);
 			break;
 		case 1:

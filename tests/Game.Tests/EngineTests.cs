@@ -10,28 +10,22 @@ namespace Game.Tests
 	public class EngineTests
 	{
 		[Fact]
-		public void FullscreenToggleTakesLastResolutionAndRestoresWindow()
+		public void WindowGoingFullscreenTakesLastResolutionAndRestoresWindow()
 		{
-			var player = new Player();
-			player.Start();
-			var root = Scenes.Make("Options", null, typeof(Canvas), typeof(FullscreenToggler));
-			var button = Scenes.Make("FullScreenButton", root.transform, typeof(Button));
-			Scenes.Make("Label", button.transform, typeof(Text));
-			root.GetComponent<FullscreenToggler>().FullScreenButton = button;
-			player.Frames(1);
-			Assert.Contains("/Options/FullScreenButton/Label: \"OFF\"", player.Run("screen"));
+			var player = MenuTests.StartGame();
 			int width = Screen.width, height = Screen.height;
 			var last = Screen.resolutions[Screen.resolutions.Length - 1];
-
-			root.GetComponent<FullscreenToggler>().OnToggleFullscreenButton();
-			Assert.True(Screen.fullScreen);
+			player.Run("click /Canvas/Options/FullScreenButton");
 			Assert.Equal((last.width, last.height), (Screen.width, Screen.height));
-			Assert.Contains("Label: \"ON\"", player.Run("screen"));
-
-			root.GetComponent<FullscreenToggler>().OnToggleFullscreenButton();
-			Assert.False(Screen.fullScreen);
+			player.Run("click /Canvas/Options/FullScreenButton");
 			Assert.Equal((width, height), (Screen.width, Screen.height));
-			Assert.Contains("Label: \"OFF\"", player.Run("screen"));
+
+			player.Run("window fullscreen");
+			Assert.Equal((last.width, last.height), (Screen.width, Screen.height));
+			Assert.Contains("/Canvas/Options/FullScreenButton/Label: \"ON\"", player.Run("screen"));
+			player.Run("window windowed");
+			Assert.Equal((width, height), (Screen.width, Screen.height));
+			Assert.Contains("/Canvas/Options/FullScreenButton/Label: \"OFF\"", player.Run("screen"));
 		}
 	}
 }

@@ -67,6 +67,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EscapeAnswersTheQuitBoxAsItsNo()
+		{
+			var player = StartGame();
+			player.Run("click /Canvas/Menu/Quit");
+			player.Wait(1.5f);
+			player.Run("key Escape");
+			player.Wait(1f);
+			Assert.DoesNotContain("ConfirmBox", player.Run("screen"));
+			string[] entries = { "SinglePlayer", "LocalMultiplayer", "OnlineMultiplayer", "Workshop", "Quit" };
+			for (int i = 0; i < entries.Length; i++)
+				Assert.Equal(100f - 50 * i, GameObject.Find("/Canvas/Menu/" + entries[i]).GetComponent<RectTransform>().anchoredPosition.y, 3);
+			player.Run("click /Canvas/Menu/Workshop");
+			player.Wait(1.5f);
+			Assert.Equal("workshop_main_menu", SceneManager.GetActiveScene().name);
+		}
+
+		[Fact]
 		public void SinglePlayerPromptsForTheTutorialOnce()
 		{
 			var player = StartGame();
@@ -91,6 +108,7 @@ namespace Game.Tests
 			player.Run("click /Canvas/TutorialPromptBox/NoTutorial");
 			player.Wait(0.5f);
 			Assert.Equal("newselection", SceneManager.GetActiveScene().name);
+			Assert.Equal(GameSettings.EGameType.SINGLE_PLAYER, GameSettings.Instance.GameType);
 			Assert.Contains("\"TutorialPrompted\":true", File.ReadAllText(Path.Combine(saveDir, "save.json")));
 		}
 
