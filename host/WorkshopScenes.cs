@@ -27,12 +27,13 @@ namespace Host
 			return field;
 		}
 
-		static ConfirmBox Box(string name, Transform parent, string text)
+		static ConfirmBox Box(string name, Transform parent, string text, bool decline = true)
 		{
 			var box = Make<ConfirmBox>(name, parent);
 			box.InfoText = MenuScene.Label("Text", box.transform, text);
 			box.AcceptButton = Button<Button>("Yes", box.transform, "MainMenu/YES");
-			box.DeclineButton = Button<Button>("No", box.transform, "MainMenu/NO");
+			if (decline)
+				box.DeclineButton = Button<Button>("No", box.transform, "MainMenu/NO");
 			box.gameObject.SetActive(false);
 			return box;
 		}
@@ -142,7 +143,7 @@ namespace Host
 			controller.SelectionBottomButtonRight = Scenes.Make("Right", canvas).GetComponent<RectTransform>();
 			Button<SelectionBottomButton>("Action", controller.SelectionBottomButtonRight);
 			controller.UnsubscribeConfirmBox = Box("UnsubscribeConfirmBox", canvas, "Unsubscribe from this mod?");
-			controller.UnsubscribeDisconnectedConfirmBox = Box("DisconnectedConfirmBox", canvas, "Steam is offline: the mod cannot be unsubscribed now.");
+			controller.UnsubscribeDisconnectedConfirmBox = Box("DisconnectedConfirmBox", canvas, "Steam is offline: the mod cannot be unsubscribed now.", false);
 			controller.IconsDescConfirmBox = Box("IconsDescConfirmBox", canvas, "The icons tell where a mod comes from and whether it is shown in the game.");
 		}
 

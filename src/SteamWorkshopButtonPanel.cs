@@ -400,7 +400,7 @@ public class SteamWorkshopButtonPanel : VerticalButtonPanel
         if (State == MenuState.BROWSE_MY_MODS)
         {
             WorkshopController.Instance.ReloadModsIfNeeded(WorkshopController.EModSource.CUSTOM, false);
-            if (WorkshopController.Instance.AllOwnedCharacterMods.Count > 0)
+            if (WorkshopController.Instance.GetOwnedModsCount(WorkshopController.EModType.CHARACTER_SKIN, WorkshopController.Instance.VisibleModsBySource, WorkshopController.EModState.MAX_COUNT) > 0)
             {
                 State = MenuState.MANAGE_MY_MODS;
                 GameSettings.Instance.StartWithFadeIn = false;
@@ -417,7 +417,7 @@ public class SteamWorkshopButtonPanel : VerticalButtonPanel
             // manage menu.
             State = MenuState.MANAGE_MY_MODS;
             WorkshopController.Instance.ReloadModsIfNeeded(WorkshopController.EModSource.STEAM, false);
-            if (WorkshopController.Instance.AllOwnedCharacterMods.Count > 0)
+            if (WorkshopController.Instance.GetOwnedModsCount(WorkshopController.EModType.CHARACTER_SKIN, WorkshopController.Instance.VisibleModsBySource, WorkshopController.EModState.MAX_COUNT) > 0)
             {
                 GameSettings.Instance.StartWithFadeIn = false;
                 GameSettings.Instance.LoadScene("workshop_selection", false);

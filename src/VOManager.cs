@@ -113,8 +113,13 @@ public class VOManager
 		}
 	}
 
+	/// <summary>Outside a duel (the editor, the wheel) a voice is loaded when its specials are first asked for.</summary>
 	public AudioClip GetSpecialClip(string voId, string name)
 	{
+		if (!Banks.ContainsKey(voId))
+		{
+			Load(voId, string.Empty);
+		}
 		return GetClip(voId, name);
 	}
 

@@ -145,7 +145,7 @@ public class WorkshopController : MonoBehaviour
 	public EModSource VisibleModsBySource = EModSource.NONE;
 	public bool RegenerateAtlas;
 
-	/// <summary>The character mods of the source last loaded by ReloadModsIfNeeded.</summary>
+	/// <summary>The character mods of every source; the wheel lists those of VisibleModsBySource.</summary>
 	public List<WorkshopMod> AllOwnedCharacterMods = new List<WorkshopMod>();
 	/// <summary>Every mod owned, of any source.</summary>
 	List<WorkshopMod> OwnedMods = new List<WorkshopMod>();
@@ -230,8 +230,9 @@ public class WorkshopController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Lists the mods of that source (MAX_COUNT: all) in AllOwnedCharacterMods. Every owned mod is
-	/// a character; the characters are made again when forced or when a mod file changed.
+	/// Lists every owned mod in AllOwnedCharacterMods and makes that source (MAX_COUNT: all) the
+	/// visible one. Every owned mod is a character; the characters are made again when forced or
+	/// when a mod file changed.
 	/// </summary>
 	public void ReloadModsIfNeeded(EModSource source, bool force)
 	{
@@ -250,7 +251,7 @@ public class WorkshopController : MonoBehaviour
 			mods.ForEach(AddCharacter);
 		}
 		OwnedMods = mods;
-		AllOwnedCharacterMods = mods.FindAll(m => source == EModSource.MAX_COUNT || m._InternalData.Source == source);
+		AllOwnedCharacterMods = mods;
 	}
 
 	/// <summary>The mods in those folders, each folder holding its NameID.osm.</summary>

@@ -1910,7 +1910,7 @@ public class WorkshopEditorController : MonoBehaviour
                     {
                         // Returning to an empty selection list goes to the workshop main menu
                         // instead.
-                        if(WorkshopController.PreviousSceneNameID == "workshop_selection" && WorkshopController.Instance.AllOwnedCharacterMods.Count <= 0)
+                        if(WorkshopController.PreviousSceneNameID == "workshop_selection" && WorkshopController.Instance.GetOwnedModsCount(WorkshopController.EModType.CHARACTER_SKIN, WorkshopController.Instance.VisibleModsBySource, WorkshopController.EModState.MAX_COUNT) <= 0)
                         {
                             GameSettings.Instance.LoadScene("workshop_main_menu", true);
                         }

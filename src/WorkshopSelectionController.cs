@@ -278,7 +278,7 @@ public class WorkshopSelectionController : GameController
         {
             // A count of 1 or less is taken to mean the last mod is gone, so the screen goes back
             // to the menu with no delays.
-            if (WorkshopController.Instance.AllOwnedCharacterMods.Count <= 1)
+            if (WorkshopController.Instance.GetOwnedModsCount(WorkshopController.EModType.CHARACTER_SKIN, WorkshopController.Instance.VisibleModsBySource, WorkshopController.EModState.MAX_COUNT) <= 1)
             {
                 State = SelectionState.BACKTOMENU;
                 HideUI(0);

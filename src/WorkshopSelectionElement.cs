@@ -306,7 +306,7 @@ public class WorkshopSelectionElement : MonoBehaviour, IAudioClipListener
 		{
 			int countTmp = GameState.Instance.VisibleGentelman.Count;
 			if(WorkshopSelectionWheeler.Instance && WorkshopSelectionWheeler.Instance.OnlyMods)
-				countTmp = WorkshopController.Instance.AllOwnedCharacterMods.Count;
+				countTmp = WorkshopController.Instance.GetOwnedModsCount(WorkshopController.EModType.CHARACTER_SKIN, WorkshopController.Instance.VisibleModsBySource, WorkshopController.EModState.MAX_COUNT);
 
 			if(countTmp > 0)
 			{
@@ -321,7 +321,8 @@ public class WorkshopSelectionElement : MonoBehaviour, IAudioClipListener
 					// Adding Count before the modulo keeps the index non-negative when startIndex
 					// is negative, as long as startIndex is at least -Count: with Count 7,
 					// startIndex -2 and offset 5 pick slot (7-2+5)%7 = 3.
-					ModData = WorkshopController.Instance.AllOwnedCharacterMods[(WorkshopController.Instance.AllOwnedCharacterMods.Count + startIndex + offset) % WorkshopController.Instance.AllOwnedCharacterMods.Count];
+					var mods = WorkshopController.Instance.GetOwnedMods(WorkshopController.EModType.CHARACTER_SKIN, WorkshopController.Instance.VisibleModsBySource, WorkshopController.EModState.MAX_COUNT);
+					ModData = mods[(mods.Count + startIndex + offset) % mods.Count];
 					id = ModData._InternalData.ID;
 				}
 				else

@@ -24,7 +24,7 @@ public class WorkshopSelectionWheeler : MonoBehaviour
 	public int Offset;
 	public int GentelmanOrSceneOffset;
 
-	/// <summary>True when the wheel lists WorkshopController.AllOwnedCharacterMods.</summary>
+	/// <summary>True when the wheel lists the owned mods of WorkshopController.VisibleModsBySource.</summary>
 	public bool OnlyMods;
 
 	bool SelectionApproved;
@@ -155,9 +155,8 @@ public class WorkshopSelectionWheeler : MonoBehaviour
 	/// </summary>
 	public void OnSelect(int index)
 	{
-		int count = OnlyMods ? WorkshopController.Instance.AllOwnedCharacterMods.Count : GameState.Instance.VisibleGentelman.Count;
+		int count = OnlyMods ? WorkshopController.Instance.GetOwnedModsCount(WorkshopController.EModType.CHARACTER_SKIN, WorkshopController.Instance.VisibleModsBySource, WorkshopController.EModState.MAX_COUNT) : GameState.Instance.VisibleGentelman.Count;
 		Offset = ((Offset + index) % count + count) % count;
-		WorkshopSelectionFrame.Instance.OnSelect(index);
 		foreach (WorkshopSelectionElement element in Elements)
 		{
 			int newIndex = element.Index - index;
@@ -172,6 +171,7 @@ public class WorkshopSelectionWheeler : MonoBehaviour
 				element.SetIndexAndMove(newIndex);
 			}
 		}
+		WorkshopSelectionFrame.Instance.OnSelect(index);
 	}
 
 	/// <summary>A slot reports the end of its move.</summary>

@@ -129,6 +129,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AfterSubscribedModsAnExistingModsIdIsRefused()
+		{
+			Mods.WriteMod("Sir_Mock", "Sir Mock");
+			Mods.WriteMod("Lady_Quip", "Lady Quip", 1002, Path.Combine(Workshop, "1002"));
+			var player = Mods.OpenWorkshop("Button1", "Button3");
+			player.Run("click /Canvas/IconsDescConfirmBox/No");
+			player.Run("click /Canvas/Left/Back");
+			player.Wait(2f);
+			player.Run("click /Canvas/Menu/Button1");
+			player.Wait(2f);
+			player.Run("type /Canvas/Info/Name Sir Mock");
+			Assert.Contains("/Canvas/ModIDWarning: \"A mod with this ID already exists.\"", player.Run("screen"));
+			Assert.False(GameObject.Find("/Canvas/Save").GetComponent<Button>().interactable);
+		}
+
+		[Fact]
 		public void BrowseOpensTheGamesWorkshopPageInTheOverlay()
 		{
 			var player = Mods.OpenWorkshop();

@@ -91,7 +91,7 @@ namespace Game.Tests
 			player.Run("choose /Canvas/Character The Duchess");
 			player.Run("type /Canvas/Info/Bio A bio.");
 			player.Run("type /Canvas/Info/Name Ta");
-			Assert.Contains("/Canvas/ModIDWarning: \"The mod ID may hold only letters and digits.\"", player.Run("screen"));
+			Assert.Contains("/Canvas/ModIDWarning: \"The mod ID must be 3 to 32 characters long.\"", player.Run("screen"));
 			player.Run("click /Canvas/Save");
 			Assert.True(GameObject.Find("/Canvas/Notify").activeSelf);
 			Assert.Equal(Get<RectTransform>("/Canvas/Info/Name").position, Get<RectTransform>("/Canvas/Notify").position);
@@ -162,6 +162,21 @@ namespace Game.Tests
 			player.Run("click /Canvas/Left/Back");
 			player.Wait(2f);
 			Assert.Equal("workshop_main_menu", SceneManager.GetActiveScene().name);
+		}
+
+		[Fact]
+		public void AfterATurnTheFramesInfoButtonOpensTheCentreModsInfo()
+		{
+			WriteMod("Sir_Mock", "Sir Mock");
+			WriteMod("Lady_Quip", "Lady Quip");
+			var player = OpenWorkshop("Button1", "Button2");
+			player.Run("click /Canvas/IconsDescConfirmBox/No");
+			player.Run("click /Canvas/Frame/RightButton");
+			player.Wait(0.5f);
+			player.Run("click /Canvas/Frame/InfoButton");
+			player.Wait(0.5f);
+			Assert.Contains("/Canvas/Info/Text: \"Bio of " + WorkshopSelectionWheeler.Instance.GetSelected().Name + "\"", player.Run("screen"));
+			Assert.Equal(0f, Get<RectTransform>("/Canvas/Info").anchoredPosition.x);
 		}
 
 		[Fact]
