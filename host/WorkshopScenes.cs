@@ -223,6 +223,7 @@ namespace Host
 			submit.ItemUpdateChangesEditBox = Make<EditBox>("UpdateNotes", submit.transform);
 			submit.ItemUpdateChangesEditBox.MyInputField = Field("Field", submit.ItemUpdateChangesEditBox.transform);
 			submit.PreviewImage = Make<Image>("Preview", submit.transform);
+			submit.DefaultPreviewSprite = new Sprite { name = "DefaultPreview" };
 			submit.SetPreviewImageButton = Button<SimpleButton>("SetPreview", submit.transform, "Preview Image");
 			submit.DefaultPreviewImageButton = Button<SimpleButton>("DefaultPreview", submit.transform, "Default Preview");
 			submit.LegalAgreementButton = Button<MenuButton>("LegalAgreement", submit.transform, "SteamWorkshop/LEGAL_AGREEMENT");

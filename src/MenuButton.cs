@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// A button that remembers the pointer over it and can run OnPointerClickAction inside the click
-/// event itself.
+/// event itself, even while it is not interactable (its onClick runs only while it is).
 /// </summary>
 public class MenuButton : Button
 {
@@ -21,7 +21,7 @@ public class MenuButton : Button
 	public override void OnPointerClick(PointerEventData eventData)
 	{
 		base.OnPointerClick(eventData);
-		if (OnPointerClickAction != null && IsInteractable())
+		if (OnPointerClickAction != null)
 		{
 			OnPointerClickAction();
 		}

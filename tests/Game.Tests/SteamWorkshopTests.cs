@@ -86,6 +86,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SubmitWithEmptyChangeNotesShowsThatField()
+		{
+			Mods.WriteMod("Sir_Mock", "Sir Mock");
+			var player = Submit("");
+			Assert.True(GameObject.Find("/Canvas/Notify").activeSelf);
+			Assert.Equal(GameObject.Find("/Canvas/SubmitPanel/UpdateNotes").transform.position, GameObject.Find("/Canvas/Notify").transform.position);
+			Assert.DoesNotContain("PublishConfirmBox", player.Run("screen"));
+		}
+
+		[Fact]
+		public void UpdateOfARemovedItemFailsAndMakesNoItem()
+		{
+			Mods.WriteMod("Sir_Mock", "Sir Mock", 1001);
+			var player = Submit("Sharper wit.");
+			player.Wait(1f);
+			var screen = player.Run("screen");
+			Assert.Contains("/Canvas/ProgressPanel/Stage: \"Submitting Fail! k_EResultFileNotFound\"", screen);
+			Assert.Contains("Probably your item does not exist already in the workshop.", screen);
+			Assert.Empty(Directory.GetDirectories(Workshop));
+		}
+
+		[Fact]
 		public void NoUploadLoggedOffAndFailureWhenSteamStops()
 		{
 			Steam(true, false);

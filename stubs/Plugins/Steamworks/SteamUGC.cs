@@ -123,7 +123,8 @@ namespace Steamworks
 		/// <summary>
 		/// A frame each for the configuration and the content, four frames of content upload, then
 		/// the preview and the commit; the content folder and the preview are copied in at the end.
-		/// A missing content folder fails while preparing it.
+		/// An item gone from the Workshop fails while its configuration is prepared, a missing
+		/// content folder while the content is: each a frame after its stage began.
 		/// </summary>
 		public static SteamAPICall_t SubmitItemUpdate(UGCUpdateHandle_t handle, string pchChangeNote)
 		{
@@ -136,22 +137,26 @@ namespace Steamworks
 				if (step == 1) update.Status = EItemUpdateStatus.k_EItemUpdateStatusPreparingConfig;
 				else if (step == 2)
 				{
+					if (!Directory.Exists(ItemFolder(update.Id))) return Submitted(update, EResult.k_EResultFileNotFound);
 					update.Status = EItemUpdateStatus.k_EItemUpdateStatusPreparingContent;
+				}
+				else if (step == 3)
+				{
 					if (!Directory.Exists(update.Content)) return Submitted(update, EResult.k_EResultFileNotFound);
 					update.Total = (ulong)new DirectoryInfo(update.Content).GetFiles("*", SearchOption.AllDirectories).Sum(f => f.Length);
 				}
-				else if (step <= 6)
+				else if (step <= 7)
 				{
 					update.Status = EItemUpdateStatus.k_EItemUpdateStatusUploadingContent;
-					update.Done = update.Total * (ulong)(step - 2) / 4;
+					update.Done = update.Total * (ulong)(step - 3) / 4;
 				}
-				else if (step == 7)
+				else if (step == 8)
 				{
 					update.Status = EItemUpdateStatus.k_EItemUpdateStatusUploadingPreviewFile;
 					update.Done = 0;
 					update.Total = File.Exists(update.Preview) ? (ulong)new FileInfo(update.Preview).Length : 0;
 				}
-				else if (step == 8) update.Status = EItemUpdateStatus.k_EItemUpdateStatusCommittingChanges;
+				else if (step == 9) update.Status = EItemUpdateStatus.k_EItemUpdateStatusCommittingChanges;
 				else
 				{
 					var folder = ItemFolder(update.Id);

@@ -54,10 +54,12 @@ namespace Steamworks
 		/// <summary>The last page the overlay was asked to open (null when none).</summary>
 		public static string LastOverlayWebPage { get; internal set; }
 
+		/// <summary>The overlay opens the page: a line on standard error names it.</summary>
 		public static void ActivateGameOverlayToWebPage(string pchURL)
 		{
 			if (!SteamAPI.initialized) return;
 			LastOverlayWebPage = pchURL;
+			Console.Error.WriteLine("Steam: overlay opens " + pchURL);
 			SteamAPI.Post(() => { Callback<GameOverlayActivated_t>.Dispatch(new GameOverlayActivated_t { m_bActive = 1 }); return true; });
 		}
 	}
