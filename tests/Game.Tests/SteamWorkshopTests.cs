@@ -86,6 +86,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SubmitWithEmptyChangeNotesShowsThatField()
+		{
+			Mods.WriteMod("Sir_Mock", "Sir Mock");
+			var player = Submit("");
+			Assert.True(GameObject.Find("/Canvas/Notify").activeSelf);
+			Assert.Equal(GameObject.Find("/Canvas/SubmitPanel/UpdateNotes").transform.position, GameObject.Find("/Canvas/Notify").transform.position);
+			Assert.DoesNotContain("PublishConfirmBox", player.Run("screen"));
+		}
+
+		[Fact]
+		public void UpdateOfARemovedItemFailsAndMakesNoItem()
+		{
+			Mods.WriteMod("Sir_Mock", "Sir Mock", 1001);
+			var player = Submit("Sharper wit.");
+			player.Wait(1f);
+			var screen = player.Run("screen");
+			Assert.Contains("/Canvas/ProgressPanel/Stage: \"Submitting Fail! k_EResultFileNotFound\"", screen);
+			Assert.Contains("Probably your item does not exist already in the workshop.", screen);
+			Assert.Empty(Directory.GetDirectories(Workshop));
+		}
+
+		[Fact]
 		public void NoUploadLoggedOffAndFailureWhenSteamStops()
 		{
 			Steam(true, false);
@@ -126,6 +148,22 @@ namespace Game.Tests
 			Assert.Equal("workshop_main_menu", SceneManager.GetActiveScene().name);
 			Assert.Contains("\"Subscribed\":false", File.ReadAllText(Path.Combine(Workshop, "1002.json")));
 			Assert.False(GameObject.Find("/Canvas/Menu/Button3").GetComponent<Button>().interactable);
+		}
+
+		[Fact]
+		public void AfterSubscribedModsAnExistingModsIdIsRefused()
+		{
+			Mods.WriteMod("Sir_Mock", "Sir Mock");
+			Mods.WriteMod("Lady_Quip", "Lady Quip", 1002, Path.Combine(Workshop, "1002"));
+			var player = Mods.OpenWorkshop("Button1", "Button3");
+			player.Run("click /Canvas/IconsDescConfirmBox/No");
+			player.Run("click /Canvas/Left/Back");
+			player.Wait(2f);
+			player.Run("click /Canvas/Menu/Button1");
+			player.Wait(2f);
+			player.Run("type /Canvas/Info/Name Sir Mock");
+			Assert.Contains("/Canvas/ModIDWarning: \"A mod with this ID already exists.\"", player.Run("screen"));
+			Assert.False(GameObject.Find("/Canvas/Save").GetComponent<Button>().interactable);
 		}
 
 		[Fact]
