@@ -177,14 +177,14 @@ public class GameSettings : MonoBehaviour
 			SceneManager.LoadScene(sceneName);
 	}
 
-	/// <summary>Answers the open confirm box, if any, as its No button would; true when one was open.</summary>
+	/// <summary>Answers the open confirm box, if any, as its No button would (a box with Yes alone, as that); true when one was open.</summary>
 	public static bool TryCloseConfirmBox()
 	{
 		foreach (ConfirmBox box in FindObjectsOfType<ConfirmBox>())
 		{
 			if (box.gameObject.activeInHierarchy)
 			{
-				box.DeclineButton.onClick.Invoke();
+				(box.DeclineButton ? box.DeclineButton : box.AcceptButton).onClick.Invoke();
 				return true;
 			}
 		}

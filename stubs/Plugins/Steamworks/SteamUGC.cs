@@ -3,7 +3,8 @@
 // id holding its content, beside <id>.json (title, description, visibility, tags, change note,
 // subscribed) and its preview <id>.png. Every item there is subscribed until unsubscribed. Creating
 // an item gives the next id; an update goes through its stages over frames, then copies the
-// content folder and the preview in.
+// content folder and the preview in; an item gone from the folder fails in its configuration stage,
+// content that cannot be read in its content stage (file not found).
 using System;
 using System.Collections.Generic;
 using System.IO;

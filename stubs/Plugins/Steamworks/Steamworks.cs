@@ -1,6 +1,6 @@
 // Stand-in for Steamworks.NET (the Steam client): whether Steam runs and the user is logged on comes
 // from GAME_STEAM_RUNNING=1 and GAME_STEAM_LOGGED_ON=1 (default: not running); the overlay records
-// the page it was asked to open (the overlay reports itself through GameOverlayActivated_t); StoreStats
+// and prints the page it was asked to open (the overlay reports itself through GameOverlayActivated_t); StoreStats
 // sends the user's stats and achievements, each told by a line on standard error, the unlocked recorded for the run. Call results and callbacks are
 // delivered by RunCallbacks, a frame later; a call made while Steam has stopped running fails (IO failure).
 using System;
