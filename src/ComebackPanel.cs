@@ -28,7 +28,7 @@ public class ComebackPanel : MonoBehaviour
 		return Atom.ComebackStrengthType.WEAK;
 	}
 
-	/// <summary>A comeback was used: the button is gone for the rest of the duel.</summary>
+	/// <summary>A comeback was used: the button is gone until the comebacks are refreshed.</summary>
 	public void Use()
 	{
 		MainButton.gameObject.SetActive(false);

@@ -612,6 +612,8 @@ public abstract class GameBaseController : GameController {
 		}
 		AtomManager.Instance.ResetPlayerComebacks(0);
 		AtomManager.Instance.ResetPlayerComebacks(1);
+		Players[0].MyComebackPanel.MainButton.gameObject.SetActive(true);
+		Players[1].MyComebackPanel.MainButton.gameObject.SetActive(true);
 	}
 
 	public void SetPersonFirstToSpeak(int index) {

@@ -168,6 +168,12 @@ public class GameSettings : MonoBehaviour
 		GentelmenListManager.Ini();
 	}
 
+	/// <summary>The game's state is saved when the game quits.</summary>
+	void OnApplicationQuit()
+	{
+		GameState.Instance.Save();
+	}
+
 	public void LoadScene(string sceneName, bool loadAsync = false)
 	{
 		DuringLoadingScene = true;

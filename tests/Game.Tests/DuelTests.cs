@@ -172,6 +172,39 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ADuelsStatsReachTheSaveWhenTheGameQuits()
+		{
+			Environment.SetEnvironmentVariable("GAME_DEBUG_BUILD", "1");
+			var p = StartDuel();
+			if (Current == 1) Click(p, Button(false), 2f);
+			Click(p, Button(true));
+			Click(p, Player(1).MyComebackPanel.MainButton);
+			p.Run("key F3");
+			p.Wait(15f);
+			Assert.Equal("newselection", SceneManager.GetActiveScene().name);
+			p.Run("quit");
+			GameState.Instance.Load();
+			var stats = GameState.Instance.Data.GetOrGreateGentelman("Captain").GetOrCreateLocalMultiStats("Library");
+			Assert.Equal(1, stats.TotalComebacksUsed);
+			Assert.True(stats.TotalTimeInGame > 5f);
+		}
+
+		[Fact]
+		public void AComebackUsedInOneRoundCanBeUsedInTheNext()
+		{
+			var p = StartDuel();
+			int user = Current;
+			Click(p, Button(false), 2f);
+			Click(p, Button(true));
+			Click(p, Player(user).MyComebackPanel.MainButton);
+			PlayRound(p, 0);
+			Assert.NotEqual(user, Current);
+			Click(p, Button(true));
+			Click(p, Player(user).MyComebackPanel.MainButton);
+			Assert.Equal(2, Player(user).TotalComebacksUsed);
+		}
+
+		[Fact]
 		public void BothDownInOneRoundIsADrawThenSuddenDeathDecides()
 		{
 			var p = StartDuel(1f);
