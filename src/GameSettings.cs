@@ -296,12 +296,17 @@ public class GameSettings : MonoBehaviour
 		return OpponentCustomNetGentelmanId;
 	}
 
-	/// <summary>Forgets the online opponent and the last online result.</summary>
+	/// <summary>Forgets the online opponent and the last online result; offline no online seat is changed.</summary>
 	public void ResetMultiplayerData()
 	{
-		SetGentelmanId(0, GetMyNetGentelmanId(true), GetMyCustomNetGentelmanId());
-		NetGentelmanIndex = 0;
-		SetOpponentNetGentelmanId(string.Empty, string.Empty);
+		if (PhotonNetwork.connected)
+		{
+			SetGentelmanId(0, GetMyNetGentelmanId(true), GetMyCustomNetGentelmanId());
+			NetGentelmanIndex = 0;
+			SetOpponentNetGentelmanId(string.Empty, string.Empty);
+		}
+		else
+			OpponentNetGentelmanId = OpponentCustomNetGentelmanId = string.Empty;
 		NetOpponentSceneId = NetOpponentPlatform = MultiOpponentNickName = string.Empty;
 		MultiOpponentWinsCount = MultiOpponentLosesCount = MultiOpponentAbandonedCount = 0;
 		WinLoseILeft = WinLoseILeftInGame = WinLosePlayerLeft = WinLosePlayerLeftInGame = WinLoseDisconnected = false;

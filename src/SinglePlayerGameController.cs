@@ -111,7 +111,8 @@ public class SinglePlayerGameController : MultiLocalGameController
 
 	/// <summary>
 	/// After the duel's stats: a won story stage is finished and the story moves on to the stage
-	/// that is now current; the save is written and the results screen follows.
+	/// that is now current; the save is written and the results screen follows, "winlose" as
+	/// SINGLE_LOSE for a lost story stage.
 	/// </summary>
 	protected override void OnCloseScene()
 	{
@@ -124,6 +125,12 @@ public class SinglePlayerGameController : MultiLocalGameController
 		GameState.Instance.Save();
 		SoundManager.Instance.StopSceneAmbience();
 		LoadingScreen.Instance.ShowLoadingScreen = false;
+		if (WinnerIndex == 1 && GameSettings.Instance.IsTournament())
+		{
+			GameSettings.Instance.WinLoseType = WinLoseController.WinLose.SINGLE_LOSE;
+			GameSettings.Instance.LoadScene("winlose", true);
+			return;
+		}
 		GameSettings.Instance.LoadScene("singlemodefinished", true);
 	}
 }

@@ -17,10 +17,10 @@ namespace Game.Tests
 			return GameState.Instance.Data;
 		}
 
-		/// <summary>Plays the player's turns until the results: a valid atom from his hand or the cloud (unless he only passes), else a pass.</summary>
-		static void PlayToResults(Player p, bool onlyPass = false)
+		/// <summary>Plays the player's turns until the results (scene results): a valid atom from his hand or the cloud (unless he only passes), else a pass.</summary>
+		static void PlayToResults(Player p, bool onlyPass = false, string results = "singlemodefinished")
 		{
-			for (int i = 0; i < 2000 && Scene != "singlemodefinished"; i++)
+			for (int i = 0; i < 2000 && Scene != results; i++)
 			{
 				p.Frames(20);
 				var game = GameBaseController.Instance;
@@ -29,7 +29,7 @@ namespace Game.Tests
 				p.Run("click " + Player.PathOf((pick ?? game.Players[0].Pass).transform));
 			}
 			p.Wait(1f);
-			Assert.Equal("singlemodefinished", Scene);
+			Assert.Equal(results, Scene);
 		}
 
 		/// <summary>The game past the splash, its deals and the computer's picks repeatable.</summary>
@@ -119,6 +119,34 @@ namespace Game.Tests
 			Assert.Same(stage1.GoldParotSprite, stage1.ParrotsImages[0].sprite);
 			Assert.Contains("[button] /Canvas/Stage2/Button\n", p.Run("screen"));
 			Assert.Equal(1, Saved().Gentelmans["Baron"].CampaignStageData[1].StageStats.TotalPlays);
+		}
+
+		[Fact]
+		public void ALostStoryStageLeadsToWinLoseWherePlayAgainReplaysItAndBackKeepsTheGentleman()
+		{
+			var p = Start();
+			GameSettings.Instance.GentelmenOneHP = 1;
+			p.Run("duel story Baron");
+			p.Wait(0.5f);
+			p.Run("click /Canvas/Play");
+			PlayToResults(p, true, "winlose");
+			p.Wait(2f);
+			var screen = p.Run("screen");
+			Assert.Contains("/Canvas/Labels/Header/Title: \"Stage 1/3\"", screen);
+			Assert.Contains("/Canvas/Labels/Header/Subtitle: \"You lost!\"", screen);
+			Assert.Contains("/Canvas/Menu/RandomRematch/Label: \"Play Again\"", screen);
+			p.Run("click /Canvas/Menu/RandomRematch");
+			p.Wait(2f);
+			Assert.Equal("library", Scene);
+			PlayToResults(p, true, "winlose");
+			p.Wait(2f);
+			p.Run("click /Canvas/Menu/Back");
+			p.Wait(2f);
+			Assert.Equal("singlemodeinfo", Scene);
+			Assert.Equal("Baron", GameSettings.Instance.GetGentelmanOneId(true));
+			p.Run("click /Canvas/Play");
+			p.Wait(8f);
+			Assert.Contains("/InGameUI/HPBarLeft/NameInputField/Text: \"The Baron\"", p.Run("screen"));
 		}
 
 		[Fact]
