@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
 using Google2u;
+using Steamworks;
 using UnityEngine;
 
 /// <summary>
@@ -34,6 +35,16 @@ public class GameState
 	public GameData Data;
 	/// <summary>The stats of the last duel played, for the results screens; not saved.</summary>
 	public GameData.GameStatsData LastGameStats = new GameData.GameStatsData();
+
+	/// <summary>Steam's board of all online players: the online wins are the score, the rank is the place.</summary>
+	const string RankingBoardName = "GLOBAL_RANKING";
+	readonly CallResult<LeaderboardFindResult_t> RankingBoardFound = CallResult<LeaderboardFindResult_t>.Create();
+	readonly CallResult<LeaderboardScoreUploaded_t> RankingScoreUploaded = CallResult<LeaderboardScoreUploaded_t>.Create();
+	/// <summary>My place (0: not known yet), sent with my state.</summary>
+	int MyRankPlace;
+	/// <summary>The places that came and are not shown yet, mine and the opponent's (0: none).</summary>
+	int NewMyRankPlace;
+	public int NewOpponentRankPlace;
 
 	static string SavePath { get { return Path.Combine(Application.persistentDataPath, "save.json"); } }
 
@@ -168,22 +179,50 @@ public class GameState
 		return JsonUtility.ToJson(GetAvailableScenes());
 	}
 
-	/// <summary>No ranking service is reached in this build: the places stay unknown.</summary>
+	/// <summary>
+	/// After an online duel my online wins go to the ranking board; the place it answers a few
+	/// frames later shows on my portrait and goes to the opponent. Without Steam the places stay as they are.
+	/// </summary>
 	public void UpdateGlobalRankingPlace()
 	{
+		if (GameSettings.Instance.GameType == GameSettings.EGameType.MULTIPLAYER && SteamEnabled && SteamManager.Initialized)
+			RankingBoardFound.Set(SteamUserStats.FindOrCreateLeaderboard(RankingBoardName, ELeaderboardSortMethod.k_ELeaderboardSortMethodDescending, ELeaderboardDisplayType.k_ELeaderboardDisplayTypeNumeric), OnRankingBoardFound);
 	}
 
-	/// <summary>Empty while the place is unknown: the portrait keeps its text.</summary>
+	void OnRankingBoardFound(LeaderboardFindResult_t result, bool ioFailure)
+	{
+		if (!ioFailure && result.m_bLeaderboardFound != 0)
+			RankingScoreUploaded.Set(SteamUserStats.UploadLeaderboardScore(result.m_hSteamLeaderboard, ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate, Data.MultiWinsCount, null, 0), OnRankingScoreUploaded);
+	}
+
+	void OnRankingScoreUploaded(LeaderboardScoreUploaded_t result, bool ioFailure)
+	{
+		if (ioFailure || result.m_bSuccess == 0)
+			return;
+		MyRankPlace = NewMyRankPlace = result.m_nGlobalRankNew;
+		if (WinLoseController.Instance)
+		{
+			WinLoseController.Instance.UpdateMultiStatsUI(false, true);
+			WinLoseController.Instance.NetSentOpponentState();
+		}
+	}
+
+	/// <summary>The place that came since the last call; empty when none did: the portrait keeps its text.</summary>
 	public string GetNewTextForRankPlce(bool mine)
 	{
-		return string.Empty;
+		int place = mine ? NewMyRankPlace : NewOpponentRankPlace;
+		if (mine)
+			NewMyRankPlace = 0;
+		else
+			NewOpponentRankPlace = 0;
+		return place > 0 ? place.ToString() : string.Empty;
 	}
 
-	/// <summary>Sends my nickname and online counts to the opponent (none without a connection).</summary>
+	/// <summary>Sends my nickname, online counts and place to the opponent (none without a connection).</summary>
 	public void NetSentMyState(PhotonView photonView)
 	{
 		if (photonView)
-			photonView.RPC("OnRemoteOpponentState", PhotonTargets.Others, Data.MultiNickName, Data.MultiWinsCount, Data.MultiLosesCount, Data.MultiAbandonedCount);
+			photonView.RPC("OnRemoteOpponentState", PhotonTargets.Others, Data.MultiNickName, Data.MultiWinsCount, Data.MultiLosesCount, Data.MultiAbandonedCount, MyRankPlace);
 	}
 
 	/// <summary>Sets up the scene and opponent of the story stage (nothing outside the story).</summary>

@@ -65,6 +65,24 @@ public class MultiJoiningButtonPanel : VerticalButtonPanel
 		RiseUp();
 	}
 
+	private void Update()
+	{
+		base.Update();
+		// Escape clicks Back (Cancel while joining), as in the other menus, but not once the stage loads.
+		if (OSInputController.Instance.IsEscape(true) && State != MenuState.LOADING && Buttons[3].CanOnClick)
+		{
+			LeanTween.moveLocalY(Hands.gameObject, Buttons[3].gameObject.transform.localPosition.y - 10f, Hands.IsShowed ? 0.1f : 0f);
+			OnClick(3);
+			OSInputController.Instance.UpdateEscape(true);
+		}
+	}
+
+	/// <summary>The room is met: the stage loads.</summary>
+	public void OnLoading()
+	{
+		State = MenuState.LOADING;
+	}
+
 	void RiseUp()
 	{
 		SoundManager.Instance.PlayMenuSound("SlideInBig");
@@ -140,22 +158,26 @@ public class MultiJoiningButtonPanel : VerticalButtonPanel
 	/// <summary>The stage (GameSettings.NetMySceneId) is proposed to the opponent; a joined room's stage wins.</summary>
 	void OnFallDownFinished()
 	{
-		string sceneName = Google2u.SceneList.Instance.GetRow(GameSettings.Instance.NetMySceneId)._UnitySceneName;
 		switch (ClickedButton.Index)
 		{
 		case 0:
 			GameSettings.Instance.OnlineMultiPlayerGameType = GameSettings.EOnlineMultiPlayerGameType.PUBLIC;
 			State = MenuState.JOINONLINE;
-			OSNetController.Get().JoinOrCreateCustomPublicRoom(sceneName);
+			OSNetController.Get().JoinOrCreateCustomPublicRoom(Google2u.SceneList.Instance.GetRow(GameSettings.Instance.NetMySceneId)._UnitySceneName);
 			break;
 		case 1:
 			State = MenuState.MULTIPRIVATE;
 			break;
 		case 2:
+			// No password, no join: the private menu rises again.
+			if (Password.text.Length == 0)
+			{
+				break;
+			}
 			GameSettings.Instance.OnlineMultiPlayerGameType = GameSettings.EOnlineMultiPlayerGameType.PRIVATE;
 			State = MenuState.JOINONLINE;
 			Label.SetText(ScriptLocalization.Get("OnlineMulti/JOINING_TO_GAME"));
-			OSNetController.Get().JoinOrCreatePrivateRoom(sceneName, Password.text);
+			OSNetController.Get().JoinOrCreatePrivateRoom(Google2u.SceneList.Instance.GetRow(GameSettings.Instance.NetMySceneId)._UnitySceneName, Password.text);
 			break;
 		case 3:
 			if (State == MenuState.JOINONLINE)

@@ -337,6 +337,10 @@ public class OSNetController : MonoBehaviour
         TimeSinceCreatePublicRoom = -1;
         TimeSinceLastJoinRandomOrCustomRoom = -1;
 
+        if (MultiJoiningButtonPanel.Get())
+        {
+            MultiJoiningButtonPanel.Get().OnLoading();
+        }
         GameSettings.Instance.LoadScene(NextSceneName, true);
     }
 

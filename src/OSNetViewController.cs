@@ -75,12 +75,13 @@ public class OSNetViewController : MonoBehaviour
 			GameController.GCInstance.OnOpponentAbandoned(inGame);
 	}
 
-	[PunRPC] void OnRemoteOpponentState(string nickName, int winsCount, int losesCount, int abandonedCount)
+	[PunRPC] void OnRemoteOpponentState(string nickName, int winsCount, int losesCount, int abandonedCount, int rankPlace)
 	{
 		GameSettings.Instance.MultiOpponentNickName = nickName;
 		GameSettings.Instance.MultiOpponentWinsCount = winsCount;
 		GameSettings.Instance.MultiOpponentLosesCount = losesCount;
 		GameSettings.Instance.MultiOpponentAbandonedCount = abandonedCount;
+		GameState.Instance.NewOpponentRankPlace = rankPlace;
 		GameSettings.DoOnRemoteOpponentState = true;
 	}
 
@@ -104,7 +105,21 @@ public class OSNetViewController : MonoBehaviour
 		}
 	}
 
-	[PunRPC] void OnSetRandomScene(string sceneId) { WinLoseController.Instance.OnRemoteSetRandomScene(sceneId); }
+	[PunRPC] void OnSetRandomScene(string sceneId)
+	{
+		if (WinLoseController.Instance)
+			WinLoseController.Instance.OnRemoteSetRandomScene(sceneId);
+	}
 
-	[PunRPC] void OnPlayerLeft(bool inGame) { WinLoseController.Instance.OnRemotePlayerLeft(inGame); }
+	/// <summary>A leave before this side reached the result screen waits in GameSettings, as GameController.OnOpponentAbandoned keeps it.</summary>
+	[PunRPC] void OnPlayerLeft(bool inGame)
+	{
+		if (WinLoseController.Instance)
+			WinLoseController.Instance.OnRemotePlayerLeft(inGame);
+		else
+		{
+			GameSettings.Instance.WinLosePlayerLeft = true;
+			GameSettings.Instance.WinLosePlayerLeftInGame = inGame;
+		}
+	}
 }

@@ -114,7 +114,7 @@ public class WinLoseController : GameController
 		}
 		else if( OpponentAbandoned == true )
 		{
-			State = WinLoseState.DISCONNECTED;
+			State = WinLoseState.OPPONENT_LEFT;
 			GameSettings.Instance.WinLoseType = WinLose.MULTIPLAYER_DISCONNECTED;
 		}
 		else if( Disconnected == true )
@@ -567,7 +567,7 @@ public class WinLoseController : GameController
 		}
 	}
 
-	void NetSentOpponentState()
+	public void NetSentOpponentState()
 	{
 		GameState.Instance.NetSentMyState( NetControllerPhotonView );
 	}

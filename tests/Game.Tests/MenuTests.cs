@@ -133,5 +133,42 @@ namespace Game.Tests
 			Assert.False(MainMenuHands.Instance.IsShowed);
 			Assert.Null(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
 		}
+
+		/// <summary>Main menu, Online Duel, then Private with no stage chosen yet.</summary>
+		static Player OpenPrivateOnlineMenu()
+		{
+			var player = StartGame();
+			player.Run("click /Canvas/Menu/OnlineMultiplayer");
+			player.Wait(2.5f);
+			player.Run("click /Canvas/Online/Private");
+			player.Wait(2.5f);
+			Assert.Contains("[button] /Canvas/Online/Join", player.Run("screen"));
+			return player;
+		}
+
+		[Fact]
+		public void OnlineMenuWithNoStageChosenGoesPrivateEscapesAndGoesBackToTheMainMenu()
+		{
+			var player = OpenPrivateOnlineMenu();
+			player.Run("key Escape");
+			player.Wait(2.5f);
+			Assert.Contains("[button] /Canvas/Online/Public", player.Run("screen"));
+			player.Run("click /Canvas/Online/Back");
+			player.Wait(1.5f);
+			Assert.Equal("menu", SceneManager.GetActiveScene().name);
+		}
+
+		[Fact]
+		public void AnEmptyPasswordStartsNoJoin()
+		{
+			var player = OpenPrivateOnlineMenu();
+			player.Run("online Library Baron");
+			player.Run("click /Canvas/Online/Join");
+			player.Wait(1.5f);
+			var screen = player.Run("screen");
+			Assert.Contains("[button] /Canvas/Online/Join", screen);
+			Assert.DoesNotContain("/Canvas/Online/Label", screen);
+			Assert.False(PhotonNetwork.connected);
+		}
 	}
 }

@@ -14,14 +14,19 @@ namespace Game.Tests
 	public class OnlineTests : IDisposable
 	{
 		readonly PhotonServer.Server server = new PhotonServer.Server(0);
-		readonly Player me;
-		readonly Process other;
+		Player me;
+		Process other;
+		static readonly string[] Steam = { "GAME_STEAM_RUNNING", "GAME_STEAM_LOGGED_ON", "GAME_STEAM_WORKSHOP_DIR", "GAME_STEAM_USER" };
 
-		public OnlineTests()
+		public OnlineTests() { Start(); }
+
+		/// <summary>Both copies start, past the splash; the other one, Steam user "Other", with this process's settings but its own save folder.</summary>
+		void Start()
 		{
 			Environment.SetEnvironmentVariable("GAME_PHOTON_PORT", server.Port.ToString());
 			var start = new ProcessStartInfo("dotnet", typeof(Player).Assembly.Location) { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
 			start.Environment["GAME_DATA_DIR"] = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid());
+			start.Environment["GAME_STEAM_USER"] = "Other";
 			other = Process.Start(start);
 			other.BeginErrorReadLine();
 			me = MenuTests.StartGame();
@@ -33,6 +38,7 @@ namespace Game.Tests
 		{
 			other.Kill();
 			server.Stop();
+			foreach (var name in Steam) Environment.SetEnvironmentVariable(name, null);
 		}
 
 		/// <summary>Runs commands in the other copy and returns what they print.</summary>
@@ -267,6 +273,48 @@ namespace Game.Tests
 			var top = AchieveThat.Get().Achievements.GetAchievementSavedState("ITS_A_LONG_WAY_TO_THE_TOP");
 			Assert.Equal((25, ATAchievements.Achievement.STATE.UNLOCKED), (top.CurrentSteps, top.State));
 			Assert.Equal(30, AchieveThat.Get().Achievements.GetAchievementSavedState("YOURE_THE_INSULT_MASTER").CurrentSteps);
+		}
+
+		[Fact]
+		public void AnOpponentWhoLeavesDuringMyOutroIsShownAsLeftOnMyResultScreen()
+		{
+			GameSettings.Instance.GentelmenOneHP = GameSettings.Instance.GentelmenTwoHP = 5f;
+			QuickMatch();
+			Run(Current, Atom(Current, false));
+			for (int i = 0; i < 120 && !GameBaseController.Instance.IsGameFinished(); i++) Both(0.25f);
+			Both(0.5f);
+			for (int i = 0; i < 120 && !Other("screen").Contains("[button] /Canvas/Menu/Back"); i++) Other("wait 0.25");
+			Other("wait 2.5", "click /Canvas/Menu/Back", "wait 2");
+			Assert.Equal("library", SceneManager.GetActiveScene().name);
+			var log = new StringWriter();
+			var console = Console.Error;
+			Console.SetError(log);
+			try { Until(0, "\"Your opponent has left.\""); }
+			finally { Console.SetError(console); }
+			Assert.Equal("winlose", SceneManager.GetActiveScene().name);
+			Assert.DoesNotContain("Exception", log.ToString());
+		}
+
+		[Fact]
+		public void AfterAnOnlineDuelBothPortraitsShowThePlacesFromTheSteamBoard()
+		{
+			var workshop = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid());
+			Directory.CreateDirectory(workshop);
+			File.WriteAllText(Path.Combine(workshop, "leaderboard GLOBAL_RANKING.json"), "{\"Rival\":2,\"Me\":1,\"Other\":1}");
+			foreach (var (name, value) in Steam.Zip(new[] { "1", "1", workshop, "Me" })) Environment.SetEnvironmentVariable(name, value);
+			other.Kill();
+			Start();
+			GameSettings.Instance.GentelmenOneHP = GameSettings.Instance.GentelmenTwoHP = 5f;
+			QuickMatch();
+			int first = Current;
+			LoseAtOnce();
+			// The winner's 1 win is second behind the rival's 2, the loser's 0 third (both had 1 on the board before,
+			// so the order of the two uploads does not matter).
+			foreach (var screen in new[] { me.Run("screen"), Other("screen") })
+			{
+				Assert.Contains("/Canvas/LeftPortrait/Stats/Place: \"" + (first == 0 ? 3 : 2) + "\"", screen);
+				Assert.Contains("/Canvas/RightPortrait/Stats/Place: \"" + (first == 0 ? 2 : 3) + "\"", screen);
+			}
 		}
 	}
 }

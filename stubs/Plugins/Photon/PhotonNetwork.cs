@@ -3,7 +3,7 @@
 // message a line, and joins the lobby once connected (PUN's autoJoinLobby). Server messages are
 // handled on the hidden "PhotonMono" object each frame; their callbacks go by name to every
 // active MonoBehaviour then, local ones on the next frame, and RPCs to the [PunRPC] methods of
-// the PhotonView's object. The offline mode runs rooms and RPCs locally.
+// the PhotonView's object. The offline mode is not stood in for: it stays off.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -23,7 +23,7 @@ public static class PhotonNetwork
 	internal static Room currentRoom;
 	internal static int masterClientId;
 	internal static PhotonPlayer localPlayer = new PhotonPlayer(true, -1);
-	static bool offline, inLobby;
+	static bool inLobby;
 	static RoomInfo[] roomList = new RoomInfo[0];
 	static Connection connection;
 
@@ -33,7 +33,7 @@ public static class PhotonNetwork
 		{
 			if (connection != null) connection.Close();
 			connection = null;
-			isConnected = offline = inLobby = false;
+			isConnected = inLobby = false;
 			currentRoom = null;
 			roomList = new RoomInfo[0];
 			masterClientId = 0;
@@ -43,21 +43,11 @@ public static class PhotonNetwork
 		};
 	}
 
-	public static bool offlineMode
-	{
-		get { return offline; }
-		set
-		{
-			if (value == offline) return;
-			offline = value;
-			currentRoom = null;
-			localPlayer.ID = -1;
-			if (value) PhotonHandler.Send("OnConnectedToMaster");
-		}
-	}
+	/// <summary>The game only turns it off.</summary>
+	public static bool offlineMode { get { return false; } set { } }
 
-	public static bool connected { get { return offline || isConnected; } }
-	public static bool isMasterClient { get { return offline || isConnected && masterClientId == localPlayer.ID; } }
+	public static bool connected { get { return isConnected; } }
+	public static bool isMasterClient { get { return isConnected && masterClientId == localPlayer.ID; } }
 	public static Room room { get { return currentRoom; } }
 	public static PhotonPlayer player { get { return localPlayer; } }
 	public static TypedLobby lobby { get; set; } = TypedLobby.Default;
@@ -65,11 +55,6 @@ public static class PhotonNetwork
 
 	public static bool ConnectUsingSettings(string gameVersion)
 	{
-		if (offline)
-		{
-			Debug.LogWarning("ConnectUsingSettings() disabled the offline mode. No longer offline.");
-			offlineMode = false;
-		}
 		if (connection != null)
 		{
 			Debug.LogWarning("ConnectUsingSettings() failed. Can only connect while in state 'Disconnected'.");
@@ -93,7 +78,7 @@ public static class PhotonNetwork
 		if (!connected && connection == null) return;
 		if (connection != null) connection.Close();
 		connection = null;
-		offline = isConnected = inLobby = false;
+		isConnected = inLobby = false;
 		currentRoom = null;
 		roomList = new RoomInfo[0];
 		localPlayer.ID = -1;
@@ -112,12 +97,12 @@ public static class PhotonNetwork
 
 	public static RoomInfo[] GetRoomList() { return roomList; }
 
-	public static bool JoinRandomRoom() { return Join("JoinRandomRoom", null, null, new JsonObject { ["op"] = "random" }); }
-	public static bool JoinRoom(string roomName) { return Join("JoinRoom", roomName, null, new JsonObject { ["op"] = "join", ["name"] = roomName }); }
+	public static bool JoinRandomRoom() { return Join("JoinRandomRoom", new JsonObject { ["op"] = "random" }); }
+	public static bool JoinRoom(string roomName) { return Join("JoinRoom", new JsonObject { ["op"] = "join", ["name"] = roomName }); }
 	public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
 	{
 		roomOptions = roomOptions ?? new RoomOptions();
-		return Join("CreateRoom", roomName, roomOptions, new JsonObject
+		return Join("CreateRoom", new JsonObject
 		{
 			["op"] = "create", ["name"] = roomName, ["open"] = roomOptions.isOpen, ["visible"] = roomOptions.isVisible, ["max"] = roomOptions.maxPlayers,
 			["props"] = Codec.Props(roomOptions.customRoomProperties ?? new Hashtable()),
@@ -125,10 +110,10 @@ public static class PhotonNetwork
 		});
 	}
 
-	/// <summary>Asks the server to create or join a room; offline, the room is made here at once.</summary>
-	static bool Join(string operation, string roomName, RoomOptions options, JsonObject message)
+	/// <summary>Asks the server to create or join a room.</summary>
+	static bool Join(string operation, JsonObject message)
 	{
-		if (!offline && !isConnected)
+		if (!isConnected)
 		{
 			Debug.LogError(operation + " failed. Client is not on Master Server or not yet ready to call operations. Wait for callback: OnJoinedLobby or OnConnectedToMaster.");
 			return false;
@@ -138,16 +123,7 @@ public static class PhotonNetwork
 			Debug.LogError(operation + " failed. You have to leave a room to enter another.");
 			return false;
 		}
-		if (!offline)
-		{
-			connection.Send(message);
-			return true;
-		}
-		currentRoom = new Room(roomName ?? "offline room", options ?? new RoomOptions());
-		currentRoom.players.Add(localPlayer);
-		localPlayer.ID = masterClientId = 1;
-		if (options != null) PhotonHandler.Send("OnCreatedRoom");
-		PhotonHandler.Send("OnJoinedRoom");
+		connection.Send(message);
 		return true;
 	}
 
@@ -176,9 +152,8 @@ public static class PhotonNetwork
 			Debug.LogWarning("RPCs can only be sent in rooms. Call of \"" + methodName + "\" gets executed locally only, if at all.");
 			return;
 		}
-		if (!offline)
-			connection.Send(new JsonObject { ["op"] = "rpc", ["view"] = view.viewID, ["method"] = methodName, ["target"] = target.ToString(), ["args"] = new JsonArray(parameters.Select(Codec.Value).ToArray()) });
-		if (offline ? target != PhotonTargets.Others && target != PhotonTargets.OthersBuffered : target == PhotonTargets.All || target == PhotonTargets.AllBuffered || target == PhotonTargets.MasterClient && isMasterClient)
+		connection.Send(new JsonObject { ["op"] = "rpc", ["view"] = view.viewID, ["method"] = methodName, ["target"] = target.ToString(), ["args"] = new JsonArray(parameters.Select(Codec.Value).ToArray()) });
+		if (target == PhotonTargets.All || target == PhotonTargets.AllBuffered || target == PhotonTargets.MasterClient && isMasterClient)
 			view.ExecuteRpc(methodName, parameters);
 	}
 

@@ -20,15 +20,6 @@ public class RoomInfo
 public class Room : RoomInfo
 {
 	internal Room() { }
-
-	internal Room(string roomName, RoomOptions options)
-	{
-		name = roomName;
-		isOpen = options.isOpen;
-		isVisible = options.isVisible;
-		if (options.customRoomProperties != null)
-			foreach (var pair in options.customRoomProperties) customProperties[pair.Key] = pair.Value;
-	}
 }
 public class RoomOptions
 {

@@ -1,10 +1,15 @@
 // Stand-in for Steamworks.NET (the Steam client): whether Steam runs and the user is logged on comes
 // from GAME_STEAM_RUNNING=1 and GAME_STEAM_LOGGED_ON=1 (default: not running); the overlay records
 // the page it was asked to open (the overlay reports itself through GameOverlayActivated_t); the user's
-// stats and achievements record what StoreStats sent, for the run. Call results and callbacks are
-// delivered by RunCallbacks, a frame later; a call made while Steam has stopped running fails (IO failure).
+// stats and achievements record what StoreStats sent, for the run. A leaderboard is the file
+// "leaderboard NAME.json" in the Workshop's folder (SteamUGC.Folder): each user's score by name; the user
+// is GAME_STEAM_USER (default: the system's user name). Call results and callbacks are delivered by
+// RunCallbacks, a frame later; a call made while Steam has stopped running fails (IO failure).
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
 
 namespace Steamworks
 {
@@ -47,6 +52,7 @@ namespace Steamworks
 	public static class SteamUser
 	{
 		public static bool BLoggedOn() { return SteamAPI.LoggedOn; }
+		internal static string Name { get { return Environment.GetEnvironmentVariable("GAME_STEAM_USER") ?? Environment.UserName; } }
 	}
 
 	public static class SteamFriends
@@ -75,6 +81,35 @@ namespace Steamworks
 		public static bool IndicateAchievementProgress(string pchName, uint nCurProgress, uint nMaxProgress) { if (SteamAPI.initialized) Progress[pchName] = (int)nCurProgress; return SteamAPI.initialized; }
 		public static bool StoreStats() { if (SteamAPI.initialized) pending.ForEach(set => set()); pending.Clear(); return SteamAPI.initialized; }
 		internal static void Reset() { Stats.Clear(); Progress.Clear(); Achieved.Clear(); pending.Clear(); }
+
+		/// <summary>The boards found in this run; a handle is the index here plus one.</summary>
+		static readonly List<string> boards = new List<string>();
+
+		static string BoardFile(SteamLeaderboard_t board) { return Path.Combine(SteamUGC.Folder, "leaderboard " + boards[(int)board.m_SteamLeaderboard - 1] + ".json"); }
+
+		/// <summary>The board of that name (a new empty one when there is none); every board here sorts the highest score first.</summary>
+		public static SteamAPICall_t FindOrCreateLeaderboard(string pchLeaderboardName, ELeaderboardSortMethod eLeaderboardSortMethod, ELeaderboardDisplayType eLeaderboardDisplayType)
+		{
+			return SteamAPI.Call(() =>
+			{
+				if (!boards.Contains(pchLeaderboardName)) boards.Add(pchLeaderboardName);
+				var board = new SteamLeaderboard_t { m_SteamLeaderboard = (ulong)boards.IndexOf(pchLeaderboardName) + 1 };
+				if (!File.Exists(BoardFile(board))) File.WriteAllText(BoardFile(board), "{}");
+				return new LeaderboardFindResult_t { m_hSteamLeaderboard = board, m_bLeaderboardFound = 1 };
+			});
+		}
+
+		/// <summary>The score replaces the user's own; his global rank is one more than the number of higher scores.</summary>
+		public static SteamAPICall_t UploadLeaderboardScore(SteamLeaderboard_t hSteamLeaderboard, ELeaderboardUploadScoreMethod eLeaderboardUploadScoreMethod, int nScore, int[] pScoreDetails, int cScoreDetailsCount)
+		{
+			return SteamAPI.Call(() =>
+			{
+				var scores = JsonSerializer.Deserialize<Dictionary<string, int>>(File.ReadAllText(BoardFile(hSteamLeaderboard)));
+				scores[SteamUser.Name] = nScore;
+				File.WriteAllText(BoardFile(hSteamLeaderboard), JsonSerializer.Serialize(scores));
+				return new LeaderboardScoreUploaded_t { m_bSuccess = 1, m_nGlobalRankNew = 1 + scores.Values.Count(score => score > nScore) };
+			});
+		}
 	}
 
 	public static class SteamUtils
@@ -112,6 +147,26 @@ namespace Steamworks
 	public struct SteamAPICall_t { public ulong m_SteamAPICall; }
 
 	public struct GameOverlayActivated_t { public byte m_bActive; }
+
+	public struct SteamLeaderboard_t { public ulong m_SteamLeaderboard; }
+
+	public enum ELeaderboardSortMethod { k_ELeaderboardSortMethodDescending = 2 }
+
+	public enum ELeaderboardDisplayType { k_ELeaderboardDisplayTypeNumeric = 1 }
+
+	public enum ELeaderboardUploadScoreMethod { k_ELeaderboardUploadScoreMethodForceUpdate = 2 }
+
+	public struct LeaderboardFindResult_t
+	{
+		public SteamLeaderboard_t m_hSteamLeaderboard;
+		public byte m_bLeaderboardFound;
+	}
+
+	public struct LeaderboardScoreUploaded_t
+	{
+		public byte m_bSuccess;
+		public int m_nGlobalRankNew;
+	}
 
 	/// <summary>The result of one call, handed to its handler by RunCallbacks.</summary>
 	public sealed class CallResult<T>
