@@ -145,10 +145,8 @@ public class WorkshopController : MonoBehaviour
 	public EModSource VisibleModsBySource = EModSource.NONE;
 	public bool RegenerateAtlas;
 
-	/// <summary>The character mods of every source; the wheel lists those of VisibleModsBySource.</summary>
+	/// <summary>Every mod owned, of any source (each is a character); the wheel lists those of VisibleModsBySource.</summary>
 	public List<WorkshopMod> AllOwnedCharacterMods = new List<WorkshopMod>();
-	/// <summary>Every mod owned, of any source.</summary>
-	List<WorkshopMod> OwnedMods = new List<WorkshopMod>();
 
 	string LoadedModsStamp;
 
@@ -204,7 +202,7 @@ public class WorkshopController : MonoBehaviour
 
 	public List<WorkshopMod> GetOwnedMods(EModType type, EModSource source, EModState state)
 	{
-		return OwnedMods.FindAll(m => m._Type == type && (source == EModSource.MAX_COUNT || m._InternalData.Source == source) && (state == EModState.MAX_COUNT || m._InternalData.State == state));
+		return AllOwnedCharacterMods.FindAll(m => m._Type == type && (source == EModSource.MAX_COUNT || m._InternalData.Source == source) && (state == EModState.MAX_COUNT || m._InternalData.State == state));
 	}
 
 	public int GetOwnedModsCount(EModType type, EModSource source, EModState state)
@@ -215,7 +213,7 @@ public class WorkshopController : MonoBehaviour
 	/// <summary>The owned mod with that ID, or null.</summary>
 	public WorkshopMod GetOwnedMod(string id)
 	{
-		return OwnedMods.Find(m => m._InternalData.ID == id);
+		return AllOwnedCharacterMods.Find(m => m._InternalData.ID == id);
 	}
 
 	/// <summary>The folder of the mods made on this machine.</summary>
@@ -250,7 +248,6 @@ public class WorkshopController : MonoBehaviour
 			GentelmenListManager.Reset();
 			mods.ForEach(AddCharacter);
 		}
-		OwnedMods = mods;
 		AllOwnedCharacterMods = mods;
 	}
 
