@@ -134,7 +134,7 @@ public abstract class GameBaseController : GameController {
 		bool isPluralEnder = AtomManager.Instance.ShouldNextEnderBePlural(CurrentPlayerIndex, -1);
 		// The gender passed on is that of the opponent, the player being insulted. The index maths
 		// assumes exactly two players.
-		bool isMale = !Players[(CurrentPlayerIndex + 1) % 2].Male;
+		bool isMale = Players[(CurrentPlayerIndex + 1) % 2].Male;
 		Cloud.Instance.RefreshCloudToMatch(isPluralEnder, isMale);
 		Players[CurrentPlayerIndex].RefreshHandToMatch(isPluralEnder, isMale);
 	}
@@ -180,6 +180,7 @@ public abstract class GameBaseController : GameController {
 			SceneController.Instance.Intro.gameObject.SetActive(true);
 			SceneController.Instance.Intro.Play();
 		} else {
+			WasIntroBegin = true;
 			PlayTutorial();
 		}
 	}

@@ -539,7 +539,7 @@ public class GentelmenListManager : MonoBehaviour
 					texture2D2.wrapMode = TextureWrapMode.Clamp;
 					texture2D2.Apply();
 					RenderTexture.active = null;
-					Object.DestroyImmediate(temporary, true);
+					RenderTexture.ReleaseTemporary(temporary);
 					Object.DestroyImmediate(texture2D, true);
 					texture2D = texture2D2;
 				}

@@ -76,11 +76,8 @@ public class LogPanel : MonoBehaviour
 		viewport.anchorMin = new Vector2(0f, 0f);
 		viewport.anchorMax = new Vector2(1f, 1f);
 		viewport.anchoredPosition = new Vector2(0f, 0f);
-		// Zero inset and size on every edge stretches the viewport to exactly fill its parent.
-		viewport.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Top, 0f, 0f);
-		viewport.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Left, 0f, 0f);
-		viewport.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Bottom, 0f, 0f);
-		viewport.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Right, 0f, 0f);
+		// A zero size delta on stretched anchors makes the viewport exactly fill its parent.
+		viewport.sizeDelta = new Vector2(0f, 0f);
 	}
 
 	static float RoundUp(float value)

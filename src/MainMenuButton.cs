@@ -83,10 +83,12 @@ public class MainMenuButton : Button
 
 	Vector2 PrevPos = Vector2.zero;
 	public bool CanOnClick = true;
+	bool IsDown;
 
 	void Update()
 	{
-		// Any movement since the last frame blocks clicks for that frame.
+		// Any movement since the last frame blocks clicks for that frame, and a fallen button stays
+		// blocked until it is up again.
 		if (PrevPos != ((RectTransform) transform).anchoredPosition)
 		{
 			CanOnClick = false;
@@ -94,7 +96,7 @@ public class MainMenuButton : Button
 		}
 		else
 		{
-			CanOnClick = true;
+			CanOnClick = !IsDown;
 		}
 	}
 
@@ -227,6 +229,7 @@ public class MainMenuButton : Button
 	public void FallDown(float delay)
 	{
 		CanOnClick = false;
+		IsDown = true;
 		// Clicks stay blocked until GetUp finishes; OnGetUp turns them back on.
 		LeanTween.moveY(Rect, -200f, 0.4f).setDelay(delay);
 	}
@@ -238,6 +241,7 @@ public class MainMenuButton : Button
 
 	void OnGetUp()
 	{
+		IsDown = false;
 		CanOnClick = true;
 		if (MyImage)
 		{

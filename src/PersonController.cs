@@ -171,7 +171,7 @@ public class PersonController : MonoBehaviour
 	public void RefreshHand()
 	{
 		RefreshAtomButtons(true, AtomManager.Instance.CurrentPlayerHands[Index]);
-		RefreshHandToMatch(AtomManager.Instance.ShouldNextEnderBePlural(Index), !GameBaseController.Instance.Players[(Index + 1) % 2].Male);
+		RefreshHandToMatch(AtomManager.Instance.ShouldNextEnderBePlural(Index), GameBaseController.Instance.Players[(Index + 1) % 2].Male);
 		CardsUI.SetInteractable(true);
 	}
 

@@ -230,7 +230,7 @@ public class SingleModeFinishedController : GameController
 		if ( GameSettings.Instance.GameType == GameSettings.EGameType.SINGLE_PLAYER && GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY )
 		{
 			string key = GameSettings.Instance.GetGentelmanOneId(true);
-			if ( key.Length > 0 && GameState.Instance.Data.Gentelmans.ContainsKey(key) )
+			if ( key.Length > 0 )
 			{
 				if ( GameState.Instance.Data.Gentelmans.ContainsKey( key ) )
 				{
@@ -238,10 +238,10 @@ public class SingleModeFinishedController : GameController
 					GameState.GameData.GameStatsData gameStats = GameState.Instance.LastGameStats;
 
 					InsertNewSummaryRow( "Cliffhangers", gameStats.TotalCliffhangers.ToString() );
-					// Example: 125.6 s gives minutes = 2 and seconds = round(5.6) = 6, shown as
-					// "02:06".
-					int minutes = (int)Mathf.Floor(gameStats.TotalTimeInGame / 60);
-					int seconds = Mathf.RoundToInt(gameStats.TotalTimeInGame - minutes * 60);
+					// Example: 125.6 s rounds to 126 s, shown as "02:06"; 119.7 s rounds to 120 s,
+					// shown as "02:00".
+					int minutes = Mathf.RoundToInt(gameStats.TotalTimeInGame) / 60;
+					int seconds = Mathf.RoundToInt(gameStats.TotalTimeInGame) % 60;
 					InsertNewSummaryRow( "Time In Game", string.Format("{0:00}:{1:00}", minutes, seconds) );
 					InsertNewSummaryRow( "Best Insult Score", gameStats.BestInsultScore.ToString() );
 					InsertNewSummaryRow( "Total Combos", gameStats.TotalCombos.ToString() );

@@ -309,6 +309,8 @@ public class SteamWorkshopButtonPanel : VerticalButtonPanel
                         {
                             WorkshopController.Instance.CurrentModType = WorkshopController.EModType.CHARACTER_SKIN;
                         }
+                        // Coming back from the editor opens the manage menu, as after the fall-down.
+                        State = MenuState.MANAGE_MY_MODS;
                         WorkshopController.PreviousSceneNameID = "workshop_main_menu";
                         GameSettings.Instance.LoadScene("workshop_editor", true);
                         break;

@@ -95,8 +95,8 @@ public class WinLoseButtonPanel : VerticalButtonPanel
 		{
 			return;
 		}
-		// Clicks on a disabled button still block input and trigger the hit, but its action runs
-		// only if the switch below maps the index.
+		// Clicks on a disabled button still block input and trigger the hit, but a disabled
+		// rematch button's action does not run.
 		ClickedButton = Buttons[index];
 		if ((bool)ClickedButton.interactable)
 		{
@@ -128,10 +128,12 @@ public class WinLoseButtonPanel : VerticalButtonPanel
 				switch (index)
 				{
 				case 0:
-					WinLoseController.Instance.OnRematch();
+					if (ClickedButton.interactable)
+						WinLoseController.Instance.OnRematch();
 					break;
 				case 1:
-					WinLoseController.Instance.OnRandomRematch();
+					if (ClickedButton.interactable)
+						WinLoseController.Instance.OnRandomRematch();
 					break;
 				case 2:
 					WinLoseController.Instance.OnBack();

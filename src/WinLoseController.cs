@@ -627,7 +627,10 @@ public class WinLoseController : GameController
 		// A request from the opponent after this client has already asked for any rematch starts
 		// the match. Otherwise it is remembered for when this client chooses.
 		if( RematchSent == true || RandomRematchSent == true )
+		{
+			State = WinLoseState.START;
 			HideAndFadeOut();
+		}
 		else
 		{
 			WinLoseButtonPanel.Buttons[1].SetInteractable( false );

@@ -1361,7 +1361,9 @@ public class WorkshopEditorController : MonoBehaviour
                     CopyingProgressPanel.gameObject.SetActive(true);
                     CopyingProgressPanel.Reset();
                     CopyingProgressPanel.SetCloseButtonInteractable(true);
-                    // Closing the panel during the copy cancels it at the next file boundary.
+                    // Closing the panel during the copy cancels it at the next file boundary; the
+                    // listener of an earlier copy is removed first.
+                    CopyingProgressPanel.CloseButton.onClick.RemoveAllListeners();
                     CopyingProgressPanel.CloseButton.onClick.AddListener(delegate {
                         BreakCopying = true;
                     });
@@ -1664,6 +1666,7 @@ public class WorkshopEditorController : MonoBehaviour
                                         {
                                             string modJSONString = JsonUtility.ToJson(modDataFile);
                                             File.WriteAllText(modSaveFilePath, modJSONString);
+                                            success = true;
 
                                             // The in-memory mod is updated only after the write
                                             // succeeds, so a failed write leaves it pointing at
@@ -1691,8 +1694,6 @@ public class WorkshopEditorController : MonoBehaviour
                                             Debug.LogError(ex);
                                             SaveResult += "Writing *.osm file fail: " + ex + "\n\n";
                                         }
-                                        
-                                        success = true;
                                     }
                                 }
                             }

@@ -75,7 +75,15 @@ namespace UnityEngine
 		internal Color32[] pixels;
 		public static RenderTexture active { get; set; }
 		public RenderTexture(int width, int height) { this.width = width; this.height = height; pixels = new Color32[width * height]; }
-		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height); }
+		static readonly System.Collections.Generic.List<RenderTexture> pool = new System.Collections.Generic.List<RenderTexture>();
+		/// <summary>A released texture of that size is handed out again before a new one is made.</summary>
+		public static RenderTexture GetTemporary(int width, int height)
+		{
+			var texture = pool.Find(t => t.width == width && t.height == height);
+			pool.Remove(texture);
+			return texture ?? new RenderTexture(width, height);
+		}
+		public static void ReleaseTemporary(RenderTexture texture) { pool.Add(texture); }
 	}
 
 	public static class Graphics

@@ -147,6 +147,8 @@ namespace Game.Tests
 			Assert.True(alphas.Length >= 2);
 			Assert.Equal(1f, alphas[0], 3);
 			Assert.Equal(0.6f, alphas[1], 3);
+			var viewport = GameObject.Find("/InGameUI/LeftLogPanel/ScrollView/Viewport").GetComponent<RectTransform>();
+			Assert.Equal(((RectTransform)viewport.parent).rect.size, viewport.rect.size);
 		}
 
 		[Fact]

@@ -222,6 +222,8 @@ namespace Game.Tests
 			Both(2f);
 			Assert.Contains("\"Waiting for your opponent...\"", me.Run("screen"));
 			Other("click /Canvas/Menu/Rematch");
+			for (int i = 0; i < 40 && WinLoseController.Instance.WinLoseButtonPanel.Buttons[2].interactable; i++) me.Wait(0.05f);
+			Assert.Equal(WinLoseController.WinLoseState.START, WinLoseController.Instance.State);
 			Until(0, "/InGameUI/Middle/Text: \"Fight!\"");
 			Both(3f);
 			Assert.Equal("library", SceneManager.GetActiveScene().name);
