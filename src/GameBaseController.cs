@@ -368,9 +368,9 @@ public abstract class GameBaseController : GameController {
 	}
 
 	public void OnMainMenu() {
-		// Leaving through the menu counts as abandoning only while a game is actually running,
-		// using the same conditions as IsDuringGame.
-		if(!IsGameFinishedNow && WasIntroBegin && SceneState != State.OUTRO && SceneState != State.SHOW_SPLASH && !IsShowSplash) {
+		// Leaving an online game through the menu counts as abandoning only while it is actually
+		// running, using the same conditions as IsDuringGame.
+		if(GameSettings.Instance.GameType == GameSettings.EGameType.MULTIPLAYER && !IsGameFinishedNow && WasIntroBegin && SceneState != State.OUTRO && SceneState != State.SHOW_SPLASH && !IsShowSplash) {
       OnAbandoned(SceneController.Instance != null);
 		}
 		PlayShowSplash();

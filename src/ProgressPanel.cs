@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>The progress of copying files, counted in bytes; Close cancels the copy.</summary>
+/// <summary>The progress of copying files, counted in bytes; Close cancels the copy, and once it is finished closes the panel.</summary>
 public class ProgressPanel : MonoBehaviour
 {
 	public Button CloseButton;
@@ -47,5 +47,6 @@ public class ProgressPanel : MonoBehaviour
 			ProgressBar.size = 1f;
 		}
 		SetCloseButtonInteractable(true);
+		CloseButton.onClick.AddListener(() => gameObject.SetActive(false));
 	}
 }

@@ -176,7 +176,7 @@ public class WinLoseController : GameController
 		if( Type == WinLose.SINGLE_LOSE )
 		{
 			Multiplayer = false;
-			string m1 = I2.Loc.ScriptLocalization.Get( "StageMenu/STAGE" ) + " " + ( GameState.Instance.GetCurrentStage( GameSettings.Instance.GetGentelmanOneId( true ) ) + 1 ) + "/" + SingleMode.Instance.Rows.Count;
+			string m1 = I2.Loc.ScriptLocalization.Get( "StageMenu/STAGE" ) + " " + ( GameSettings.Instance.CurrentCampaignStageIndex + 1 ) + "/" + SingleMode.Instance.Rows.Count;
 			string m2 = "StageMenu/LOSE";
 			MyMenuLayout.Setup( m1, "MenuIcon_Statistics", m2 );
 			WinLoseImage.sprite = ParrotLose;

@@ -353,10 +353,11 @@ public class WorkshopEditorController : MonoBehaviour
 
     private void UpdateID()
     {
-        // The ID is derived from the name only for a new mod; a loaded mod keeps its stored ID.
+        // The ID is derived from the name only for a new mod until its first save; a loaded mod
+        // keeps its stored ID.
         // For example, " Mr.  Big " trims to "Mr.  Big", then becomes "Mr. Big", then "Mr._Big",
         // and finally "Mr_Big".
-        if(WorkshopController.LoadModWithID.Length <= 0)
+        if(WorkshopController.LoadModWithID.Length <= 0 && ModData._InternalData.ModDirectoryPath.Length <= 0)
         {
             string new_value = NameInputField.text;
             new_value = new_value.TrimStart(new char[] { ' ' }).TrimEnd(new char[] { ' ' });
@@ -724,15 +725,15 @@ public class WorkshopEditorController : MonoBehaviour
                 bool found = false;
                 foreach (WorkshopController.WorkshopMod m in WorkshopController.Instance.AllOwnedCharacterMods)
                 {
-                    // Uniqueness is checked case-insensitively, and only against custom character
-                    // mods already owned.
+                    // Uniqueness is checked case-insensitively against custom character mods
+                    // already owned, and below against the built-in gentlemen.
                     if(m._NameID.ToLower() == ModIDInputField.text.ToLower() && m._Type == WorkshopController.EModType.CHARACTER_SKIN && m._InternalData.Source == WorkshopController.EModSource.CUSTOM)
                     {
                         found = true;
                         break; 
                     }
                 }
-                if(found)
+                if(found || Array.Exists(GentelmenList.Instance.rowNames, n => n.ToLower() == ModIDInputField.text.ToLower()))
                 {
                     incorrectMessage = ScriptLocalization.Get("SteamWorkshop/ID_EXIST_INFO");
                 }
@@ -1349,6 +1350,7 @@ public class WorkshopEditorController : MonoBehaviour
         if (Directory.Exists(voFullPath) == false)
         {
             CopyingResult += "\nVoice Over Source Directory doesnt'e exist! " + voFullPath;
+            DuringCopyingDirsCount = -1;
         }
         else
         {
@@ -1377,11 +1379,12 @@ public class WorkshopEditorController : MonoBehaviour
                 Debug.LogError(ex);
                 VoCopyingSuccessed = false;
                 SaveResult += "Copy Voice Over directory fail: " + ex + "\n\n";
+                DuringCopyingDirsCount = -1;
             }
         }
         // Waits until DirectoryCopy signals completion by driving DuringCopyingDirsCount below
-        // zero, or until the user cancels. The counter was reset to 0 above, so this cannot pass
-        // before the first DirectoryCopy call has run.
+        // zero (set at once when no copy could start), or until the user cancels. The counter was
+        // reset to 0 above, so this cannot pass before the first DirectoryCopy call has run.
         yield return new WaitUntil(() => { return (DuringCopyingDirsCount < 0 || BreakCopying); });
         if(CopyingResult.Length > 0)
         {

@@ -126,8 +126,18 @@ namespace Game.Tests
 		{
 			var p = Start();
 			GameSettings.Instance.GentelmenOneHP = 1;
+			GameState.Instance.FinishStage("Baron", 0);
 			p.Run("duel story Baron");
 			p.Wait(0.5f);
+			p.Run("click /Canvas/Play");
+			p.Wait(8f);
+			p.Run("click /InGameUI/Canvas/Pause");
+			p.Wait(0.5f);
+			p.Run("click /InGameUI/Canvas/PauseMenu/MainMenu");
+			p.Wait(4f);
+			p.Run("click /Canvas/BottomLeft/Button");
+			p.Wait(2f);
+			p.Run("click /Canvas/Stage1/Button");
 			p.Run("click /Canvas/Play");
 			PlayToResults(p, true, "winlose");
 			p.Wait(2f);

@@ -68,28 +68,51 @@ namespace Game.Tests
 			player.Run("choose /Canvas/Character The Baron");
 			player.Run("pick " + Path.Combine(Inputs, "skin.png"));
 			player.Run("click /Canvas/Overrides/Skin");
-			player.Run("pick " + Path.Combine(Inputs, "voice"));
+			string voice = Path.Combine(Dir, "voice");
+			Directory.CreateDirectory(Path.Combine(voice, "specials"));
+			File.Copy(Path.Combine(Inputs, "voice", "specials", "INTRODUCTION.wav"), Path.Combine(voice, "specials", "INTRODUCTION.wav"));
+			player.Run("pick " + voice);
 			player.Run("click /Canvas/Overrides/Voice");
 			string folder = Path.Combine(Content, "Sir_Mock-a-lot");
 			Directory.CreateDirectory(Path.Combine(folder, "Sir_Mock-a-lot.osm"));
-			player.Run("click /Canvas/Save");
-			player.Wait(0.5f);
-			player.Run("click /Canvas/SaveConfirmBox/Yes");
-			player.Wait(1f);
+			Save(player);
 			Assert.Contains("Writing *.osm file fail", player.Run("screen"));
 			Assert.True(Get<Button>("/Canvas/Save").interactable);
 			player.Run("click /Canvas/ResultInfoBox/OK");
 			Directory.Delete(Path.Combine(folder, "Sir_Mock-a-lot.osm"));
-			player.Run("click /Canvas/Save");
-			player.Wait(0.5f);
-			player.Run("click /Canvas/SaveConfirmBox/Yes");
-			player.Wait(1f);
+			Save(player);
 			Assert.True(File.Exists(Path.Combine(folder, "Sir_Mock-a-lot", "character_skin", "skin.png")));
 			Assert.True(File.Exists(Path.Combine(folder, "Sir_Mock-a-lot", "voice_over", "specials", "INTRODUCTION.wav")));
 			var saved = JsonUtility.FromJson<WorkshopController.WorkshopMod>(File.ReadAllText(Path.Combine(folder, "Sir_Mock-a-lot.osm")));
 			Assert.Equal(("Insults with a smile.", "Baron", "skin.png", "Sir_Mock-a-lot"), (saved._CharacterData._Bio, saved._CharacterData._ModedCharacterNameID, saved._CharacterData._Spritesheet, saved._CharacterData._VO_ID));
 			Assert.False(Get<Button>("/Canvas/Save").interactable);
 			Assert.True(Get<Button>("/Canvas/Delete").interactable);
+
+			player.Run("type /Canvas/Info/Name Sir Mock");
+			Save(player);
+			Assert.False(Directory.Exists(Path.Combine(Content, "Sir_Mock")));
+			Assert.Equal("Sir Mock", JsonUtility.FromJson<WorkshopController.WorkshopMod>(File.ReadAllText(Path.Combine(folder, "Sir_Mock-a-lot.osm")))._CharacterData._Name);
+			player.Run("type /Canvas/Info/Bio Another bio.");
+			player.Run("click /Canvas/Save");
+			player.Wait(0.5f);
+			player.Run("click /Canvas/SaveConfirmBox/Yes");
+			player.Run("click /Canvas/CopyingPanel/Close");
+			player.Wait(1f);
+			Assert.Contains("/Canvas/CopyingPanel/Title: \"Copying failed.\"", player.Run("screen"));
+			player.Run("click /Canvas/CopyingPanel/Close");
+			Assert.DoesNotContain("/Canvas/CopyingPanel", player.Run("screen"));
+			Directory.Delete(voice, true);
+			Save(player);
+			Assert.Contains("Copying Voice Over FAIL!", player.Run("screen"));
+			Assert.True(Get<Button>("/Canvas/Save").interactable);
+		}
+
+		static void Save(Player player)
+		{
+			player.Run("click /Canvas/Save");
+			player.Wait(0.5f);
+			player.Run("click /Canvas/SaveConfirmBox/Yes");
+			player.Wait(1f);
 		}
 
 		[Fact]
@@ -107,6 +130,8 @@ namespace Game.Tests
 			player.Run("type /Canvas/Info/Name Taken!");
 			Assert.Contains("/Canvas/ModIDWarning: \"A mod with this ID already exists.\"", player.Run("screen"));
 			Assert.False(Get<Button>("/Canvas/Save").interactable);
+			player.Run("type /Canvas/Info/Name Captain");
+			Assert.Contains("/Canvas/ModIDWarning: \"A mod with this ID already exists.\"", player.Run("screen"));
 			player.Run("type /Canvas/Info/Name Taken! 2");
 			Assert.DoesNotContain("ModIDWarning", player.Run("screen"));
 			Assert.True(Get<Button>("/Canvas/Save").interactable);
