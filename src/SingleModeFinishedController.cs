@@ -240,8 +240,9 @@ public class SingleModeFinishedController : GameController
 					InsertNewSummaryRow( "Cliffhangers", gameStats.TotalCliffhangers.ToString() );
 					// Example: 125.6 s rounds to 126 s, shown as "02:06"; 119.7 s rounds to 120 s,
 					// shown as "02:00".
-					int minutes = Mathf.RoundToInt(gameStats.TotalTimeInGame) / 60;
-					int seconds = Mathf.RoundToInt(gameStats.TotalTimeInGame) % 60;
+					int totalSeconds = Mathf.RoundToInt(gameStats.TotalTimeInGame);
+					int minutes = totalSeconds / 60;
+					int seconds = totalSeconds % 60;
 					InsertNewSummaryRow( "Time In Game", string.Format("{0:00}:{1:00}", minutes, seconds) );
 					InsertNewSummaryRow( "Best Insult Score", gameStats.BestInsultScore.ToString() );
 					InsertNewSummaryRow( "Total Combos", gameStats.TotalCombos.ToString() );

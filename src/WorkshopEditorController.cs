@@ -1363,8 +1363,9 @@ public class WorkshopEditorController : MonoBehaviour
                     CopyingProgressPanel.gameObject.SetActive(true);
                     CopyingProgressPanel.Reset();
                     CopyingProgressPanel.SetCloseButtonInteractable(true);
-                    // Closing the panel during the copy cancels it at the next file boundary; the
-                    // listener of an earlier copy is removed first.
+                    // Closing the panel during the copy cancels it at the next file boundary. The
+                    // listeners left by an earlier copy (its cancel, and the close that the
+                    // panel's SetFinished adds) are removed first.
                     CopyingProgressPanel.CloseButton.onClick.RemoveAllListeners();
                     CopyingProgressPanel.CloseButton.onClick.AddListener(delegate {
                         BreakCopying = true;
