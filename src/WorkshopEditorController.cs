@@ -414,7 +414,7 @@ public class WorkshopEditorController : MonoBehaviour
         }
 
         // The slide-in starts a quarter second after Start, after any mod has been loaded.
-        LeanTween.delayedCall(0.25f, new Action(FadeIn));
+        LeanTween.delayedCall(0.25f, FadeIn);
 
 
         WasStart = true;
@@ -455,7 +455,7 @@ public class WorkshopEditorController : MonoBehaviour
                     int char_index = 0;
                     foreach (GentelmenListRow gentelmanDesc in GentelmenListManager.GetGentelmanList(false, false))
                     {
-                        if (!(char_index < GentelmenList.Instance.rowNames.Length))
+                        if (char_index >= GentelmenList.Instance.rowNames.Length)
                         {
                             string characterNameIDToCheck = GentelmenListManager.GetGentelmanNameByIndex(char_index);
                             if (WorkshopController.LoadModWithID == characterNameIDToCheck)
@@ -499,7 +499,6 @@ public class WorkshopEditorController : MonoBehaviour
                     }
                     if (mod._CharacterData._VO_ID.Length > 0)
                     {
-                        bool found_voice_path = false;
                         if (WorkshopController.IsExternalVoice(mod._CharacterData._VO_ID) == false)
                         {
                             Debug.Log("VO_ID Is BuiltIn.");
@@ -896,8 +895,7 @@ public class WorkshopEditorController : MonoBehaviour
                 SetPortraitSprite(RightPortraitImage, portait);
                 // A custom skin survives a base character change. Only a built-in skin follows the
                 // selected character.
-                bool canSwitchSkin = WorkshopController.IsExternalSkin(ModData._CharacterData._Spritesheet);
-                if (!canSwitchSkin)
+                if (!WorkshopController.IsExternalSkin(ModData._CharacterData._Spritesheet))
                 {
                     ModData._CharacterData._Spritesheet = gentelmanDesc._Spritesheet;
                     SetPortraitSprite(LeftPortraitImage, RightPortraitImage.sprite);
@@ -916,8 +914,7 @@ public class WorkshopEditorController : MonoBehaviour
             WeaknessInputField.text = string.Empty;
         }
 
-        bool canSwitchVO = WorkshopController.IsExternalVoice(ModData._CharacterData._VO_ID);
-        if (!canSwitchVO)
+        if (!WorkshopController.IsExternalVoice(ModData._CharacterData._VO_ID))
         {
             // Falls back to the previous name ID itself when no row is found for it, e.g. when
             // nothing was selected before.
@@ -1167,7 +1164,7 @@ public class WorkshopEditorController : MonoBehaviour
                 Debug.LogError("No Clip: " + clipName);
             }
         }
-        if (!(clip == null))
+        if (clip != null)
         {
             VOPlayer.Instance.PlayStereo(clip, null, 0f, 1f, 1f, 0f);
         }
@@ -1236,8 +1233,7 @@ public class WorkshopEditorController : MonoBehaviour
         }
 
         this.IgnoreHit = false;
-        EditorState state = this.State;
-        if (state == EditorState.EDITING)
+        if (this.State == EditorState.EDITING)
         {
             TryBackToMainMenu();
         }
@@ -1564,8 +1560,7 @@ public class WorkshopEditorController : MonoBehaviour
                                         {
                                             // A built-in skin keeps its spritesheet ID and needs
                                             // no copy.
-                                            bool alreadyBuildInIsSkin = GentelmenListManager.CheckSpritesheetIsBuiltIn(skinFullPath);
-                                            if (!alreadyBuildInIsSkin)
+                                            if (!GentelmenListManager.CheckSpritesheetIsBuiltIn(skinFullPath))
                                             {
                                                 string skinFileName = Path.GetFileName(skinFullPath);
                                                 modDataFile._CharacterData._Spritesheet = skinFileName;
@@ -1603,8 +1598,7 @@ public class WorkshopEditorController : MonoBehaviour
                                         string voFullPath = modDataFile._CharacterData._VO_ID;
                                         if (voFullPath.Length > 0)
                                         {
-                                            bool alreadyBuildInIsVO = GentelmenListManager.CheckVOIsBuiltIn(voFullPath);
-                                            if (!alreadyBuildInIsVO)
+                                            if (!GentelmenListManager.CheckVOIsBuiltIn(voFullPath))
                                             {
                                                 Debug.Log("copying vo dir" + voFullPath);
                                                 string characterVOSaveDir = Path.Combine(modContentSaveDir, "voice_over");
@@ -1797,7 +1791,7 @@ public class WorkshopEditorController : MonoBehaviour
                         string temppath = Path.Combine(destDirName, file.Name);
                         if (progressBar && Instance && Instance.CopyingProgressPanel)
                         {
-                            Instance.CopyingProgressPanel.CurrentBytes += (long)file.Length;
+                            Instance.CopyingProgressPanel.CurrentBytes += file.Length;
                             Instance.CopyingProgressPanel.UpdateProgress(string.Empty, file.Name, -1f, -1, -1);
                         }
                         // A file is copied only if the destination is missing or older than the
@@ -1889,7 +1883,7 @@ public class WorkshopEditorController : MonoBehaviour
 
         // Scene change logic waits until the slowest tween has finished: the last button delay
         // plus 0.25 s.
-        LeanTween.delayedCall(delay + 0.25f, new Action(OnFallDownFinished));
+        LeanTween.delayedCall(delay + 0.25f, OnFallDownFinished);
     }
 
     public void OnHitFinished(bool back)
@@ -1939,8 +1933,7 @@ public class WorkshopEditorController : MonoBehaviour
 
     public void OnRiseUpFinished()
     {
-        EditorState state = this.State;
-        if (state == EditorState.EDITOR_STARTED)
+        if (this.State == EditorState.EDITOR_STARTED)
         {
             this.SwitchState(EditorState.EDITING, null);
         }
