@@ -574,14 +574,14 @@ public class WorkshopEditorController : MonoBehaviour
                             }
                             if (was_found == false)
                             {
-                                string voice_path = Path.Combine(mod._InternalData.ModDirectoryPath, mod._NameID);
-                                voice_path = Path.Combine(voice_path, "character_skin");
-                                voice_path = Path.Combine(voice_path, mod._CharacterData._Spritesheet);
+                                string skin_path = Path.Combine(mod._InternalData.ModDirectoryPath, mod._NameID);
+                                skin_path = Path.Combine(skin_path, "character_skin");
+                                skin_path = Path.Combine(skin_path, mod._CharacterData._Spritesheet);
                                 // A mod whose skin file is missing falls back to the base
                                 // character's skin instead of failing to load.
-                                if (File.Exists(voice_path))
+                                if (File.Exists(skin_path))
                                 {
-                                    SetNewSkinFromPath(voice_path);
+                                    SetNewSkinFromPath(skin_path);
                                 }
                                 else
                                 {
@@ -824,15 +824,15 @@ public class WorkshopEditorController : MonoBehaviour
             SaveButton.SetInteractable(canSave);            
         }
 
-        bool canOverrideSkin = WorkshopController.IsExternalSkin(ModData._CharacterData._Spritesheet);
-        if (DefaultSkinButton.interactable != canOverrideSkin)
+        bool hasExternalSkin = WorkshopController.IsExternalSkin(ModData._CharacterData._Spritesheet);
+        if (DefaultSkinButton.interactable != hasExternalSkin)
         {
-            DefaultSkinButton.interactable = canOverrideSkin;
+            DefaultSkinButton.interactable = hasExternalSkin;
         }
-        bool canOverrideVO = WorkshopController.IsExternalVoice(ModData._CharacterData._VO_ID);
-        if (DefaultVoiceButton.interactable != canOverrideVO)
+        bool hasExternalVoice = WorkshopController.IsExternalVoice(ModData._CharacterData._VO_ID);
+        if (DefaultVoiceButton.interactable != hasExternalVoice)
         {
-            DefaultVoiceButton.interactable = canOverrideVO;
+            DefaultVoiceButton.interactable = hasExternalVoice;
         }
     }
 
@@ -963,17 +963,17 @@ public class WorkshopEditorController : MonoBehaviour
     {
         Debug.Log("OnOverrideSkinClick");
         var extensions = new[] { new ExtensionFilter("OhSir skin texture files ", "png") };
-        string file_path = WorkshopController.Instance.GetCustomContentLocalization();
+        string customContentDir = WorkshopController.Instance.GetCustomContentLocalization();
         string pickedFile = string.Empty;
         try
         {
             // Creates the custom content folder so the file dialog has a starting directory.
-            if (Directory.Exists(file_path) == false)
+            if (Directory.Exists(customContentDir) == false)
             {
-                Debug.LogError("customContentDir not exist!: " + file_path);
-                Directory.CreateDirectory(file_path);
+                Debug.LogError("customContentDir not exist!: " + customContentDir);
+                Directory.CreateDirectory(customContentDir);
             }
-            string initialSkinsFilderPath = file_path;
+            string initialSkinsFilderPath = customContentDir;
             initialSkinsFilderPath = initialSkinsFilderPath.Replace(@"\", "/");
             var paths = StandaloneFileBrowser.OpenFilePanel("Choose Gentelman Skin Texture", initialSkinsFilderPath, extensions, false);
             if (paths.Length > 0 && paths[0].Length > 0)
@@ -999,13 +999,13 @@ public class WorkshopEditorController : MonoBehaviour
 
     public Sprite GetPortraitFromFile(string skin_file_path)
     {
-        Texture2D tex2 = GentelmenListManager.LoadGentelmanTexture(skin_file_path, true, false);
+        Texture2D skinTexture = GentelmenListManager.LoadGentelmanTexture(skin_file_path, true, false);
         // Unity texture coordinates start at the bottom-left, while the portrait offset is
         // measured from the top. For example, with a texture height of 512 and an offset Y of 10,
         // the rect starts at y = 512 - 10 - 43 = 459 and is 43x43 pixels.
-        Sprite spr2 = Sprite.Create(tex2, new Rect(TemporaryGentelmenDesc._PortaitOffsetX, tex2.height - TemporaryGentelmenDesc._PortaitOffsetY - PortraitSize, WorkshopEditorController.PortraitSize, WorkshopEditorController.PortraitSize), new Vector2(0.5f, 0.5f), 50f);
-        spr2.name = "WorkshopEditorController_GetPortraitFromFile";
-        return spr2;
+        Sprite portrait = Sprite.Create(skinTexture, new Rect(TemporaryGentelmenDesc._PortaitOffsetX, skinTexture.height - TemporaryGentelmenDesc._PortaitOffsetY - PortraitSize, WorkshopEditorController.PortraitSize, WorkshopEditorController.PortraitSize), new Vector2(0.5f, 0.5f), 50f);
+        portrait.name = "WorkshopEditorController_GetPortraitFromFile";
+        return portrait;
     }
 
     private void SetNewSkinFromPath(string source_skin_path)
@@ -1064,9 +1064,9 @@ public class WorkshopEditorController : MonoBehaviour
                 Debug.LogError("myWorkshopDir not exist!: " + voiceFilderPath);
                 Directory.CreateDirectory(voiceFilderPath);
             }
-            string initialSkinsFilderPath = voiceFilderPath;
-            initialSkinsFilderPath = initialSkinsFilderPath.Replace(@"\", "/");
-            var paths = StandaloneFileBrowser.OpenFolderPanel("Choose Folder With New VoiceOver", initialSkinsFilderPath, false);
+            string initialVoiceFilderPath = voiceFilderPath;
+            initialVoiceFilderPath = initialVoiceFilderPath.Replace(@"\", "/");
+            var paths = StandaloneFileBrowser.OpenFolderPanel("Choose Folder With New VoiceOver", initialVoiceFilderPath, false);
             string pickedFolder = string.Empty;
             if (paths.Length > 0 && paths[0].Length > 0)
             {
@@ -1763,21 +1763,20 @@ public class WorkshopEditorController : MonoBehaviour
                     {
                         break;
                     }
-                    // Despite the variable names, this list is a whitelist: files whose extension
-                    // (compared case-insensitively) is not in it are skipped. With a null or empty
-                    // list, every file is copied.
+                    // This list is a whitelist: files whose extension (compared case-insensitively)
+                    // is not in it are skipped. With a null or empty list, every file is copied.
                     if (onlyFilesWithExtensions != null && onlyFilesWithExtensions.Length > 0)
                     {
-                        bool matchToIgnore = false;
-                        foreach (string extensionToIgnore in onlyFilesWithExtensions)
+                        bool extensionMatches = false;
+                        foreach (string allowedExtension in onlyFilesWithExtensions)
                         {
-                            if (file != null && file.Extension.ToLower() == extensionToIgnore.ToLower())
+                            if (file != null && file.Extension.ToLower() == allowedExtension.ToLower())
                             {
-                                matchToIgnore = true;
+                                extensionMatches = true;
                                 break;
                             }
                         }
-                        if (!matchToIgnore)
+                        if (!extensionMatches)
                         {
                             continue;
                         }
