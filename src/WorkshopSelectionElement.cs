@@ -173,8 +173,7 @@ public class WorkshopSelectionElement : MonoBehaviour, IAudioClipListener
 
 		GentelmanDesc = gentelmanDesc;
 		AsGentelman = true;
-		bool locked = gentelmanDesc._Locked && !GameState.Instance.IsGentelmanUnlocked(BuiltInID);
-		Locked = locked;
+		Locked = gentelmanDesc._Locked && !GameState.Instance.IsGentelmanUnlocked(BuiltInID);
 		// Temporary lock for that avoid the builtin user to use them
 		ModLockedIconImage.gameObject.SetActive(Locked);
 		// Locked is cleared right after the lock icon is shown, so the branch below never takes
@@ -304,13 +303,12 @@ public class WorkshopSelectionElement : MonoBehaviour, IAudioClipListener
 	{
 		if(AsGentelman)
 		{
-			int countTmp = GameState.Instance.VisibleGentelman.Count;
+			int count = GameState.Instance.VisibleGentelman.Count;
 			if(WorkshopSelectionWheeler.Instance && WorkshopSelectionWheeler.Instance.OnlyMods)
-				countTmp = WorkshopController.Instance.GetOwnedModsCount(WorkshopController.EModType.CHARACTER_SKIN, WorkshopController.Instance.VisibleModsBySource, WorkshopController.EModState.MAX_COUNT);
+				count = WorkshopController.Instance.GetOwnedModsCount(WorkshopController.EModType.CHARACTER_SKIN, WorkshopController.Instance.VisibleModsBySource, WorkshopController.EModState.MAX_COUNT);
 
-			if(countTmp > 0)
+			if(count > 0)
 			{
-				int count = countTmp;
 				// The wheel offset is reduced modulo the list size so the index below stays in
 				// range; with 7 characters, Offset 9 and GentelmanOrSceneOffset 3 give offset 5.
 				int offset = (WorkshopSelectionWheeler.Instance.Offset + WorkshopSelectionWheeler.Instance.GentelmanOrSceneOffset) % count;
