@@ -240,8 +240,7 @@ public class WorkshopSelectionController : GameController
 
     public void TryUnsubscribe()
     {
-        bool Online = IsOnline();
-        if (!Online)
+        if (!IsOnline())
         {
             UnsubscribeDisconnectedConfirmBox.gameObject.SetActive(true);
         }
@@ -268,8 +267,7 @@ public class WorkshopSelectionController : GameController
         // The online check is made again here because the connection can drop while the confirm
         // box is open.
         WorkshopSelectionWheeler.Instance.FallDown(0f, null);
-        bool Online = IsOnline();
-        if (!Online)
+        if (!IsOnline())
         {
             UnsubscribeDisconnectedConfirmBox.gameObject.SetActive(true);
         }
