@@ -117,7 +117,7 @@ public class MultiLocalGameController : GameBaseController
 		{
 			comebackAtom = AtomManager.Instance.GetComeback(CurrentPlayerIndex, StrengthType);
 		}
-		if ((bool)comebackAtom)
+		if (comebackAtom)
 		{
 			AtomManager.AtomChoiceResult atomChoiceResult = AtomManager.Instance.OnAtomChoosing(comebackAtom, CurrentPlayerIndex);
 			if (atomChoiceResult == AtomManager.AtomChoiceResult.FORCED_PASS)

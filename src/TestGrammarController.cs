@@ -85,7 +85,7 @@ public class TestGrammarController : GameBaseController
         AtomManager.Instance.PrepareGame();
         AtomManager.Instance.OnTurnBegin(0);   
 
-        if ((bool)LogPanel.Instance)
+        if (LogPanel.Instance)
         {
             LogPanel.Instance.Clear();
         }
