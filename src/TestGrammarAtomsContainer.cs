@@ -211,11 +211,11 @@ public class TestGrammarAtomsContainer : MonoBehaviour
             CStrengthButton.GetComponent<RectTransform>().SetParent(comebacks.GetComponent<RectTransform>());
             CStrengthButton.transform.localScale = Vector3.one;
 
-            foreach (Atom CommentAtom in AvailableComebacks[CStrengthKey].List)
+            foreach (Atom comebackAtom in AvailableComebacks[CStrengthKey].List)
             {
                 TestGrammarButton button = Instantiate(TestGrammarButtonPrefab);
                 ButtonsList.Add(button);
-                button.SetAtom(CommentAtom);
+                button.SetAtom(comebackAtom);
 
                 button.GetComponent<RectTransform>().SetParent(comebacks.GetComponent<RectTransform>());
                 button.transform.localScale = Vector3.one;
@@ -243,21 +243,20 @@ public class TestGrammarAtomsContainer : MonoBehaviour
     public void OnAtomClicked(Atom atom)
     {
         int PlayerIndex = GameBaseController.Instance.GetCurrentPlayerIndex();
-        bool ok = AtomManager.Instance.IsNextAtomValid(PlayerIndex, atom);
-        if (ok)
+        if (AtomManager.Instance.IsNextAtomValid(PlayerIndex, atom))
         {
-            var where = AtomManager.Instance.OnAtomChoosing(atom, PlayerIndex, false, true);
+            var choiceResult = AtomManager.Instance.OnAtomChoosing(atom, PlayerIndex, false, true);
             if (TestGrammarController.TestInstance)
             {
                 // The test scene only reads sentence 0, the first player's sentence.
                 TestGrammarController.TestInstance.Sentence.text = AtomManager.Instance.CurrentSentences[0].String;
                 TestGrammarController.TestInstance.Messages.text = "Atom " + atom.ID + " chosen, next valid atom types: " + AtomManager.Instance.GetNextAtomValidAsString(0) + " | next plural: " + AtomManager.Instance.ShouldNextEnderBePlural(0);
             }
-            else if (where == AtomManager.AtomChoiceResult.FAIL)
+            else if (choiceResult == AtomManager.AtomChoiceResult.FAIL)
             {
                 GameBaseController.Instance.PlayFail();
             }
-            else if (where == AtomManager.AtomChoiceResult.FORCED_PASS)
+            else if (choiceResult == AtomManager.AtomChoiceResult.FORCED_PASS)
             {
                 GameBaseController.Instance.Players[PlayerIndex].OnForcedPassed();
                 bool isExpanding = GameBaseController.Instance.Players[PlayerIndex].SentenceUI.IsExpanding();
@@ -425,14 +424,13 @@ public class TestGrammarAtomsContainer : MonoBehaviour
     /// </summary>
     private void SortTransform(Transform t)
     {
-        TestGrammarButton[] ArrayFromT = t.GetComponentsInChildren<TestGrammarButton>();
-        List<TestGrammarButton> arrayToSort = new List<TestGrammarButton>();
-        arrayToSort.AddRange(ArrayFromT);
-        arrayToSort.Sort(delegate(TestGrammarButton a, TestGrammarButton b) {
+        List<TestGrammarButton> buttonsToSort = new List<TestGrammarButton>();
+        buttonsToSort.AddRange(t.GetComponentsInChildren<TestGrammarButton>());
+        buttonsToSort.Sort(delegate(TestGrammarButton a, TestGrammarButton b) {
             return a.Text.text.CompareTo(b.Text.text);
         });
 
-        foreach (TestGrammarButton tgb in arrayToSort)
+        foreach (TestGrammarButton tgb in buttonsToSort)
         {
             tgb.transform.SetAsLastSibling();
         }
