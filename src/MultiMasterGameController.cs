@@ -437,8 +437,7 @@ public class MultiMasterGameController : GameBaseController
 		base.OnTeaDrinking();
 
 		// The tea redraw always asks GenerateRandomHand for 2.
-		int drinkCount = 2;
-		AtomManager.Instance.GenerateRandomHand(CurrentPlayerIndex, drinkCount, null);
+		AtomManager.Instance.GenerateRandomHand(CurrentPlayerIndex, 2, null);
 
 		// The new hand is sent before the tea notice, so the slave already has the updated cards
 		// when it reacts.
