@@ -315,12 +315,12 @@ public class SceneController : MonoBehaviour {
         if( playerIndex < 0 || playerIndex > 1 )
             return -1;
         else {
-            Google2u.SceneListRow polroeRow = SceneList.Instance.GetRow( Instance.SceneName );
+            Google2u.SceneListRow sceneRow = SceneList.Instance.GetRow( Instance.SceneName );
             // The sheet stores the flag as text, so only the exact strings "TRUE" and "FALSE"
             // count; anything else gives -1.
-            if( polroeRow._OwnerStartsIntro == "TRUE" )
+            if( sceneRow._OwnerStartsIntro == "TRUE" )
                 return 1;
-            else if( polroeRow._OwnerStartsIntro == "FALSE" ){
+            else if( sceneRow._OwnerStartsIntro == "FALSE" ){
                 return 0;
             }
             else
@@ -396,9 +396,9 @@ public class SceneController : MonoBehaviour {
         // The key includes the index, for example "OwnerOutro1Row" or "Outro0Row".
         JSONObject outroRows = j.GetField( owner + "Outro" + index + "Row");
         for( int i = 0; i < outroRows.list.Count; i++ ) {
-            JSONObject introRow = outroRows.list[i];
+            JSONObject outroRow = outroRows.list[i];
             
-            Sentence sentence = new Sentence( (int)introRow.GetField( "GentelmanIndex" ).i, introRow.GetField( "Text" ).str, introRow.GetField( "ID" ).str );
+            Sentence sentence = new Sentence( (int)outroRow.GetField( "GentelmanIndex" ).i, outroRow.GetField( "Text" ).str, outroRow.GetField( "ID" ).str );
             Outro.AddSentence( index, sentence );
         }
     }
