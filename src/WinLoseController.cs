@@ -176,9 +176,8 @@ public class WinLoseController : GameController
 		if( Type == WinLose.SINGLE_LOSE )
 		{
 			Multiplayer = false;
-			string m1 = I2.Loc.ScriptLocalization.Get( "StageMenu/STAGE" ) + " " + ( GameSettings.Instance.CurrentCampaignStageIndex + 1 ) + "/" + SingleMode.Instance.Rows.Count;
-			string m2 = "StageMenu/LOSE";
-			MyMenuLayout.Setup( m1, "MenuIcon_Statistics", m2 );
+			string stageText = I2.Loc.ScriptLocalization.Get( "StageMenu/STAGE" ) + " " + ( GameSettings.Instance.CurrentCampaignStageIndex + 1 ) + "/" + SingleMode.Instance.Rows.Count;
+			MyMenuLayout.Setup( stageText, "MenuIcon_Statistics", "StageMenu/LOSE" );
 			WinLoseImage.sprite = ParrotLose;
 			WinLoseImage.rectTransform.sizeDelta = new Vector2( ParrotLose.rect.size.x, ParrotLose.rect.size.y );
 		}
@@ -503,7 +502,7 @@ public class WinLoseController : GameController
 
 	public void HideAndFadeOut()
 	{
-		(WinLoseButtonPanel).OnFadeOut ();
+		WinLoseButtonPanel.OnFadeOut ();
 
 		LeanTween.moveY( Labels, 300, 0.25f );
 
@@ -535,22 +534,22 @@ public class WinLoseController : GameController
 		AvailableScenes.List.RemoveAll( scene => !myAvailableScenesUnlocked.Contains( scene ) );
 
 		// Take into consideration the MatchVer difference between our versions:
-		float theirMatchVer = Mathf.Min( float.Parse( GameSettings.Instance.CurrentMatchVer, CultureInfo.InvariantCulture ), float.Parse( GameSettings.Instance.NetOpponentMatchVer, CultureInfo.InvariantCulture ) );
+		float sharedMatchVer = Mathf.Min( float.Parse( GameSettings.Instance.CurrentMatchVer, CultureInfo.InvariantCulture ), float.Parse( GameSettings.Instance.NetOpponentMatchVer, CultureInfo.InvariantCulture ) );
 		{
-			theirMatchVer = Mathf.Max( theirMatchVer, 1 );
+			sharedMatchVer = Mathf.Max( sharedMatchVer, 1 );
 		}
 		StringList availableScenesForCurrentMatchVer = new StringList(); // Names of scenes, e.g. "Alley"
 		// The loop stops at the first entry above that version, so MatchVerDiffDesc must be in
 		// ascending order. With 1.1, the scenes from entries 1.0 and 1.1 are collected, and the
 		// 1.2 entry ends the loop.
-		foreach( GameSettings.MatchVerDesc i in GameSettings.Instance.MatchVerDiffDesc )
+		foreach( GameSettings.MatchVerDesc matchVerDesc in GameSettings.Instance.MatchVerDiffDesc )
 		{
-			if( float.Parse( i.ForMatchVer, CultureInfo.InvariantCulture ) <= theirMatchVer )
+			if( float.Parse( matchVerDesc.ForMatchVer, CultureInfo.InvariantCulture ) <= sharedMatchVer )
 			{
-				foreach( string j in i.NewScenes )
+				foreach( string newScene in matchVerDesc.NewScenes )
 				{
-					if( availableScenesForCurrentMatchVer.Contains( j ) == false )
-						availableScenesForCurrentMatchVer.Add( j );
+					if( availableScenesForCurrentMatchVer.Contains( newScene ) == false )
+						availableScenesForCurrentMatchVer.Add( newScene );
 				}
 			}
 			else
@@ -559,10 +558,9 @@ public class WinLoseController : GameController
 		AvailableScenes.List.RemoveAll( scene => !availableScenesForCurrentMatchVer.Contains( scene ) );
 		{
 			// Choose:
-			int chapterToLoad = UnityEngine.Random.Range( 0, AvailableScenes.List.Count );
+			int sceneIndex = UnityEngine.Random.Range( 0, AvailableScenes.List.Count );
 
-			string scene = AvailableScenes.List[ chapterToLoad ];
-			SceneToLoad = scene;
+			SceneToLoad = AvailableScenes.List[ sceneIndex ];
 			Debug.Log( "ChooseRandomScene:" + SceneToLoad );
 		}
 	}
