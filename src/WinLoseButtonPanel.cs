@@ -98,7 +98,7 @@ public class WinLoseButtonPanel : VerticalButtonPanel
 		// Clicks on a disabled button still block input and trigger the hit, but a disabled
 		// rematch button's action does not run.
 		ClickedButton = Buttons[index];
-		if ((bool)ClickedButton.interactable)
+		if (ClickedButton.interactable)
 		{
 			SetButtonsRaycastTarget(Buttons, value: false, ClickedButton);
 		}
@@ -150,8 +150,8 @@ public class WinLoseButtonPanel : VerticalButtonPanel
 
 	private void OnFallDownFinished()
 	{
-		// The default state and START do not bring the buttons back up after they fall.
-		if (WinLoseController.Instance.State != default(WinLoseController.WinLoseState) && WinLoseController.Instance.State != WinLoseController.WinLoseState.START)
+		// MAINMENU and START do not bring the buttons back up after they fall.
+		if (WinLoseController.Instance.State != WinLoseController.WinLoseState.MAINMENU && WinLoseController.Instance.State != WinLoseController.WinLoseState.START)
 		{
 			RiseUp();
 		}
@@ -260,7 +260,7 @@ public class WinLoseButtonPanel : VerticalButtonPanel
 			{
 				EventSystem.current.SetSelectedGameObject(Buttons[index].gameObject);
 			}
-			if (!DontMoveHands && (bool)MainMenuHands.Instance)
+			if (!DontMoveHands && MainMenuHands.Instance)
 			{
 				MainMenuHands.Instance.Show(Buttons[index].gameObject);
 				LeanTween.moveLocalY(Hands.gameObject, Buttons[index].gameObject.transform.localPosition.y - 10f, 0.1f);
@@ -271,7 +271,7 @@ public class WinLoseButtonPanel : VerticalButtonPanel
 	public override void OnDeselect(int index)
 	{
 		SelectedIndex = -1;
-		if (!DontMoveHands && (bool)MainMenuHands.Instance)
+		if (!DontMoveHands && MainMenuHands.Instance)
 		{
 			MainMenuHands.Instance.Hide();
 		}
