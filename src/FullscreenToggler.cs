@@ -163,13 +163,10 @@ public class FullscreenToggler : MonoBehaviour
         }
 
         // The label reads "ON" when fullscreen is on.
-        bool oldModeEnabled = true;
-        var toggledEnabled = IsFullScreen == oldModeEnabled;
-
         var texts = FullScreenButton.GetComponentsInChildren<Text>(true);
         foreach (var t in texts)
         {
-            if (toggledEnabled)
+            if (IsFullScreen)
             {
                 t.text = "ON";
             }
