@@ -41,7 +41,7 @@ public class AchieveThat : MonoBehaviour {
 			// Null if the resource prefab has no AchieveThat component; the next Get call then
 			// instantiates another copy.
 			if (m_Instance)
-				DontDestroyOnLoad((m_Instance));
+				DontDestroyOnLoad(m_Instance);
 		}
 		
 		return m_Instance;
