@@ -21,15 +21,13 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 	/// </summary>
 	private void SetDirty()
 	{
-		bool showWorkshopLogs = GameSettings.Instance.ShowWorkshopLogs;
-		if (showWorkshopLogs)
+		if (GameSettings.Instance.ShowWorkshopLogs)
 		{
 			UnityEngine.Debug.Log("SetDirty()");
 		}
 		if (!this.IsDirty)
 		{
-			bool showWorkshopLogs2 = GameSettings.Instance.ShowWorkshopLogs;
-			if (showWorkshopLogs2)
+			if (GameSettings.Instance.ShowWorkshopLogs)
 			{
 				UnityEngine.Debug.Log("Submit - SetDirty");
 			}
@@ -50,8 +48,7 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 	{
 		if (this.IsDirty)
 		{
-			bool showWorkshopLogs = GameSettings.Instance.ShowWorkshopLogs;
-			if (showWorkshopLogs)
+			if (GameSettings.Instance.ShowWorkshopLogs)
 			{
 				UnityEngine.Debug.Log("ClearDirty");
 			}
@@ -60,8 +57,7 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 		if (allDirts)
 		{
 			this.WasSomeChangesBeforeSubmit = false;
-			bool flag = WorkshopEditorController.Instance;
-			if (flag)
+			if (WorkshopEditorController.Instance)
 			{
 				WorkshopEditorController.Instance.WasSomeChangesBeforeSubmit = false;
 			}
@@ -159,8 +155,7 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 	/// </summary>
 	private void OnEnable()
 	{
-		bool flag = EventSystem.current && EventSystem.current.currentSelectedGameObject;
-		if (flag)
+		if (EventSystem.current && EventSystem.current.currentSelectedGameObject)
 		{
 			EventSystem.current.SetSelectedGameObject(null);
 		}
@@ -193,8 +188,7 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 		this.CancelButton.gameObject.SetActive(true);
 		this.CloseButton.gameObject.SetActive(false);
 		this.ModData = null;
-		bool flag = this.SubmitButtonLocalize;
-		if (flag)
+		if (this.SubmitButtonLocalize)
 		{
 			this.SubmitButtonLocalize.SetTerm("SteamWorkshop/SUBMIT_PANEL_SUBMIT", null);
 			this.SubmitButtonLocalize.OnLocalize(true);
@@ -207,8 +201,7 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 	public void SetNewPublishFileID(ulong newPublishFileID)
 	{
 		UnityEngine.Debug.Log("SetNewPublishFileID: " + newPublishFileID);
-		bool flag = this.ModData != null;
-		if (flag)
+		if (this.ModData != null)
 		{
 			this.ModData._PublishedFileID = newPublishFileID;
 			// A published ID of 0 means not yet on Workshop, so only the name ID is shown.
@@ -228,8 +221,7 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 	public void Initialize(WorkshopController.WorkshopMod fromModData)
 	{
 		this.Reset();
-		bool flag = fromModData != null && fromModData._InternalData != null && fromModData._InternalData.ID.Length > 0;
-		if (flag)
+		if (fromModData != null && fromModData._InternalData != null && fromModData._InternalData.ID.Length > 0)
 		{
 			this.ModData = null;
 			this.ModData = new WorkshopController.WorkshopMod();
@@ -239,73 +231,64 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 			typesAndTags.GatherFromMod(this.ModData);
 			// Types are only listed when there is at least one tag; a mod with types but no tags
 			// shows both lines empty.
-			bool flag2 = typesAndTags.Tags.Count > 0;
-			if (flag2)
+			if (typesAndTags.Tags.Count > 0)
 			{
-				string text = string.Empty;
-				foreach (string text2 in typesAndTags.Types)
+				string typesText = string.Empty;
+				foreach (string type in typesAndTags.Types)
 				{
-					bool flag3 = text != string.Empty;
-					if (flag3)
+					if (typesText != string.Empty)
 					{
-						text += ", ";
+						typesText += ", ";
 					}
-					text += text2;
+					typesText += type;
 				}
-				this.ItemTypeText.text = text;
-				string text3 = string.Empty;
-				foreach (string text4 in typesAndTags.Tags.Keys)
+				this.ItemTypeText.text = typesText;
+				string tagsText = string.Empty;
+				foreach (string tagCategory in typesAndTags.Tags.Keys)
 				{
-					foreach (string text5 in typesAndTags.Tags[text4])
+					foreach (string tag in typesAndTags.Tags[tagCategory])
 					{
-						bool flag4 = text3 != string.Empty;
-						if (flag4)
+						if (tagsText != string.Empty)
 						{
-							text3 += ", ";
+							tagsText += ", ";
 						}
-						text3 += text5;
+						tagsText += tag;
 					}
 				}
-				this.ItemTagsText.text = text3;
+				this.ItemTagsText.text = tagsText;
 			}
 			// Out-of-range visibility (above 2) falls back to Public so the dropdown index stays
 			// valid.
-			bool flag5 = (int)this.ModData._Visibility > 2;
-			if (flag5)
+			if (this.ModData._Visibility > WorkshopController.WorkshopMod.EVisibility.Private)
 			{
 				this.ModData._Visibility = WorkshopController.WorkshopMod.EVisibility.Public;
 			}
 			this.ItemVisibilityDropDown.value = (int)this.ModData._Visibility;
 			this.ItemTitleInputField.text = this.ModData._Title;
 			// Empty title and description fall back to the character's name and bio.
-			bool flag6 = this.ItemTitleInputField.text.Length <= 0;
-			if (flag6)
+			if (this.ItemTitleInputField.text.Length <= 0)
 			{
 				this.ItemTitleInputField.text = this.ModData._CharacterData._Name;
 			}
 			this.ItemDescriptionEditBox.MyInputField.text = this.ModData._Description;
-			bool flag7 = this.ItemDescriptionEditBox.MyInputField.text.Length <= 0;
-			if (flag7)
+			if (this.ItemDescriptionEditBox.MyInputField.text.Length <= 0)
 			{
 				this.ItemDescriptionEditBox.MyInputField.text = this.ModData._CharacterData._Bio;
 			}
 			this.ItemUpdateChangesEditBox.MyInputField.text = this.ModData._LastUpdateChanges;
-			bool flag8 = this.SubmitButtonLocalize && this.ModData._PublishedFileID > 0UL;
-			if (flag8)
+			if (this.SubmitButtonLocalize && this.ModData._PublishedFileID > 0UL)
 			{
 				this.SubmitButtonLocalize.SetTerm("SteamWorkshop/SUBMIT_PANEL_RESUBMIT", null);
 				this.SubmitButtonLocalize.OnLocalize(true);
 			}
-			bool flag9 = this.ModData._InternalData.PreviewImagePath.Length > 0;
-			if (flag9)
+			if (this.ModData._InternalData.PreviewImagePath.Length > 0)
 			{
 				this.SetNewPreviewImageFromPath(this.ModData._InternalData.PreviewImagePath);
 			}
 			// _IsSubmitDirty keeps "saved but not yet submitted" across sessions;
 			// ClearDirty(false) below keeps it while clearing the dirty flag raised by filling the
 			// fields.
-			bool isSubmitDirty = this.ModData._IsSubmitDirty;
-			if (isSubmitDirty)
+			if (this.ModData._IsSubmitDirty)
 			{
 				this.WasSomeChangesBeforeSubmit = true;
 			}
@@ -345,70 +328,60 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 	/// </summary>
 	private void CheckCanPublish(bool notify = false)
 	{
-		bool flag = true;
-		bool flag2 = this.ItemTitleInputField.text.Length <= 0;
-		if (flag2)
+		bool canPublish = true;
+		if (this.ItemTitleInputField.text.Length <= 0)
 		{
-			bool flag3 = notify;
-			if (flag3)
+			if (notify)
 			{
 				CanvasController.Instance.ShowElementFrameNotify(this.ItemTitleInputField.transform as RectTransform);
 			}
-			flag = false;
+			canPublish = false;
 		}
 		else
 		{
-			bool flag4 = this.ItemDescriptionEditBox.MyInputField.text.Length <= 0;
-			if (flag4)
+			if (this.ItemDescriptionEditBox.MyInputField.text.Length <= 0)
 			{
-				bool flag5 = notify;
-				if (flag5)
+				if (notify)
 				{
 					CanvasController.Instance.ShowElementFrameNotify(this.ItemDescriptionEditBox.transform as RectTransform);
 				}
-				flag = false;
+				canPublish = false;
 			}
 			else
 			{
-				bool flag6 = this.ItemUpdateChangesEditBox.MyInputField.text.Length <= 0;
-				if (flag6)
+				if (this.ItemUpdateChangesEditBox.MyInputField.text.Length <= 0)
 				{
-					bool flag7 = notify;
-					if (flag7)
+					if (notify)
 					{
 						CanvasController.Instance.ShowElementFrameNotify(this.ItemUpdateChangesEditBox.transform as RectTransform);
 					}
-					flag = false;
+					canPublish = false;
 				}
 			}
 		}
-		bool flag8 = false;
-		bool isDuringCreatingWorkshopItem = OSSteamController.IsDuringCreatingWorkshopItem;
-		if (isDuringCreatingWorkshopItem)
+		bool isSteamBusy = false;
+		if (OSSteamController.IsDuringCreatingWorkshopItem)
 		{
-			flag8 = true;
-			flag = false;
+			isSteamBusy = true;
+			canPublish = false;
 		}
 		else
 		{
-			bool isDuringUploadingWorkshopItem = OSSteamController.IsDuringUploadingWorkshopItem;
-			if (isDuringUploadingWorkshopItem)
+			if (OSSteamController.IsDuringUploadingWorkshopItem)
 			{
-				flag8 = true;
-				flag = false;
+				isSteamBusy = true;
+				canPublish = false;
 			}
 			else
 			{
-				bool isDuringValidMyPublishedFileID = OSSteamController.IsDuringValidMyPublishedFileID;
-				if (isDuringValidMyPublishedFileID)
+				if (OSSteamController.IsDuringValidMyPublishedFileID)
 				{
-					flag8 = true;
-					flag = false;
+					isSteamBusy = true;
+					canPublish = false;
 				}
 			}
 		}
-		bool isDirty = this.IsDirty;
-		if (isDirty)
+		if (this.IsDirty)
 		{
 			this.CancelButton.gameObject.SetActive(true);
 			this.CloseButton.gameObject.SetActive(false);
@@ -418,43 +391,37 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 			// With no unsaved edits, Submit is enabled only if something changed since the last
 			// submit, so an unchanged mod cannot be re-uploaded. Close replaces Cancel here
 			// because nothing would be lost.
-			bool flag9 = !this.WasSomeChangesBeforeSubmit;
-			if (flag9)
+			if (!this.WasSomeChangesBeforeSubmit)
 			{
-				flag = false;
+				canPublish = false;
 			}
 			this.CancelButton.gameObject.SetActive(false);
 			this.CloseButton.gameObject.SetActive(true);
 		}
-		bool flag10 = this.CloseButton.interactable != !flag8;
-		if (flag10)
+		if (this.CloseButton.interactable != !isSteamBusy)
 		{
-			this.CloseButton.interactable = !flag8;
+			this.CloseButton.interactable = !isSteamBusy;
 		}
-		bool flag11 = this.CancelButton.interactable != !flag8;
-		if (flag11)
+		if (this.CancelButton.interactable != !isSteamBusy)
 		{
-			this.CancelButton.interactable = !flag8;
+			this.CancelButton.interactable = !isSteamBusy;
 		}
-		bool flag12 = this.LegalAgreementButton.interactable != !flag8;
-		if (flag12)
+		if (this.LegalAgreementButton.interactable != !isSteamBusy)
 		{
-			this.LegalAgreementButton.interactable = !flag8;
+			this.LegalAgreementButton.interactable = !isSteamBusy;
 		}
 		// Save needs unsaved edits and no Steam operation in progress.
-		bool flag13 = this.IsDirty && !flag8;
-		bool flag14 = this.SaveButton.interactable != flag13;
-		if (flag14)
+		bool canSave = this.IsDirty && !isSteamBusy;
+		if (this.SaveButton.interactable != canSave)
 		{
-			this.SaveButton.interactable = flag13;
+			this.SaveButton.interactable = canSave;
 		}
 		// The interactable flags are only written when they differ, so the log line fires once per
 		// change of Submit's state, not on every keystroke.
-		bool flag15 = this.SubmitButton.interactable != flag;
-		if (flag15)
+		if (this.SubmitButton.interactable != canPublish)
 		{
-			this.SubmitButton.interactable = flag;
-			UnityEngine.Debug.Log("CheckCanPublish: " + flag);
+			this.SubmitButton.interactable = canPublish;
+			UnityEngine.Debug.Log("CheckCanPublish: " + canPublish);
 		}
 	}
 
@@ -465,8 +432,7 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 	{
 		UnityEngine.Debug.Log("OnItemVisibilityDropDownValueChange: " + value);
 		this.ModData._Visibility = WorkshopController.WorkshopMod.EVisibility.Public;
-		bool flag = value < 0 || value > 2;
-		if (flag)
+		if (value < 0 || value > 2)
 		{
 			this.ModData._Visibility = WorkshopController.WorkshopMod.EVisibility.Public;
 		}
@@ -493,47 +459,42 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 			})
 		};
 		string customContentLocalization = WorkshopController.Instance.GetCustomContentLocalization();
-		string text = string.Empty;
+		string chosenPath = string.Empty;
 		try
 		{
-			bool flag = !Directory.Exists(customContentLocalization);
-			if (flag)
+			if (!Directory.Exists(customContentLocalization))
 			{
 				UnityEngine.Debug.LogError("customContentDir not exist!: " + customContentLocalization);
 				Directory.CreateDirectory(customContentLocalization);
 			}
-			string text2 = customContentLocalization;
-			bool flag2 = this.ModData._InternalData.PreviewImagePath.Length > 0;
-			if (flag2)
+			string startDirectory = customContentLocalization;
+			if (this.ModData._InternalData.PreviewImagePath.Length > 0)
 			{
 				string directoryName = Path.GetDirectoryName(this.ModData._InternalData.PreviewImagePath);
 				UnityEngine.Debug.Log("thumbDir: " + directoryName);
-				bool flag3 = Directory.Exists(directoryName);
-				if (flag3)
+				if (Directory.Exists(directoryName))
 				{
 					UnityEngine.Debug.Log("Set default preview image path: " + directoryName);
-					text2 = directoryName;
+					startDirectory = directoryName;
 				}
 			}
-			text2 = text2.Replace("\\", "/");
-			string[] array = StandaloneFileBrowser.OpenFilePanel("Choose Mod Preview Image", text2, extensions, false);
-			bool flag4 = array.Length != 0 && array[0].Length > 0;
-			if (flag4)
+			startDirectory = startDirectory.Replace("\\", "/");
+			string[] chosenPaths = StandaloneFileBrowser.OpenFilePanel("Choose Mod Preview Image", startDirectory, extensions, false);
+			if (chosenPaths.Length != 0 && chosenPaths[0].Length > 0)
 			{
-				text = Uri.UnescapeDataString(array[0]);
-				text = text.Replace("file:///", "/");
-				text = text.Replace("\\", "/");
+				chosenPath = Uri.UnescapeDataString(chosenPaths[0]);
+				chosenPath = chosenPath.Replace("file:///", "/");
+				chosenPath = chosenPath.Replace("\\", "/");
 			}
-			UnityEngine.Debug.Log(text);
+			UnityEngine.Debug.Log(chosenPath);
 		}
 		catch (Exception ex)
 		{
 			UnityEngine.Debug.LogError(ex);
 		}
-		bool flag5 = text.Length > 0;
-		if (flag5)
+		if (chosenPath.Length > 0)
 		{
-			this.SetNewPreviewImageFromPath(text);
+			this.SetNewPreviewImageFromPath(chosenPath);
 		}
 		this.SetDirty();
 	}
@@ -547,16 +508,14 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 	{
 		path2loadFrom = path2loadFrom.Replace("\\", "/");
 		UnityEngine.Debug.Log("SetNewPreviewImageFromPath: '" + path2loadFrom + "'");
-		bool flag = !File.Exists(path2loadFrom);
-		if (flag)
+		if (!File.Exists(path2loadFrom))
 		{
 			UnityEngine.Debug.LogError("source_skin_path not exist!: " + path2loadFrom);
 			WorkshopEditorController.Instance.PreviewImageConfirmBox.gameObject.SetActive(true);
 		}
 		else
 		{
-			bool flag2 = !path2loadFrom.ToLower().Contains(".png");
-			if (flag2)
+			if (!path2loadFrom.ToLower().Contains(".png"))
 			{
 				UnityEngine.Debug.LogError("source_skin_path is not a png file!: " + path2loadFrom);
 				WorkshopEditorController.Instance.PreviewImageConfirmBox.gameObject.SetActive(true);
@@ -564,8 +523,7 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 			else
 			{
 				long length = new FileInfo(path2loadFrom).Length;
-				bool flag3 = length > 512000L;
-				if (flag3)
+				if (length > 512000L)
 				{
 					UnityEngine.Debug.LogError(string.Concat(new object[]
 					{
@@ -578,11 +536,9 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 				}
 				UnityEngine.Debug.Log("LoadPreviewTexture: " + path2loadFrom);
 				// Any leftover pending cache is emptied and reused; otherwise a new one is made.
-				bool flag4 = this.NewPreviewTextureCache != null;
-				if (flag4)
+				if (this.NewPreviewTextureCache != null)
 				{
-					bool flag5 = this.NewPreviewTextureCache != null;
-					if (flag5)
+					if (this.NewPreviewTextureCache != null)
 					{
 						this.NewPreviewTextureCache.Unload();
 					}
@@ -603,16 +559,14 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 				{
 					// On a read failure the half-built texture is destroyed and the current
 					// preview stays as it was.
-					bool flag6 = this.NewPreviewTextureCache._Texture;
-					if (flag6)
+					if (this.NewPreviewTextureCache._Texture)
 					{
 						UnityEngine.Object.DestroyImmediate(this.NewPreviewTextureCache._Texture, true);
 					}
 					UnityEngine.Debug.LogError("Load Fail: " + ex);
 					return;
 				}
-				bool flag7 = this.NewPreviewTextureCache._Texture.width > 800 || this.NewPreviewTextureCache._Texture.height > 800;
-				if (flag7)
+				if (this.NewPreviewTextureCache._Texture.width > 800 || this.NewPreviewTextureCache._Texture.height > 800)
 				{
 					UnityEngine.Debug.LogError(string.Concat(new object[]
 					{
@@ -631,8 +585,7 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 				this.PreviewImage.sprite = this.NewPreviewTextureCache._Sprite;
 				// The new cache replaces the current one only after its sprite is shown, so the
 				// old texture is never destroyed while displayed.
-				bool flag8 = this.CurrentPreviewTextureCache != null;
-				if (flag8)
+				if (this.CurrentPreviewTextureCache != null)
 				{
 					this.CurrentPreviewTextureCache.Unload();
 				}
@@ -646,13 +599,11 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 
 	public void UnloadTextureCache()
 	{
-		bool flag = this.CurrentPreviewTextureCache != null;
-		if (flag)
+		if (this.CurrentPreviewTextureCache != null)
 		{
 			this.CurrentPreviewTextureCache.Unload();
 		}
-		bool flag2 = this.NewPreviewTextureCache != null;
-		if (flag2)
+		if (this.NewPreviewTextureCache != null)
 		{
 			this.NewPreviewTextureCache.Unload();
 		}
@@ -676,8 +627,7 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 	/// </summary>
 	private void OnSaveClick()
 	{
-		bool wasSomeChangesBeforeSubmit = this.WasSomeChangesBeforeSubmit;
-		if (wasSomeChangesBeforeSubmit)
+		if (this.WasSomeChangesBeforeSubmit)
 		{
 			this.ModData._IsSubmitDirty = true;
 		}
@@ -685,8 +635,7 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 		WorkshopEditorController.Instance.SetDirty();
 		WorkshopEditorController.Instance.PerformSaveMod(false, delegate(bool success)
 		{
-			bool flag = success;
-			if (flag)
+			if (success)
 			{
 				this.ClearDirty(false);
 			}
@@ -700,14 +649,12 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 	/// </summary>
 	private void OnSubmitClick()
 	{
-		bool showWorkshopLogs = GameSettings.Instance.ShowWorkshopLogs;
-		if (showWorkshopLogs)
+		if (GameSettings.Instance.ShowWorkshopLogs)
 		{
 			UnityEngine.Debug.Log("OnSubmitClick");
 		}
 		this.CheckCanPublish(true);
-		bool flag = this.SubmitButton.gameObject.GetActive() && this.SubmitButton.interactable && !WorkshopEditorController.Instance.PublishConfirmBox.gameObject.GetActive();
-		if (flag)
+		if (this.SubmitButton.gameObject.GetActive() && this.SubmitButton.interactable && !WorkshopEditorController.Instance.PublishConfirmBox.gameObject.GetActive())
 		{
 			WorkshopEditorController.Instance.PublishConfirmBox.gameObject.SetActive(true);
 		}
@@ -721,8 +668,7 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 	public void PrepareToSubmitAndPublish()
 	{
 		UnityEngine.Debug.Log("PrepareToSubmitAndPublish");
-		bool flag = this.SubmitButton.gameObject.GetActive() && this.SubmitButton.interactable;
-		if (flag)
+		if (this.SubmitButton.gameObject.GetActive() && this.SubmitButton.interactable)
 		{
 			this.ModData._IsSubmitDirty = false;
 			this.ModData.CopyTo(WorkshopEditorController.Instance.ModData, false);
@@ -730,11 +676,9 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 			WorkshopEditorController.Instance.ModData._IsDirty = false;
 			WorkshopEditorController.Instance.PerformSaveMod(true, delegate(bool success)
 			{
-				bool flag2 = success;
-				if (flag2)
+				if (success)
 				{
-					bool flag3 = this.ModData._PublishedFileID <= 0UL;
-					if (flag3)
+					if (this.ModData._PublishedFileID <= 0UL)
 					{
 						WorkshopEditorController.Instance.AgreementConfirmBox.gameObject.SetActive(true);
 						this.PublishAfterAgreementClose = true;
@@ -756,11 +700,9 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 	{
 		UnityEngine.Debug.Log("PerformPublish");
 		this.CheckCanPublish(false);
-		bool flag = this.SubmitButton.gameObject.GetActive() && this.SubmitButton.interactable && GameState.Instance.SteamEnabled && SteamManager.Initialized;
-		if (flag)
+		if (this.SubmitButton.gameObject.GetActive() && this.SubmitButton.interactable && GameState.Instance.SteamEnabled && SteamManager.Initialized)
 		{
-			bool flag2 = OSSteamController.IsLoggedOn();
-			if (flag2)
+			if (OSSteamController.IsLoggedOn())
 			{
 				OSSteamController.TryCreateOrPublishSteamWorkshopContent(this.ModData._PublishedFileID, true);
 				this.CheckCanPublish(false);
@@ -839,14 +781,12 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 		public void Unload()
 		{
 			this._Path = string.Empty;
-			bool flag = this._Sprite;
-			if (flag)
+			if (this._Sprite)
 			{
 				UnityEngine.Object.DestroyImmediate(this._Sprite);
 				this._Sprite = null;
 			}
-			bool flag2 = this._Texture;
-			if (flag2)
+			if (this._Texture)
 			{
 				UnityEngine.Object.DestroyImmediate(this._Texture, true);
 				this._Texture = null;
