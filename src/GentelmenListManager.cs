@@ -155,10 +155,10 @@ public class GentelmenListManager : MonoBehaviour
 	public static void UnloadCachedTextures(Texture2D tex2Remove)
 	{
 		// The loop walks backwards so that RemoveAt does not shift entries it has yet to visit.
-		for (int num = CachedTextures.Count - 1; num >= 0; num--)
+		for (int index = CachedTextures.Count - 1; index >= 0; index--)
 		{
-			TextureCache textureCache = CachedTextures[num];
-			if (textureCache != null && (bool)textureCache._Texture && textureCache._Texture == tex2Remove)
+			TextureCache textureCache = CachedTextures[index];
+			if (textureCache != null && textureCache._Texture && textureCache._Texture == tex2Remove)
 			{
 				// The same rule as in Reset applies here: textures built from PNG files are
 				// destroyed, and Resources assets are unloaded.
@@ -174,7 +174,7 @@ public class GentelmenListManager : MonoBehaviour
 				{
 					Resources.UnloadAsset(textureCache._Texture);
 				}
-				CachedTextures.RemoveAt(num);
+				CachedTextures.RemoveAt(index);
 			}
 		}
 	}
@@ -191,8 +191,8 @@ public class GentelmenListManager : MonoBehaviour
 		if (GentelmenList.Instance.Rows.Count > GetBuiltInGentelmanNamesCount())
 		{
 			int builtInGentelmanNamesCount = GetBuiltInGentelmanNamesCount();
-			int num = GentelmenList.Instance.Rows.Count - builtInGentelmanNamesCount;
-			GentelmenList.Instance.Rows.RemoveRange(builtInGentelmanNamesCount, num);
+			int addOnRowCount = GentelmenList.Instance.Rows.Count - builtInGentelmanNamesCount;
+			GentelmenList.Instance.Rows.RemoveRange(builtInGentelmanNamesCount, addOnRowCount);
 		}
 		foreach (TextureCache cachedTexture in CachedTextures)
 		{
@@ -244,22 +244,22 @@ public class GentelmenListManager : MonoBehaviour
 		AdditionalSpritesheetList.Clear();
 		foreach (Texture2D item in AllGentelmenAtlasTextures)
 		{
-			if (!(item != null))
+			if (item == null)
 			{
 				continue;
 			}
 			// Textures kept in the menu backup are shared with it and must survive, so only atlas
 			// textures that are not in the backup get destroyed.
-			bool flag = false;
-			foreach (Texture2D item2 in AllGentelmenAtlasTexturesInMenuBackup)
+			bool isInMenuBackup = false;
+			foreach (Texture2D backupTexture in AllGentelmenAtlasTexturesInMenuBackup)
 			{
-				if (item == item2)
+				if (item == backupTexture)
 				{
-					flag = true;
+					isInMenuBackup = true;
 					break;
 				}
 			}
-			if (!flag)
+			if (!isInMenuBackup)
 			{
 				if (GameSettings.Instance.ShowOtherLogs)
 				{
@@ -284,10 +284,9 @@ public class GentelmenListManager : MonoBehaviour
 
 	public static bool IsBuiltInGentelman(string gentelmanID)
 	{
-		string[] rowNames = GentelmenList.Instance.rowNames;
-		foreach (string text in rowNames)
+		foreach (string rowName in GentelmenList.Instance.rowNames)
 		{
-			if (text == gentelmanID)
+			if (rowName == gentelmanID)
 			{
 				return true;
 			}
@@ -312,31 +311,31 @@ public class GentelmenListManager : MonoBehaviour
 	/// </summary>
 	public static string GetGentelmanIDByGentelmenListRow(GentelmenListRow gentelmanRow)
 	{
-		bool flag = false;
-		int num = 0;
-		int num2 = -1;
+		bool isBuiltIn = false;
+		int index = 0;
+		int rowIndex = -1;
 		foreach (GentelmenListRow row in GentelmenList.Instance.Rows)
 		{
 			if (row == gentelmanRow)
 			{
-				num2 = num;
+				rowIndex = index;
 				break;
 			}
-			num++;
+			index++;
 		}
 		// A row that is not found leaves the index at -1, which is also below the length. The
 		// index check further down is what rejects it.
-		if (num2 < GentelmenList.Instance.rowNames.Length)
+		if (rowIndex < GentelmenList.Instance.rowNames.Length)
 		{
-			flag = true;
+			isBuiltIn = true;
 		}
-		if (num2 >= 0)
+		if (rowIndex >= 0)
 		{
-			if (flag)
+			if (isBuiltIn)
 			{
-				return GentelmenList.Instance.rowNames[num2];
+				return GentelmenList.Instance.rowNames[rowIndex];
 			}
-			return ExtendedGentelmanNames[num2];
+			return ExtendedGentelmanNames[rowIndex];
 		}
 		return string.Empty;
 	}
@@ -351,11 +350,11 @@ public class GentelmenListManager : MonoBehaviour
 		if (onlyBuiltIn)
 		{
 			int builtInGentelmanNamesCount = GetBuiltInGentelmanNamesCount();
-			int num = 0;
-			while (num < builtInGentelmanNamesCount && num < GentelmenList.Instance.Rows.Count)
+			int index = 0;
+			while (index < builtInGentelmanNamesCount && index < GentelmenList.Instance.Rows.Count)
 			{
-				list.Add(GentelmenList.Instance.Rows[num]);
-				num++;
+				list.Add(GentelmenList.Instance.Rows[index]);
+				index++;
 			}
 		}
 		else
@@ -366,11 +365,11 @@ public class GentelmenListManager : MonoBehaviour
 		{
 			// The loop walks backwards so that removing an entry keeps the indices still to be
 			// visited valid.
-			for (int num2 = list.Count - 1; num2 >= 0; num2--)
+			for (int index = list.Count - 1; index >= 0; index--)
 			{
-				if (!IsGentelmanAvailableInGame(list[num2]))
+				if (!IsGentelmanAvailableInGame(list[index]))
 				{
-					list.RemoveAt(num2);
+					list.RemoveAt(index);
 				}
 			}
 		}
@@ -384,17 +383,16 @@ public class GentelmenListManager : MonoBehaviour
 	/// </summary>
 	public static GentelmenListRow GetGentelmanDesc(string gentelman_id, bool onlyBuiltIn = false)
 	{
-		bool flag = false;
-		string[] rowNames = GentelmenList.Instance.rowNames;
-		foreach (string text in rowNames)
+		bool isBuiltIn = false;
+		foreach (string rowName in GentelmenList.Instance.rowNames)
 		{
-			if (text == gentelman_id)
+			if (rowName == gentelman_id)
 			{
-				flag = true;
+				isBuiltIn = true;
 				break;
 			}
 		}
-		if (flag)
+		if (isBuiltIn)
 		{
 			return GentelmenList.Instance.GetRow(gentelman_id);
 		}
@@ -467,18 +465,18 @@ public class GentelmenListManager : MonoBehaviour
 			Debug.LogError("path.Length <= 0");
 			return null;
 		}
-		bool flag = path.ToLower().Contains(".png");
+		bool isPngPath = path.ToLower().Contains(".png");
 		Texture2D texture2D = null;
 		TextureCache textureCache = null;
 		if (temporary_texture)
 		{
 			// The temporary texture is reused only when reloading is turned off and the path
 			// matches. By default it is always reloaded.
-			if (!reloadTemporaryTexture && (bool)TemporaryTextureCache._Texture && TemporaryTextureCache._Path == path)
+			if (!reloadTemporaryTexture && TemporaryTextureCache._Texture && TemporaryTextureCache._Path == path)
 			{
 				return TemporaryTextureCache._Texture;
 			}
-			if ((bool)TemporaryTextureCache._Texture)
+			if (TemporaryTextureCache._Texture)
 			{
 				if (TemporaryTextureCache._Path.ToLower().Contains(".png") || TemporaryTextureCache._Texture.name.ToLower().Contains(".png"))
 				{
@@ -501,7 +499,7 @@ public class GentelmenListManager : MonoBehaviour
 			{
 				if (cachedTexture != null && cachedTexture._Path == path)
 				{
-					if ((bool)cachedTexture._Texture)
+					if (cachedTexture._Texture)
 					{
 						return cachedTexture._Texture;
 					}
@@ -512,13 +510,13 @@ public class GentelmenListManager : MonoBehaviour
 				}
 			}
 		}
-		if (flag)
+		if (isPngPath)
 		{
 			texture2D = new Texture2D(2, 2, TextureFormat.RGBA32, false);
-			bool flag2 = false;
+			bool fileExists = false;
 			if (File.Exists(path))
 			{
-				flag2 = true;
+				fileExists = true;
 				byte[] data = File.ReadAllBytes(path);
 				texture2D.LoadImage(data);
 				// Sheets must be 2048x2048. Any other size is rescaled through a render texture,
@@ -532,16 +530,16 @@ public class GentelmenListManager : MonoBehaviour
 					RenderTexture.active = temporary;
 					UnityEngine.Debug.Log("Resizing texture...");
 					Graphics.Blit(texture2D, temporary);
-					Texture2D texture2D2 = new Texture2D(2048, 2048, TextureFormat.RGBA32, false);
-					texture2D2.name = "Wrong_Size_New_Texture2D_LoadGentelmanTexture";
-					texture2D2.ReadPixels(new Rect(0f, 0f, 2048f, 2048f), 0, 0);
-					texture2D2.filterMode = FilterMode.Point;
-					texture2D2.wrapMode = TextureWrapMode.Clamp;
-					texture2D2.Apply();
+					Texture2D resizedTexture = new Texture2D(2048, 2048, TextureFormat.RGBA32, false);
+					resizedTexture.name = "Wrong_Size_New_Texture2D_LoadGentelmanTexture";
+					resizedTexture.ReadPixels(new Rect(0f, 0f, 2048f, 2048f), 0, 0);
+					resizedTexture.filterMode = FilterMode.Point;
+					resizedTexture.wrapMode = TextureWrapMode.Clamp;
+					resizedTexture.Apply();
 					RenderTexture.active = null;
 					RenderTexture.ReleaseTemporary(temporary);
 					Object.DestroyImmediate(texture2D, true);
-					texture2D = texture2D2;
+					texture2D = resizedTexture;
 				}
 				else
 				{
@@ -551,7 +549,7 @@ public class GentelmenListManager : MonoBehaviour
 					texture2D.Apply();
 				}
 			}
-			if (!flag2)
+			if (!fileExists)
 			{
 				Debug.LogError("File not exist! " + path);
 				if (GameSettings.Instance.ShowOtherLogs)
@@ -563,12 +561,12 @@ public class GentelmenListManager : MonoBehaviour
 				texture2D.name += "No_Tex_From_File_New_Texture2D_LoadGentelmanTexture";
 				// 4194304 equals 2048*2048, which fills every pixel with yellow to mark a missing
 				// file.
-				Color[] array = new Color[4194304];
-				for (int j = 0; j < array.Length; j++)
+				Color[] yellowPixels = new Color[4194304];
+				for (int j = 0; j < yellowPixels.Length; j++)
 				{
-					array[j] = new Color(1f, 1f, 0f, 1f);
+					yellowPixels[j] = new Color(1f, 1f, 0f, 1f);
 				}
-				texture2D.SetPixels(array);
+				texture2D.SetPixels(yellowPixels);
 				texture2D.filterMode = FilterMode.Point;
 				texture2D.wrapMode = TextureWrapMode.Clamp;
 				texture2D.Apply();
@@ -576,71 +574,71 @@ public class GentelmenListManager : MonoBehaviour
 		}
 		else
 		{
-			string text = path;
+			string resourceName = path;
 			// In the tutorials, a built-in character whose spritesheet matches the path is drawn
 			// with the tutorial sprite override instead. The second check wins if both match.
 			if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLE_PLAYER && (GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.TUTORIAL || GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.TUTORIAL_ADVANCED))
 			{
-				GentelmenListRow gentelmanDesc = GetGentelmanDesc(GameSettings.Instance.TutorialGentelmanOneID, true);
-				if (gentelmanDesc != null && gentelmanDesc._Spritesheet == path && GameSettings.Instance.TutorialGentelmanOneSprite.Length > 0)
+				GentelmenListRow gentelmanOneDesc = GetGentelmanDesc(GameSettings.Instance.TutorialGentelmanOneID, true);
+				if (gentelmanOneDesc != null && gentelmanOneDesc._Spritesheet == path && GameSettings.Instance.TutorialGentelmanOneSprite.Length > 0)
 				{
-					text = GameSettings.Instance.TutorialGentelmanOneSprite;
+					resourceName = GameSettings.Instance.TutorialGentelmanOneSprite;
 					if (GameSettings.Instance.ShowOtherLogs)
 					{
-						UnityEngine.Debug.Log("TutorialGentelmanOneSprite " + text);
+						UnityEngine.Debug.Log("TutorialGentelmanOneSprite " + resourceName);
 					}
 				}
-				GentelmenListRow gentelmanDesc2 = GetGentelmanDesc(GameSettings.Instance.TutorialGentelmanTwoID, true);
-				if (gentelmanDesc2 != null && gentelmanDesc2._Spritesheet == path && GameSettings.Instance.TutorialGentelmanTwoSprite.Length > 0)
+				GentelmenListRow gentelmanTwoDesc = GetGentelmanDesc(GameSettings.Instance.TutorialGentelmanTwoID, true);
+				if (gentelmanTwoDesc != null && gentelmanTwoDesc._Spritesheet == path && GameSettings.Instance.TutorialGentelmanTwoSprite.Length > 0)
 				{
-					text = GameSettings.Instance.TutorialGentelmanTwoSprite;
+					resourceName = GameSettings.Instance.TutorialGentelmanTwoSprite;
 					if (GameSettings.Instance.ShowOtherLogs)
 					{
-						UnityEngine.Debug.Log("TutorialGentelmanTwoSprite " + text);
+						UnityEngine.Debug.Log("TutorialGentelmanTwoSprite " + resourceName);
 					}
 				}
 			}
 			if (GameSettings.Instance.ShowOtherLogs)
 			{
-				Debug.Log("Load Asset Texture GFX/" + text);
+				Debug.Log("Load Asset Texture GFX/" + resourceName);
 			}
-			Sprite sprite = Resources.Load<Sprite>("GFX/" + text);
+			Sprite sprite = Resources.Load<Sprite>("GFX/" + resourceName);
 			if (!sprite)
 			{
-				Debug.LogError("GFX/" + text + " - Resource as PNG doesn't exist! Trying Load as Bytes.");
+				Debug.LogError("GFX/" + resourceName + " - Resource as PNG doesn't exist! Trying Load as Bytes.");
 				// As a fallback, the image is loaded from a TextAsset holding PNG bytes. The
 				// ".png" name set below makes later release code destroy it rather than unload it.
-				TextAsset textAsset = Resources.Load("GFX/" + text) as TextAsset;
+				TextAsset textAsset = Resources.Load("GFX/" + resourceName) as TextAsset;
 				if (textAsset != null && textAsset.bytes.Length > 0)
 				{
 					texture2D = new Texture2D(2, 2, TextureFormat.RGBA32, false);
 				}
-				if ((bool)texture2D && texture2D.LoadImage(textAsset.bytes))
+				if (texture2D && texture2D.LoadImage(textAsset.bytes))
 				{
 					if (GameSettings.Instance.ShowOtherLogs)
 					{
-						Debug.Log("GFX/" + text + " - Resource as Bytes Loaded successfully!");
+						Debug.Log("GFX/" + resourceName + " - Resource as Bytes Loaded successfully!");
 					}
-					texture2D.name = text + ".png";
+					texture2D.name = resourceName + ".png";
 				}
 				else
 				{
-					if ((bool)texture2D)
+					if (texture2D)
 					{
 						UnityEngine.Object.Destroy(texture2D);
 					}
-					Debug.LogError("GFX/" + text + " - Resource as Bytes doesn't exist! Creating Fake Texture");
+					Debug.LogError("GFX/" + resourceName + " - Resource as Bytes doesn't exist! Creating Fake Texture");
 					texture2D = new Texture2D(2048, 2048, TextureFormat.RGBA32, false);
 					texture2D.name += "No_GFX_New_Texture2D_LoadGentelmanTexture";
 					// The whole 2048x2048 sheet is filled with magenta to mark a missing resource.
-					Color[] array2 = new Color[4194304];
-					for (int k = 0; k < array2.Length; k++)
+					Color[] magentaPixels = new Color[4194304];
+					for (int k = 0; k < magentaPixels.Length; k++)
 					{
-						array2[k] = new Color(1f, 0f, 1f, 1f);
+						magentaPixels[k] = new Color(1f, 0f, 1f, 1f);
 					}
-					texture2D.SetPixels(array2);
+					texture2D.SetPixels(magentaPixels);
 				}
-				if ((bool)textAsset)
+				if (textAsset)
 				{
 					Resources.UnloadAsset(textAsset);
 				}
@@ -660,7 +658,7 @@ public class GentelmenListManager : MonoBehaviour
 			Debug.LogError("texture doesn't exist!");
 		}
 		// Even a failed load is never cached, because a null texture is not stored.
-		if ((bool)texture2D)
+		if (texture2D)
 		{
 			if (temporary_texture)
 			{
