@@ -71,24 +71,24 @@ public class SteamWorkshopButtonPanel : VerticalButtonPanel
         }
         this.Label.SetupUnderCamera();
         this.Label.gameObject.SetActive(false);
-        bool flag = true;
-        CameraController component = Camera.main.GetComponent<CameraController>();
-        if (component)
+        bool playEntryAnimation = true;
+        CameraController cameraController = Camera.main.GetComponent<CameraController>();
+        if (cameraController)
         {
             if (LoadingScreen.IsVisible)
             {
-                component.FadeIn(0f);
-                flag = false;
+                cameraController.FadeIn(0f);
+                playEntryAnimation = false;
             }
         }
         else if (LoadingScreen.IsVisible)
         {
             LoadingScreen.Instance.PrepareToHide();
-            flag = false;
+            playEntryAnimation = false;
         }
         // The entry animation plays only when no loading screen is visible. If one is showing, the
         // camera fade or the loading screen hide takes that path and RiseUp is not called here.
-        if (flag)
+        if (playEntryAnimation)
         {
             (this.Logo.transform as RectTransform).anchoredPosition = new Vector2(0f, 300f);
             // The short delay puts the first tweens after this frame's setup.
@@ -246,8 +246,7 @@ public class SteamWorkshopButtonPanel : VerticalButtonPanel
                         if (GameState.Instance.SteamEnabled && SteamManager.Initialized)
                         {
                             SteamFriends.ActivateGameOverlayToWebPage("http://steamcommunity.com/app/" + SteamUtils.GetAppID().m_AppId + "/workshop/");
-                            float timeToOpenWebPage = OSSteamController.TimeToOpenWebPage;
-                            LeanTween.delayedCall(timeToOpenWebPage, () => 
+                            LeanTween.delayedCall(OSSteamController.TimeToOpenWebPage, () => 
                             {
                                 if (OSSteamController.WasOverlayEnabled)
                                 {
