@@ -78,11 +78,11 @@ public class VotePanel : MonoBehaviour
 	private void Awake()
 	{
 		Instance = this;
-		if ((bool)VotePanelEntryLeftPrefab)
+		if (VotePanelEntryLeftPrefab)
 		{
 			VotePanelEntryLeftPrefab.SetActive(value: false);
 		}
-		if ((bool)VotePanelEntryRightPrefab)
+		if (VotePanelEntryRightPrefab)
 		{
 			VotePanelEntryRightPrefab.SetActive(value: false);
 		}
@@ -119,8 +119,8 @@ public class VotePanel : MonoBehaviour
 	{
 		// Votes is left count minus right count; at Votes = 5 with a step of 10 the left fist
 		// grows by 50 and the right shrinks by 50.
-		FistLeftSize.x = FistDefaultSize.x + (float)Votes * MoveFistStep;
-		FistRightSize.x = FistDefaultSize.x - (float)Votes * MoveFistStep;
+		FistLeftSize.x = FistDefaultSize.x + Votes * MoveFistStep;
+		FistRightSize.x = FistDefaultSize.x - Votes * MoveFistStep;
 		// From a lead of 30 either way the fists stop animating, though the target sizes keep
 		// being updated.
 		if (Votes < 30 && Votes > -30)
@@ -187,26 +187,26 @@ public class VotePanel : MonoBehaviour
 	{
 		// Entries are made only if the left prefab exists; the right side also relies on this
 		// check.
-		if ((bool)VotePanelEntryLeftPrefab)
+		if (VotePanelEntryLeftPrefab)
 		{
-			GameObject original = (left ? VotePanelEntryLeftPrefab : VotePanelEntryRightPrefab);
-			GameObject gameObject = Object.Instantiate(original);
-			gameObject.SetActive(value: true);
+			GameObject prefab = (left ? VotePanelEntryLeftPrefab : VotePanelEntryRightPrefab);
+			GameObject entryObject = Object.Instantiate(prefab);
+			entryObject.SetActive(value: true);
 			// The clone copies the hidden prefab's parent and transform so it lands in the same
 			// list.
-			gameObject.transform.SetParent(original.transform.parent);
-			gameObject.transform.position = original.transform.position;
-			gameObject.transform.rotation = original.transform.rotation;
-			gameObject.transform.localScale = original.transform.localScale;
-			VotePanelEntry component = gameObject.GetComponent<VotePanelEntry>();
-			component.NrText.text = nr;
-			component.NickText.text = nick;
+			entryObject.transform.SetParent(prefab.transform.parent);
+			entryObject.transform.position = prefab.transform.position;
+			entryObject.transform.rotation = prefab.transform.rotation;
+			entryObject.transform.localScale = prefab.transform.localScale;
+			VotePanelEntry entry = entryObject.GetComponent<VotePanelEntry>();
+			entry.NrText.text = nr;
+			entry.NickText.text = nick;
 			color.a = 0f;
-			component.NrText.color = color;
-			component.NickText.color = color;
-			LeanTween.alphaText(component.NrText.rectTransform, 1f, 0.25f);
-			LeanTween.alphaText(component.NickText.rectTransform, 1f, 0.25f);
-			Entries.Add(component);
+			entry.NrText.color = color;
+			entry.NickText.color = color;
+			LeanTween.alphaText(entry.NrText.rectTransform, 1f, 0.25f);
+			LeanTween.alphaText(entry.NickText.rectTransform, 1f, 0.25f);
+			Entries.Add(entry);
 			if (left)
 			{
 				// The scroll velocity grows by 50 per entry across both lists, so longer history
