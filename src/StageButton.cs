@@ -56,7 +56,7 @@ public class StageButton : MenuButton
 	{
 		// A pointer that went down on another object and is still held or dragging does not light
 		// this button up, so sweeping across stages does not flicker their highlight.
-		if (Application.isPlaying && (bool)GameSettings.Instance && base.interactable && state == Selectable.SelectionState.Highlighted && MyPointerEventData != null && (MyPointerEventData.eligibleForClick || MyPointerEventData.pointerDrag != null) && (UnityEngine.Object)MyPointerEventData.pointerPress != (UnityEngine.Object)base.gameObject)
+		if (Application.isPlaying && GameSettings.Instance && base.interactable && state == Selectable.SelectionState.Highlighted && MyPointerEventData != null && (MyPointerEventData.eligibleForClick || MyPointerEventData.pointerDrag != null) && MyPointerEventData.pointerPress != base.gameObject)
 		{
 			return;
 		}
@@ -67,7 +67,7 @@ public class StageButton : MenuButton
 		}
 		// The current stage keeps the highlighted look whatever its state, as long as it is
 		// interactable; this check comes before the disabled and normal branches so it wins.
-		if (base.interactable && (bool)SingleModeInfoController.Instance && SingleModeInfoController.Instance.GetCurrentStageElementID() == StageIndex)
+		if (base.interactable && SingleModeInfoController.Instance && SingleModeInfoController.Instance.GetCurrentStageElementID() == StageIndex)
 		{
 			// Only the frame sprite is compared, so the three images are assumed to always change
 			// together through SetSpriteSet.

@@ -45,12 +45,12 @@ public abstract class VerticalButtonPanel : MonoBehaviour
 	{
 		for (int i = 0; i < buttons.Length; i++)
 		{
-			if ((bool)buttons[i].MyImage)
+			if (buttons[i].MyImage)
 			{
 				buttons[i].MyImage.raycastTarget = value;
 			}
 		}
-		if ((bool)currentButton)
+		if (currentButton)
 		{
 		}
 	}
