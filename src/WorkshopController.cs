@@ -278,8 +278,8 @@ public class WorkshopController : MonoBehaviour
 	static void AddCharacter(WorkshopMod mod)
 	{
 		WorkshopMod.CharacterData data = mod._CharacterData;
-		GentelmenListRow b = GentelmenListManager.GetGentelmanDesc(data._ModedCharacterNameID, true);
-		if (b == null)
+		GentelmenListRow baseRow = GentelmenListManager.GetGentelmanDesc(data._ModedCharacterNameID, true);
+		if (baseRow == null)
 		{
 			return;
 		}
@@ -290,6 +290,6 @@ public class WorkshopController : MonoBehaviour
 			GentelmenListManager.AdditionalVOList.Add(new GentelmenListManager.AdditionalVO { _VO_ID = data._VO_ID, _Path = Path.Combine(content, "voice_over") });
 			VOManager.Instance.LoadForSelection(data._VO_ID, string.Empty);
 		}
-		GentelmenListManager.AddGentelman(mod._InternalData.ID, new GentelmenListRow(mod._InternalData.ID, data._Name, data._Bio, b._PortaitOffsetX.ToString(), b._PortaitOffsetY.ToString(), skin, b._AnimationScheme, b._SpritesheetOffsetX.ToString(), b._SpritesheetOffsetY.ToString(), b._Male.ToString(), data._VO_ID, b._Vulnerability, b._VulnerabilityDescShort, b._VulnerabilityDesc, b._Locked.ToString(), b._Hidden.ToString(), b._ToUnlock.ToString(), b._MultiUnlock.ToString()));
+		GentelmenListManager.AddGentelman(mod._InternalData.ID, new GentelmenListRow(mod._InternalData.ID, data._Name, data._Bio, baseRow._PortaitOffsetX.ToString(), baseRow._PortaitOffsetY.ToString(), skin, baseRow._AnimationScheme, baseRow._SpritesheetOffsetX.ToString(), baseRow._SpritesheetOffsetY.ToString(), baseRow._Male.ToString(), data._VO_ID, baseRow._Vulnerability, baseRow._VulnerabilityDescShort, baseRow._VulnerabilityDesc, baseRow._Locked.ToString(), baseRow._Hidden.ToString(), baseRow._ToUnlock.ToString(), baseRow._MultiUnlock.ToString()));
 	}
 }
