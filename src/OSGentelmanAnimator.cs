@@ -30,7 +30,7 @@ public class OSGentelmanAnimator : MonoBehaviour
 	bool Paused;
 	float FrameElapsed;
 
-	public void Initialize(string scheme, GentelmanSpritesheet spritesheet, Image target, bool flag)
+	public void Initialize(string scheme, GentelmanSpritesheet spritesheet, Image target, bool onRight)
 	{
 		Target = target;
 		ResetupAnimator(scheme, spritesheet);
