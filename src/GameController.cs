@@ -55,7 +55,7 @@ public abstract class GameController : MonoBehaviour {
 	public virtual void OnFadedIn() {
 	}
 
-	public virtual void OnResolutionMutliplayerCalculated(float multiplayer) {
+	public virtual void OnResolutionMutliplayerCalculated(float multiplier) {
 	}
 
 	public void TryIncrementAbandoned() {

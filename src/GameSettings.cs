@@ -221,14 +221,14 @@ public class GameSettings : MonoBehaviour
 	}
 
 	/// <summary>true: the built-in id; false: the workshop id when a mod is chosen, else the built-in id.</summary>
-	public string GetGentelmanOneId(bool leftOrRight)
+	public string GetGentelmanOneId(bool builtIn)
 	{
-		return GetGentelmanId(0, leftOrRight);
+		return GetGentelmanId(0, builtIn);
 	}
 
-	public string GetGentelmanTwoId(bool leftOrRight)
+	public string GetGentelmanTwoId(bool builtIn)
 	{
-		return GetGentelmanId(1, leftOrRight);
+		return GetGentelmanId(1, builtIn);
 	}
 
 	public string GetCustomGentelmanOneId()

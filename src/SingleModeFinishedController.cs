@@ -297,7 +297,7 @@ public class SingleModeFinishedController : GameController
 		}
 	}
 
-	public override void OnResolutionMutliplayerCalculated (float multiplayer)
+	public override void OnResolutionMutliplayerCalculated (float multiplier)
 	{
 	}
 

@@ -109,9 +109,9 @@ public class VotePanel : MonoBehaviour
 
 	private void Start()
 	{
-		PortraitLeft.sprite = OSAnimationManager.Instance.GetPortrait(GentelmenListManager.GetGentelmanDesc(GameSettings.Instance.GetGentelmanOneId(leftOrRight: false), false));
+		PortraitLeft.sprite = OSAnimationManager.Instance.GetPortrait(GentelmenListManager.GetGentelmanDesc(GameSettings.Instance.GetGentelmanOneId(builtIn: false), false));
 		PortraitLeft.SetNativeSize();
-		PortraitRight.sprite = OSAnimationManager.Instance.GetPortrait(GentelmenListManager.GetGentelmanDesc(GameSettings.Instance.GetGentelmanTwoId(leftOrRight: false), false));
+		PortraitRight.sprite = OSAnimationManager.Instance.GetPortrait(GentelmenListManager.GetGentelmanDesc(GameSettings.Instance.GetGentelmanTwoId(builtIn: false), false));
 		PortraitRight.SetNativeSize();
 	}
 

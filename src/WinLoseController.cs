@@ -279,7 +279,7 @@ public class WinLoseController : GameController
 
 	// Override:
 
-	public override void OnResolutionMutliplayerCalculated( float multiplayer )
+	public override void OnResolutionMutliplayerCalculated( float multiplier )
 	{
 		if( ContentUnlockedHandText != null && CameraController != null )
 			ContentUnlockedHandText.anchoredPosition = new Vector2( ( Screen.width / (int)CameraController.Multiplier + 200 ) / 2, 0 );
