@@ -80,11 +80,11 @@ public class VotePanel : MonoBehaviour
 		Instance = this;
 		if (VotePanelEntryLeftPrefab)
 		{
-			VotePanelEntryLeftPrefab.SetActive(value: false);
+			VotePanelEntryLeftPrefab.SetActive(false);
 		}
 		if (VotePanelEntryRightPrefab)
 		{
-			VotePanelEntryRightPrefab.SetActive(value: false);
+			VotePanelEntryRightPrefab.SetActive(false);
 		}
 		Rect = GetComponent<RectTransform>();
 		Rect.anchorMin = new Vector2(0f, 0f);
@@ -103,7 +103,7 @@ public class VotePanel : MonoBehaviour
 		// it.
 		if (!GameSettings.Instance.TwitchEnabled)
 		{
-			base.gameObject.SetActive(value: false);
+			base.gameObject.SetActive(false);
 		}
 	}
 
@@ -191,7 +191,7 @@ public class VotePanel : MonoBehaviour
 		{
 			GameObject prefab = (left ? VotePanelEntryLeftPrefab : VotePanelEntryRightPrefab);
 			GameObject entryObject = Object.Instantiate(prefab);
-			entryObject.SetActive(value: true);
+			entryObject.SetActive(true);
 			// The clone copies the hidden prefab's parent and transform so it lands in the same
 			// list.
 			entryObject.transform.SetParent(prefab.transform.parent);
@@ -259,7 +259,7 @@ public class VotePanel : MonoBehaviour
 		// Players 0 and 1 must exist; their sentences label the left and right sides.
 		TextLeft.text = GameBaseController.Instance.Players[0].SentenceUI.GetText();
 		TextRight.text = GameBaseController.Instance.Players[1].SentenceUI.GetText();
-		base.gameObject.SetActive(value: true);
+		base.gameObject.SetActive(true);
 		LeanTween.moveY(Rect, 0f, 0.5f);
 	}
 
@@ -267,7 +267,7 @@ public class VotePanel : MonoBehaviour
 	{
 		LeanTween.moveY(Rect, HiddenPosition.y, 0.5f).setOnComplete((System.Action)delegate
 		{
-			base.gameObject.SetActive(value: false);
+			base.gameObject.SetActive(false);
 		});
 	}
 }

@@ -33,7 +33,7 @@ public class WinLoseButtonPanel : VerticalButtonPanel
 		Buttons[2].Index = 2;
 		FirstPositionY = Buttons[0].gameObject.transform.localPosition.y;
 		JoiningOnlineLabel.GetComponentInChildren<Text>().text = ScriptLocalization.Get("StageMenu/WAITING_FOR_OPPONENT");
-		JoiningOnlineLabel.gameObject.SetActive(value: false);
+		JoiningOnlineLabel.gameObject.SetActive(false);
 	}
 
 	private void Start()
@@ -100,7 +100,7 @@ public class WinLoseButtonPanel : VerticalButtonPanel
 		ClickedButton = Buttons[index];
 		if (ClickedButton.interactable)
 		{
-			SetButtonsRaycastTarget(Buttons, value: false, ClickedButton);
+			SetButtonsRaycastTarget(Buttons, false, ClickedButton);
 		}
 		IgnoreClick = true;
 		DontMoveHands = true;
@@ -171,7 +171,7 @@ public class WinLoseButtonPanel : VerticalButtonPanel
 		{
 			if (WinLoseController.Instance.Type == WinLoseController.WinLose.SINGLE_LOSE)
 			{
-				Buttons[0].gameObject.SetActive(value: false);
+				Buttons[0].gameObject.SetActive(false);
 				Buttons[1].GetUp(0f);
 				Buttons[2].GetUp(0.1f);
 			}
@@ -188,9 +188,9 @@ public class WinLoseButtonPanel : VerticalButtonPanel
 		}
 		else if (WinLoseController.Instance.State == WinLoseController.WinLoseState.WAITING_FOR_REMATCH || WinLoseController.Instance.State == WinLoseController.WinLoseState.OPPONENT_LEFT || WinLoseController.Instance.State == WinLoseController.WinLoseState.I_LEFT || WinLoseController.Instance.State == WinLoseController.WinLoseState.DISCONNECTED)
 		{
-			Buttons[0].gameObject.SetActive(value: false);
-			Buttons[1].gameObject.SetActive(value: false);
-			JoiningOnlineLabel.gameObject.SetActive(value: true);
+			Buttons[0].gameObject.SetActive(false);
+			Buttons[1].gameObject.SetActive(false);
+			JoiningOnlineLabel.gameObject.SetActive(true);
 			if (WinLoseController.Instance.State == WinLoseController.WinLoseState.I_LEFT)
 			{
 				JoiningOnlineLabel.GetComponentInChildren<Text>().text = ScriptLocalization.Get("StageMenu/ABANDONED");
@@ -211,15 +211,15 @@ public class WinLoseButtonPanel : VerticalButtonPanel
 		}
 		else if (WinLoseController.Instance.Type == WinLoseController.WinLose.MULTIPLAYER_ABANDONED)
 		{
-			Buttons[0].gameObject.SetActive(value: false);
-			Buttons[1].gameObject.SetActive(value: false);
+			Buttons[0].gameObject.SetActive(false);
+			Buttons[1].gameObject.SetActive(false);
 			Buttons[2].SetTextAndIcon(ScriptLocalization.Get("MainMenu/BACK"), GameSettings.Instance.GetIcon("MenuIcon_Back"));
 			Buttons[2].GetUp(0f);
 		}
 		else if (WinLoseController.Instance.Type == WinLoseController.WinLose.MULTIPLAYER_DISCONNECTED)
 		{
-			Buttons[0].gameObject.SetActive(value: false);
-			Buttons[1].gameObject.SetActive(value: false);
+			Buttons[0].gameObject.SetActive(false);
+			Buttons[1].gameObject.SetActive(false);
 			Buttons[2].SetTextAndIcon(ScriptLocalization.Get("MainMenu/BACK"), GameSettings.Instance.GetIcon("MenuIcon_Back"));
 			Buttons[2].GetUp(0f);
 		}
@@ -232,7 +232,7 @@ public class WinLoseButtonPanel : VerticalButtonPanel
 	{
 		IgnoreClick = false;
 		DontMoveHands = false;
-		SetButtonsRaycastTarget(Buttons, value: true);
+		SetButtonsRaycastTarget(Buttons, true);
 		RisingUp = false;
 		// A leave that arrived during the rise was put off; it is handled now, before any
 		// selection is shown.
