@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -76,7 +75,7 @@ public class MainMenuButtonPanel : VerticalButtonPanel
 		{
 			Buttons[i].GetUp(0.1f * i);
 		}
-		LeanTween.delayedCall(0.75f, new Action(OnRiseUpFinished));
+		LeanTween.delayedCall(0.75f, OnRiseUpFinished);
 	}
 
 	void OnRiseUpFinished()
@@ -141,7 +140,7 @@ public class MainMenuButtonPanel : VerticalButtonPanel
 		{
 			Buttons[Buttons.Length - 1 - i].FallDown(0.1f * i);
 		}
-		LeanTween.delayedCall(0.65f, new Action(OnFallDownFinished));
+		LeanTween.delayedCall(0.65f, OnFallDownFinished);
 	}
 
 	public override void OnHitFinished()

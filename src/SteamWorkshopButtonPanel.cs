@@ -488,7 +488,7 @@ public class SteamWorkshopButtonPanel : VerticalButtonPanel
         this.Buttons[2].GetUp(0.2f);
         this.Buttons[3].GetUp(0.3f);
         this.Buttons[4].GetUp(0.4f);
-        LeanTween.delayedCall(0.75f, new Action(this.OnRiseUpFinished));
+        LeanTween.delayedCall(0.75f, this.OnRiseUpFinished);
     }
 
     /// <summary>
@@ -597,7 +597,7 @@ public class SteamWorkshopButtonPanel : VerticalButtonPanel
             LeanTween.moveY(this.Logo, 300f, 0.5f);
         }
         LeanTween.moveY(this.MyMenuLayout.LabelContainerRectTransform, this.MyMenuLayout.DefaultLabelContainerAnchoredPosition.y + 100f, 0.4f);
-        LeanTween.delayedCall(0.65f, new Action(this.OnFallDownFinished));
+        LeanTween.delayedCall(0.65f, this.OnFallDownFinished);
     }
 
     public override void OnHitFinished()

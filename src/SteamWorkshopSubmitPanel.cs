@@ -5,16 +5,11 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public class SteamWorkshopSubmitPanel : MonoBehaviour
 {
-	public SteamWorkshopSubmitPanel()
-	{
-	}
-
 	/// <summary>
 	/// Every field edit goes through here. It raises both IsDirty (unsaved) and
 	/// WasSomeChangesBeforeSubmit (unsubmitted), then re-evaluates the buttons.
@@ -101,10 +96,10 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 			this.SetDirty();
 		});
 		this.ItemVisibilityDropDown.AddOptions(options);
-		this.ItemVisibilityDropDown.onValueChanged.AddListener(new UnityAction<int>(this.OnItemVisibilityDropDownValueChange));
-		this.SetPreviewImageButton.onClick.AddListener(new UnityAction(this.OnSetPreviewImageClick));
-		this.DefaultPreviewImageButton.onClick.AddListener(new UnityAction(this.OnDefaultPreviewImageClick));
-		this.LegalAgreementButton.onClick.AddListener(new UnityAction(WorkshopController.Instance.RedirectToAgreementPage));
+		this.ItemVisibilityDropDown.onValueChanged.AddListener(this.OnItemVisibilityDropDownValueChange);
+		this.SetPreviewImageButton.onClick.AddListener(this.OnSetPreviewImageClick);
+		this.DefaultPreviewImageButton.onClick.AddListener(this.OnDefaultPreviewImageClick);
+		this.LegalAgreementButton.onClick.AddListener(WorkshopController.Instance.RedirectToAgreementPage);
 		this.CancelButton.onClick.AddListener(delegate()
 		{
 			base.gameObject.SetActive(false);
@@ -525,13 +520,7 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 				long length = new FileInfo(path2loadFrom).Length;
 				if (length > 512000L)
 				{
-					UnityEngine.Debug.LogError(string.Concat(new object[]
-					{
-						"source_skin_path file size is too big!: ",
-						length,
-						" ",
-						path2loadFrom
-					}));
+					UnityEngine.Debug.LogError("source_skin_path file size is too big!: " + length + " " + path2loadFrom);
 					WorkshopEditorController.Instance.PreviewImageConfirmBox.gameObject.SetActive(true);
 				}
 				UnityEngine.Debug.Log("LoadPreviewTexture: " + path2loadFrom);
@@ -791,10 +780,6 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 				UnityEngine.Object.DestroyImmediate(this._Texture, true);
 				this._Texture = null;
 			}
-		}
-
-		public TextureCache()
-		{
 		}
 
 		public Texture2D _Texture;
