@@ -527,10 +527,7 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 				// Any leftover pending cache is emptied and reused; otherwise a new one is made.
 				if (this.NewPreviewTextureCache != null)
 				{
-					if (this.NewPreviewTextureCache != null)
-					{
-						this.NewPreviewTextureCache.Unload();
-					}
+					this.NewPreviewTextureCache.Unload();
 				}
 				else
 				{
@@ -557,13 +554,7 @@ public class SteamWorkshopSubmitPanel : MonoBehaviour
 				}
 				if (this.NewPreviewTextureCache._Texture.width > 800 || this.NewPreviewTextureCache._Texture.height > 800)
 				{
-					UnityEngine.Debug.LogError(string.Concat(new object[]
-					{
-						"source_skin_path resolution is too big!: ",
-						length,
-						" ",
-						path2loadFrom
-					}));
+					UnityEngine.Debug.LogError("source_skin_path resolution is too big!: " + length + " " + path2loadFrom);
 					WorkshopEditorController.Instance.PreviewImageConfirmBox.gameObject.SetActive(true);
 				}
 				this.NewPreviewTextureCache._Texture.filterMode = FilterMode.Bilinear;
